@@ -1,0 +1,47 @@
+using GARTALIN.Core.Services;
+using USB.Core.Devices;
+
+namespace GARTALIN.Core.Updater
+{
+    public class UsbFirmwareUpdater : FirmwareUpdaterBase
+    {
+        private UsbService _com;
+
+       
+
+        public UsbFirmwareUpdater(UsbService com)
+        {
+            this._com = com;
+        }
+
+        /// <summary>
+        /// When not connected this returns silently, and neither completed nor failed is raised.
+        /// </summary>
+        protected override void StartUpdate(string filePath)
+        {
+            if (!_com.IsConnected())
+                return;
+
+            try
+            {
+                // Completion is raised after StartFirmwareUpdate returns, so the call is treated
+                // as blocking until the update finishes.
+                _com.StartFirmwareUpdate(filePath, FirwmareUpdateCallback);
+                UpdateCompleted(new FirmwareUpdateEventArgs(this));
+            }
+            catch (Exception exception)
+            {
+                var failedArgs = new FirmwareFailedEventArgs(this);
+                failedArgs.Error = exception;
+                UpdateFailed(failedArgs);
+            }
+        }
+
+        void FirwmareUpdateCallback(IProgramUpdateInfo programUpdate)
+        {
+            FirmwareProgressEventArgs progressArgs = new FirmwareProgressEventArgs(this);
+            progressArgs.ProgressAmount = programUpdate.ProgressAmount;
+            ProgressChanged(progressArgs);
+        }
+    }
+}

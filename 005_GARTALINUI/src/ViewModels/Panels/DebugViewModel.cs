@@ -1,0 +1,310 @@
+using Avalonia;
+using Avalonia.Media;
+using Avalonia.Threading;
+using GARTALIN.Controls.Dialogs;
+using GARTALIN.Controls.Toasts;
+using GARTALIN.Core;
+using GARTALIN.Core.Devices;
+using GARTALIN.Core.Updater;
+using GARTALIN.Helpers;
+using GARTALIN.UI.Controls;
+using GARTALIN.UI.Controls.EQ;
+using GARTALIN.UI.Helpers;
+using ReactiveUI;
+using Serilog;
+using System;
+using System.Collections.Generic;
+
+
+namespace GARTALIN.UI.ViewModels.Panels
+{
+    /// <summary>
+    /// Backs the factory and test panel: sample dialogs and toasts, serial, name and date writes,
+    /// and manual firmware flashing.
+    /// </summary>
+    public class DebugViewModel : ViewModelBase
+    {
+        public string SerialNumber
+        {
+            get => _serialNumber;
+            set => this.RaiseAndSetIfChanged(ref _serialNumber, value);
+        }
+        private string _serialNumber = "";
+
+        public string DeviceVersion
+        {
+            get => _deviceVersion;
+            set => this.RaiseAndSetIfChanged(ref _deviceVersion, value);
+        }
+        private string _deviceVersion = "";
+
+        public string ManuDate
+        {
+            get => _manuDate;
+            set => this.RaiseAndSetIfChanged(ref _manuDate, value);
+        }
+        private string _manuDate = "";
+
+        public DebugViewModel() : base()
+        {
+            // Values are read once at construction, and only the serial and date setters below
+            // refresh them.
+            SerialNumber = DeviceManager.Instance.CurrentDevice?.GetSerialNumber() ?? "No Device";
+            DeviceVersion = DeviceManager.Instance.CurrentDevice?.GetVersion().ToString(3) ?? "No Device";
+            ManuDate = DeviceManager.Instance.CurrentDevice?.GetManufactureDate().ToString("MMM yyyy") ?? "Never Manufactured!";
+        }
+
+        public void ShowErrorDialog()
+        {
+            ErrorManager.Report("Test error!");
+        }
+
+        public void ShowNotifyDialog()
+        {
+            WindowManager.ShowNotifyMessage("Notification Test!", "Notice!");
+        }
+
+        public void ShowYesNoDialog()
+        {
+            WindowManager.ShowYesNoMessage("Do you like eggs?", title: "Question", blurBackground: true);
+        }
+
+        public void ShowInputDialog()
+        {
+            WindowManager.ShowInputMessage("Tell me a story", "All about how...", InputGot, "Input Required");
+        }
+
+        public void InputGot(string? input)
+        {
+            // A null input means the dialog was cancelled, so no toast is shown.
+            if (input == null) return;
+
+            IToast v = ToastBuilder.Create(WindowManager.ToastManager)
+                .SetTitle("Input received!")
+                .SetContent(input ?? "")
+                .SetCanDismissByClicking(true)
+                .SetNotificationType(Avalonia.Controls.Notifications.NotificationType.Information)
+                .Build();
+
+            WindowManager.ToastManager.Queue(v);
+        }
+
+        public void ShowEQDialog()
+        {
+            IDialog dialog = DialogBuilder.Create(WindowManager.DialogManager)
+                .SetViewModel(dialog =>
+                {
+                    return new EQDialog(dialog);
+                }).SetCanDissmissWithClick(true).Build();
+
+            WindowManager.DialogManager.TryShowDialog(dialog);
+        }
+
+        public void ShowLimiterDialog()
+        {
+            IDialog dialog = DialogBuilder.Create(WindowManager.DialogManager)
+                .SetViewModel(dialog =>
+                {
+                    return new LimiterDialog(dialog);
+                }).SetCanDissmissWithClick(true).Build();
+
+            WindowManager.DialogManager.TryShowDialog(dialog);
+        }
+
+        public void ShowInfoToast()
+        {
+            WindowManager.ShowInfoToast("An Info Toast", "This is the content of a toast");
+        }
+
+        public void ShowSuccessToast()
+        {
+            WindowManager.ShowSuccessToast("A Success Toast", "This is a success!");
+        }
+
+        public void ShowWarningToast()
+        {
+            IToast v = ToastBuilder.Create(WindowManager.ToastManager)
+                .SetTitle("A Warning Toast")
+                .SetContent("This is the content of the toast.")
+                .SetCanDismissByClicking(true)
+                .SetNotificationType(Avalonia.Controls.Notifications.NotificationType.Warning)
+                .Build();
+            WindowManager.ToastManager.Queue(v);
+        }
+
+        public void ShowErrorToast()
+        {
+            ErrorManager.Report("A toast test error!");
+        }
+
+        public void ShowActionToast()
+        {
+            IToast v = ToastBuilder.Create(WindowManager.ToastManager)
+                .SetTitle("Update Available")
+                .SetContent("Information, Update v6.9. is available.")
+                .AddActionButton("Later", _ => { }, true, "Subtle")
+                .AddActionButton("Update", _ => { }, true, "Primary")
+                .SetIcon(Material.Icons.MaterialIconKind.Download)
+                .Build();
+            WindowManager.ToastManager.Queue(v);
+        }
+
+        public void SendRestart()
+        {
+            var device = DeviceManager.Instance.CurrentDevice;
+            if (device == null) return;
+
+            device.SendRestart();
+        }
+
+        /// <summary>
+        /// Writes a random 32 character hex GUID without dashes as the new serial, then shows the
+        /// old and new values and the result.
+        /// </summary>
+        public void GenerateSerial()
+        {
+            var device = DeviceManager.Instance.CurrentDevice;
+            if (device == null) return;
+
+            string curSerial = device.GetSerialNumber();
+
+            Guid gid = Guid.NewGuid();
+            string newSerial = gid.ToString("N");
+
+            bool tSerial = device.SetSerialNumber(newSerial);
+
+            string t = $"Generating new serial number!" +
+                       $"\nOld: {curSerial}\nNew: {newSerial}\nResult: {tSerial} ";
+
+            if (tSerial)
+                WindowManager.ShowNotifyMessage(t, "Sucess!");
+            else
+                WindowManager.ShowErrorMessage(t, "Failed!");
+
+            // Read back from the device so the field shows what it actually stored, not what was
+            // requested.
+            SerialNumber = DeviceManager.Instance.CurrentDevice?.GetSerialNumber() ?? "No Device";
+        }
+
+        /// <summary>
+        /// Builds the name from the first six serial characters in upper case, for example "GARTALIN
+        /// 1A2B3C"; a serial shorter than six characters throws.
+        /// </summary>
+        public void SetNewDeviceName()
+        {
+            var device = DeviceManager.Instance.CurrentDevice;
+            if (device == null) return;
+
+            string curSerial = device.GetSerialNumber();
+            string newName = "GARTALIN " + curSerial.Substring(0, 6).ToUpper();
+
+            bool b = device.SetDeviceName(newName);
+
+            if (b)
+                WindowManager.ShowNotifyMessage("Name Updated!", "Sucess!");
+            else
+                WindowManager.ShowErrorMessage("Name Update Failed!", "Failed!");
+        }
+
+        public void SetManufactureDate() 
+        { 
+            var device = DeviceManager.Instance.CurrentDevice;
+            if (device == null) return;
+
+            // Local time is written, and the display shows only the month and year.
+            DateTime now = DateTime.Now;
+            bool b = device.SetManufactureDate(now);
+
+            if (b)
+                WindowManager.ShowNotifyMessage("Manufacture Date Updated!", "Sucess!");
+            else
+                WindowManager.ShowErrorMessage("Manufacture Date Update Failed!", "Failed!");
+
+            ManuDate = DeviceManager.Instance.CurrentDevice?.GetManufactureDate().ToString("MMM yyyy") ?? "Never Manufactured!";
+        }
+
+        public void SetManufactureDatePP()
+        {
+            var device = DeviceManager.Instance.CurrentDevice;
+            if (device == null) return;
+
+            // Writes a fixed date instead of the current time.
+            DateTime date = new DateTime(2025, 4, 1);
+            bool b = device.SetManufactureDate(date);
+
+            if (b)
+                WindowManager.ShowNotifyMessage("Manufacture Date Updated!", "Sucess!");
+            else
+                WindowManager.ShowErrorMessage("Manufacture Date Update Failed!", "Failed!");
+
+            ManuDate = DeviceManager.Instance.CurrentDevice?.GetManufactureDate().ToString("MMM yyyy") ?? "Never Manufactured!";
+        }
+
+        /// <summary>
+        /// Called when the user clicks update firmware button
+        /// </summary>
+        public void StartDeviceUpdate()
+        {
+            WindowManager.ShowOpenFileDialog("Select firmware", new Avalonia.Platform.Storage.FilePickerFileType[]
+            {
+                new("Firmware File") { Patterns = new[] { "*.bin" }}
+            }, DoDeviceUpdate);
+        }
+
+        /// <summary>
+        /// The file picker returns null on cancel, and a missing device or updater also ends this
+        /// silently with no message.
+        /// </summary>
+        private void DoDeviceUpdate(string? filePath)
+        {
+            if (filePath == null)
+            {
+                return;
+            }
+
+            var device = DeviceManager.Instance.CurrentDevice;
+            if (device == null)
+            {
+                return;
+            }
+
+            var firmware = device.FirmwareUpdater;
+            if (firmware == null)
+            {
+                return;
+            }
+
+            // The path must be set before the dialog opens, because the dialog runs the update
+            // with this updater.
+            firmware.SetUpdateFilePath(filePath);
+
+            IDialog dialog = DialogBuilder.Create(WindowManager.DialogManager)
+                .SetViewModel(dialog =>
+                {
+                    return new UpdateFirmwareDialog();
+                })
+                .SetCanDissmissWithClick(false)
+                .Build();
+
+            WindowManager.DialogManager.TryShowDialog(dialog);
+        }
+
+        public void ShowFrontPanelTest()
+        {
+            IDialog dialog = DialogBuilder.Create(WindowManager.DialogManager)
+                .SetViewModel(dialog =>
+                {
+                    return new FrontPanelTestDialog(dialog);
+                })
+                .SetCanDissmissWithClick(true)
+                .Build();
+
+            WindowManager.DialogManager.TryShowDialog(dialog);
+        }
+
+        public void AllowSoftwareUpdate()
+        {
+            SoftwareVersionChecker.DebugAllowVersionUpdate();
+        }
+    }
+}
