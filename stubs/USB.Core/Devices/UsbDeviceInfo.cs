@@ -1,0 +1,12 @@
+// Stand-in for the maker's USB.Core library (not available here): what the USB descriptors of a
+// matching unit tell (USBDeviceManager.AvailableDevices and CurrentDevice).
+namespace USB.Core.Devices;
+
+public sealed class UsbDeviceInfo
+{
+    public ushort VendorId { get; init; }
+    public ushort ProductId { get; init; }
+    public string Manufacturer { get; init; } = "";
+    public string Name { get; init; } = "";
+    public string SerialNumber { get; init; } = "";
+}
