@@ -67,9 +67,9 @@ namespace GARTALIN.Core.Services
                     Helpers.ErrorManager.Report("[USB] Failed to get Firmware Version.");
                     return -1;
                 }
-                // The version is packed as reply[0] in the high byte plus reply[1]. For example, 0
-                // and 13 give 13.
-                var version = (reply[0] << 8) + reply[1];
+                // The unit replies [major, minor]; packed as major<<16 | minor<<8 (build 0), as
+                // BaseDevice.GetVersion unpacks it. For example, 0 and 13 give 0.13.0.
+                var version = (reply[0] << 16) | (reply[1] << 8);
                 return version;
             }
         }

@@ -51,8 +51,8 @@ namespace GARTALIN.Core.Features.USB
             var request = new short[] { (short)_position, (short)bandIndex };
             var bandArr = UsbBand.GetUsbDataFromEQBand(Bands[bandIndex]);
             request = request.Concat(bandArr).ToArray();
-            DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_SETEQ_OUTEQBAND : DeviceProtocol.USB_SETEQ_INEQBAND;
-            if (_usb.SendMessage(protocol, request) != MZStatus.OK)
+            DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_SETEQ_OUTUSERBAND : DeviceProtocol.USB_SETEQ_INPUTUSERBAND;
+            if (_usb.SendMessage(protocol, request) != MessageStatus.Success)
             {
                 ErrorManager.Report($"Failed to set EQ band settings for {(_isOutput ? "Output" : "Input")} {_position} band {bandIndex}", ErrorSeverity.Info);
                 return;
@@ -66,9 +66,9 @@ namespace GARTALIN.Core.Features.USB
                 return;
 
             var request = new short[] { (short)_position };
-            DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_GETEQ_OUTEQ : DeviceProtocol.USB_GETEQ_INEQ;
+            DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_GETEQ_OUTUSERINFO : DeviceProtocol.USB_GETEQ_INPUTUSERINFO;
             var reply = new short[2];
-            if (_usb.SendMessageWithReply(protocol, request, reply) != MZStatus.OK)
+            if (_usb.SendMessageWithReply(protocol, request, reply) != MessageStatus.Success)
             {
                 ErrorManager.Report($"Failed to get EQ settings for {(_isOutput ? "Output" : "Input")} {_position}", ErrorSeverity.Info);
                 return;
@@ -102,11 +102,11 @@ namespace GARTALIN.Core.Features.USB
             var request = new short[] { (short)_position, (short)bandIndex };
 
 
-            DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_GETEQ_OUTEQBAND : DeviceProtocol.USB_GETEQ_INEQBAND;
+            DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_GETEQ_OUTUSERBAND : DeviceProtocol.USB_GETEQ_INPUTUSERBAND;
             // The band reply is seven shorts, the same size crossover uses for each band slice.
             var reply = new short[7];
 
-            if (_usb.SendMessageWithReply(protocol, request, reply) != MZStatus.OK)
+            if (_usb.SendMessageWithReply(protocol, request, reply) != MessageStatus.Success)
             {
                 ErrorManager.Report($"Failed to get EQ band settings for {_position} band {bandIndex}", ErrorSeverity.Info);
                 return;
@@ -120,7 +120,7 @@ namespace GARTALIN.Core.Features.USB
             if (!_usb.IsConnected())
                 return;
             var request = new short[] { (short)_position, (short)(Enabled ? 1 : 0) }; // eq enabled     
-            DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_SETEQ_OUTEQ : DeviceProtocol.USB_SETEQ_INEQ;
+            DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_SETEQ_OUTUSERINFO : DeviceProtocol.USB_SETEQ_INPUTUSERINFO;
             // The send result is not checked here, so the change event fires even when the send
             // fails.
             _usb.SendMessage(protocol, request);

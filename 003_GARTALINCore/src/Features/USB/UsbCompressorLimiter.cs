@@ -106,11 +106,11 @@ namespace GARTALIN.Core.Features.USB
             // or the RMS command pair.
             _getProtocol = DeviceProtocol.USB_GETINCOMP;
             if (isOutput)
-                _getProtocol = isPeak ? DeviceProtocol.USB_GETOUTLTD : DeviceProtocol.USB_GETOUTRMS;
+                _getProtocol = isPeak ? DeviceProtocol.USB_GETOUTLIMITPEAK : DeviceProtocol.USB_GETOUTLIMITRMS;
             _setProtocol = DeviceProtocol.USB_SETINCOMP;
 
             if (isOutput)
-                _setProtocol = isPeak ? DeviceProtocol.USB_SETOUTLTD : DeviceProtocol.USB_SETOUTRMS;
+                _setProtocol = isPeak ? DeviceProtocol.USB_SETOUTLIMITPEAK : DeviceProtocol.USB_SETOUTLIMITRMS;
         }
 
         public void ReadFeatureInfo()
@@ -121,7 +121,7 @@ namespace GARTALIN.Core.Features.USB
             // Reply order: enable, threshold, attack, release, ratio. The set request uses the
             // same order after the position.
             var reply = new short[5];
-            if (_usb.SendMessageWithReply(_getProtocol, request, reply) != MZStatus.OK)
+            if (_usb.SendMessageWithReply(_getProtocol, request, reply) != MessageStatus.Success)
             {
                 ErrorManager.Report($"Failed to read{(_isOutput ? "Output Limiter" : "Input Compressor")}settings", ErrorSeverity.Info);
                 return;
@@ -141,7 +141,7 @@ namespace GARTALIN.Core.Features.USB
             ParseGuiToUSB();
 
             var request = new short[] { (short)_position, _usb_enable, _usb_threshold, _usb_atk, _usb_release, _usb_ratio };
-            if (_usb.SendMessage(_setProtocol, request) != MZStatus.OK)
+            if (_usb.SendMessage(_setProtocol, request) != MessageStatus.Success)
             {
                 ErrorManager.Report($"Failed to set{(_isOutput ? "Output Limiter" : "Input Compressor")}settings", ErrorSeverity.Info);
                 return;

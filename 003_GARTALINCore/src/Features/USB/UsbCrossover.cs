@@ -81,7 +81,7 @@ namespace GARTALIN.Core.Features.USB
             var request = new short[] { (short)_position };
             var reply = new short[_usbPacketLength];
 
-            if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETEQ_OUTXOVER, request, reply) != MZStatus.OK)
+            if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETEQ_OUTXOVER, request, reply) != MessageStatus.Success)
             {
                 ErrorManager.Report("Failed to get Crossover settings at position " + _position, ErrorSeverity.Info);
                 return;
@@ -153,7 +153,7 @@ namespace GARTALIN.Core.Features.USB
                 var usbBand = UsbBand.GetUsbDataFromEQBand(band);
                 usbData = usbData.Concat(usbBand).ToArray();
             }
-            if (_usb.SendMessage(DeviceProtocol.USB_SETEQ_OUTXOVER, usbData) != MZStatus.OK)
+            if (_usb.SendMessage(DeviceProtocol.USB_SETEQ_OUTXOVER, usbData) != MessageStatus.Success)
             {
                 ErrorManager.Report("Failed to set Crossover settings at position " + _position, ErrorSeverity.Info);
                 return;

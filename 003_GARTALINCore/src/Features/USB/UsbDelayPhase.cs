@@ -37,8 +37,8 @@ namespace GARTALIN.Core.Features.USB
 
             var request = new short[] { (short)_position };
             var reply = new short[2];
-            var protocol = _isOutput ? DeviceProtocol.USB_GETDELAY_OUT : DeviceProtocol.USB_GETDELAY_IN;
-            if (_usb.SendMessageWithReply(protocol, request, reply) != MZStatus.OK)
+            var protocol = _isOutput ? DeviceProtocol.USB_GETOUTPHASEDELAY : DeviceProtocol.USB_GETINPHASEDELAY;
+            if (_usb.SendMessageWithReply(protocol, request, reply) != MessageStatus.Success)
             {
                 ErrorManager.Report($"Failed to get {(_isOutput ? "output" : "input")} phase & delay", ErrorSeverity.Info);
                 return;
@@ -60,8 +60,8 @@ namespace GARTALIN.Core.Features.USB
             var usbPhase = (Enabled ? 0x10 : 0) | (Phase ? 0x01 : 0);
             var request = new short[] { (short)_position, (short)usbPhase, (short)Time };
 
-            var protocol = _isOutput ? DeviceProtocol.USB_SETDELAY_OUT : DeviceProtocol.USB_SETDELAY_IN;
-            if (_usb.SendMessage(protocol, request) != MZStatus.OK)
+            var protocol = _isOutput ? DeviceProtocol.USB_SETOUTPHASEDELAY : DeviceProtocol.USB_SETINPHASEDELAY;
+            if (_usb.SendMessage(protocol, request) != MessageStatus.Success)
             {
                 ErrorManager.Report($"Failed to set {(_isOutput ? "output" : "input")} phase & delay", ErrorSeverity.Info);
                 return;

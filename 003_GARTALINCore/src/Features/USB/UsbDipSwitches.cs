@@ -46,7 +46,7 @@ namespace GARTALIN.Core.Features.USB
                 return;
 
             var request = new short[] { 0 };
-            if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETREARPANELSETTINGS, request) != MZStatus.OK)
+            if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETREARPANELSETTINGS, request) != MessageStatus.Success)
             {
                 ErrorManager.Report("Failed to get dip-switch settings.", ErrorSeverity.Info);
                 return;

@@ -21,7 +21,7 @@ namespace GARTALIN.Core.Features.USB
             base._SetTestValue(value);
             _usbValue = (short)value;
             var request = new[] { _usbValue };
-            if (_usb.SendMessage(DeviceProtocol.USB_SETTESTVALUE, request) != MZStatus.OK)
+            if (_usb.SendMessage(DeviceProtocol.USB_SETTESTVALUE, request) != MessageStatus.Success)
             {
                 Log.Error("Failed to set test value.");
             }
@@ -32,7 +32,7 @@ namespace GARTALIN.Core.Features.USB
         {
             // 1 turns the test mode on and 0 turns it off, both through the same command.
             var request = new[] { (short)0x01 };
-            if (_usb.SendMessage(DeviceProtocol.USB_SETTESTMODE, request) != MZStatus.OK)
+            if (_usb.SendMessage(DeviceProtocol.USB_SETTESTMODE, request) != MessageStatus.Success)
             {
                 Log.Error("Failed to start test mode.");
             }
@@ -41,7 +41,7 @@ namespace GARTALIN.Core.Features.USB
         protected override void _StopTest()
         {
             var request = new[] { (short)0x00 };
-            if (_usb.SendMessage(DeviceProtocol.USB_SETTESTMODE, request) != MZStatus.OK)
+            if (_usb.SendMessage(DeviceProtocol.USB_SETTESTMODE, request) != MessageStatus.Success)
             {
                 Log.Error("Failed to stop the test mode.");
             }

@@ -1,7 +1,6 @@
 using GARTALIN.Core.Features.EQ;
 using GARTALIN.Core.Services;
 using GARTALIN.Helpers;
-using GARTALIN.Helpers.Extensions;
 using Serilog;
 
 namespace GARTALIN.Core.Features.USB;
