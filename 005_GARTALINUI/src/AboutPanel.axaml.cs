@@ -1,6 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
-using MZ.Helpers;
+using GARTALIN.Helpers;
 
 namespace GARTALIN.UI;
 

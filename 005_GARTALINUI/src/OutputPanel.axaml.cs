@@ -4,8 +4,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 
-using GARTALIN.Localisation.Language;
-using GARTALIN.Localisation.Tags;
 using GARTALIN.Theme;
 using GARTALIN.UI.ViewModels.Panels;
 

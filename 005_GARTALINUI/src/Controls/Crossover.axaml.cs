@@ -5,8 +5,6 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Threading;
 using GARTALIN.Controls;
-using GARTALIN.Core.Options;
-using GARTALIN.UI.Utils;
 using ReactiveUI;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;

@@ -2,8 +2,6 @@ using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Avalonia.Styling;
-using GARTALIN.Core.AudioEngine;
-using GARTALIN.Core.Configuration.Models;
 
 namespace GARTALIN.UI.Controls;
 

@@ -5,21 +5,11 @@ using Avalonia.Markup.Xaml;
 
 namespace GARTALIN.UI.Controls
 {
-    public class OutputLimiters : UserControl
+    public partial class OutputLimiters : UserControl
     {
         public OutputLimiters()
         {
             InitializeComponent();
-        }
-
-        [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-        [GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.2.3.0")]
-        public void InitializeComponent(bool loadXaml = true)
-        {
-            if (loadXaml)
-            {
-                Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
-            }
         }
     }
 }

@@ -1,7 +1,6 @@
 using GARTALIN.Controls.Dialogs;
 using GARTALIN.Controls.Toasts;
 using GARTALIN.Core;
-using GARTALIN.Core.Data.Generic;
 using GARTALIN.Helpers;
 using GARTALIN.UI.Views;
 using Avalonia.Controls;

@@ -241,7 +241,7 @@ internal class UpdateRequiredViewModel : ViewModelBase
 
     public void ShowUpdateMessage()
     {
-        WindowManager.ShowYesNoMessage(Localiser.Instance["UPD_Required"], title: _title, blurBackground: false);
+        WindowManager.ShowYesNoMessage(Localiser.Instance["UPD_Required"], _ => { }, title: _title);
     }
 
     /// <summary>

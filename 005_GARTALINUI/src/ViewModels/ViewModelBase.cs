@@ -1,3 +1,4 @@
+using System.Runtime.CompilerServices;
 using ReactiveUI;
 
 namespace GARTALIN.UI.ViewModels;
@@ -10,4 +11,13 @@ public class ViewModelBase : ReactiveObject
     public ViewModelBase() : base()
     {
     }
+
+    /// <summary>
+    /// Lets view models call ReactiveUI's RaiseAndSetIfChanged without the <c>this.</c> prefix.
+    /// </summary>
+    protected T RaiseAndSetIfChanged<T>(ref T backingField, T newValue, [CallerMemberName] string? propertyName = null)
+        => IReactiveObjectExtensions.RaiseAndSetIfChanged(this, ref backingField, newValue, propertyName);
+
+    protected void RaisePropertyChanged([CallerMemberName] string? propertyName = null)
+        => IReactiveObjectExtensions.RaisePropertyChanged(this, propertyName);
 }

@@ -8,11 +8,8 @@ using Avalonia.Media;
 using GARTALIN.Core.Services;
 using GARTALIN.Helpers;
 using GARTALIN.Localisation;
-using GARTALIN.UI.Controls.Helpers;
 using GARTALIN.UI.Helpers;
-using GARTALIN.UI.Interfaces;
 using GARTALIN.UI.ViewModels;
-using GARTALIN.UI.ViewModels.GridView.Tiles;
 using GARTALIN.Updater;
 using Serilog;
 

@@ -36,7 +36,7 @@ public partial class StartView : UserControl
     /// Handles the device list's SelectionChanged; the index is passed even when selection is
     /// cleared, where ListBox reports -1, so the view model must accept that value.
     /// </summary>
-    private void DevieSelectionChanged(object sender, RoutedEventArgs e)
+    private void DevieSelectionChanged(object? sender, SelectionChangedEventArgs e)
     {
         if (DataContext is StartViewModel viewModel)
         {

@@ -4,7 +4,6 @@ using Avalonia.Controls;
 using Avalonia.Media;
 using GARTALIN.Core;
 using GARTALIN.Core.Features;
-using GARTALIN.Core.Sockets;
 using GARTALIN.Helpers;
 using GARTALIN.Theme;
 using GARTALIN.UI.Helpers;

@@ -87,15 +87,12 @@ public class CrossoverViewModel : ChannelEQViewModel
     /// </summary>
     public List<CrossOverType> CrossoverTypes { get; set; } =
         [
-            CrossOverType.FIRST_ORDER,
-            CrossOverType.BUTTER_2,
-            CrossOverType.BUTTER_4,
-            CrossOverType.BUTTER_6,
-            CrossOverType.BUTTER_12,
-            CrossOverType.LINKWITZ_RILEY_4,
-            CrossOverType.LINKWITZ_RILEY_6,
-            CrossOverType.LINKWITZ_RILEY_12,
-            CrossOverType.FIRST_ORDER_MINI_DSP
+            CrossOverType.BW6,
+            CrossOverType.BW12,
+            CrossOverType.BW24,
+            CrossOverType.BW36,
+            CrossOverType.LR24,
+            CrossOverType.LR36
         ];
 
     /// <summary>
@@ -103,21 +100,14 @@ public class CrossoverViewModel : ChannelEQViewModel
     /// </summary>
     public List<CrossOverType> CrossoverTypesExt { get; set; } =
         [
-            CrossOverType.FIRST_ORDER,
-            CrossOverType.BUTTER_2,
-            CrossOverType.BUTTER_4,
-            CrossOverType.BUTTER_6,
-            CrossOverType.BUTTER_8,
-            CrossOverType.BUTTER_10,
-            CrossOverType.BUTTER_12,
-            CrossOverType.LINKWITZ_RILEY_4,
-            CrossOverType.LINKWITZ_RILEY_6,
-            CrossOverType.LINKWITZ_RILEY_8,
-            CrossOverType.LINKWITZ_RILEY_10,
-            CrossOverType.LINKWITZ_RILEY_12,
-            CrossOverType.FIRST_ORDER_MINI_DSP,
-            CrossOverType.BIQUAD_MINI_DSP,
-            CrossOverType.FIR_MINI_DSP
+            CrossOverType.BW6,
+            CrossOverType.BW12,
+            CrossOverType.BW24,
+            CrossOverType.BW36,
+            CrossOverType.BW48,
+            CrossOverType.LR24,
+            CrossOverType.LR36,
+            CrossOverType.LR48
         ];
 
     /// <summary>

@@ -1,4 +1,5 @@
 using GARTALIN.Core.Features;
+using InputChannel = GARTALIN.Core.Features.InputChannel;
 using GARTALIN.UI.ViewModels.Controls.EQ;
 using System.Linq;
 using System;

@@ -1,4 +1,5 @@
 using GARTALIN.Core.Features;
+using OutputChannel = GARTALIN.Core.Features.OutputChannel;
 using GARTALIN.UI.Controls;
 using GARTALIN.Controls.Dialogs;
 using GARTALIN.UI.Helpers;

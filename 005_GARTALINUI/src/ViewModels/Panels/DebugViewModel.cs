@@ -66,7 +66,7 @@ namespace GARTALIN.UI.ViewModels.Panels
 
         public void ShowYesNoDialog()
         {
-            WindowManager.ShowYesNoMessage("Do you like eggs?", title: "Question", blurBackground: true);
+            WindowManager.ShowYesNoMessage("Do you like eggs?", _ => { }, title: "Question");
         }
 
         public void ShowInputDialog()

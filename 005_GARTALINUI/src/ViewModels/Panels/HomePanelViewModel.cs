@@ -33,8 +33,8 @@ namespace GARTALIN.UI.ViewModels.Panels
         {
             // Placeholder meters that stay only when no device is present, since setup clears
             // them.
-            InputLevels.Add(new LevelMonitorViewModel(0, -40.0));
-            InputLevels.Add(new LevelMonitorViewModel(1, -20.0));
+            InputLevels.Add(new LevelMonitorViewModel(0, -40.0, true));
+            InputLevels.Add(new LevelMonitorViewModel(1, -20.0, true));
 
             OutputLevels.Add(new LevelMonitorViewModel(0, -20.0, false));
             OutputLevels.Add(new LevelMonitorViewModel(1, -60.0, false));
@@ -63,7 +63,7 @@ namespace GARTALIN.UI.ViewModels.Panels
                 // reading arrives.
                 for(int i = 0; i < levelMonitors.InputChannelCount; ++i)
                 {
-                    InputLevels.Add(new(i, -100.0));
+                    InputLevels.Add(new(i, -100.0, true));
                 }
 
                 for (int i = 0; i < levelMonitors.OutputChannelCount; ++i)

@@ -5,6 +5,7 @@ using GARTALIN.Controls.Dialogs;
 using GARTALIN.Core;
 using GARTALIN.Core.Devices;
 using GARTALIN.Core.Features;
+using InputChannel = GARTALIN.Core.Features.InputChannel;
 using GARTALIN.UI.Controls;
 using GARTALIN.UI.Controls.EQ;
 using GARTALIN.UI.Helpers;

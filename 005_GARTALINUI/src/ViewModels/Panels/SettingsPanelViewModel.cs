@@ -8,7 +8,6 @@ using GARTALIN.Helpers;
 using GARTALIN.Localisation;
 using GARTALIN.Theme;
 using GARTALIN.UI.Helpers;
-using GARTALIN.UI.Models;
 using GARTALIN.Updater;
 using ReactiveUI;
 

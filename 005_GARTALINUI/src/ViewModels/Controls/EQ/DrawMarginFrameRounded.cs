@@ -16,6 +16,6 @@ namespace GARTALIN.UI.ViewModels.Controls.EQ;
 /// <summary>
 /// The draw margin frame class.
 /// </summary>
-public class DrawMarginFrameRounded : DrawMarginFrame<RoundedRectangleGeometry, SkiaSharpDrawingContext>
+public class DrawMarginFrameRounded : CoreDrawMarginFrame<RoundedRectangleGeometry>
 {
 }

@@ -66,7 +66,7 @@ public class EQBandViewModel : ViewModelBase
             EQType.LowShelf,
             EQType.Notch,
             EQType.Peak,
-            EQType.High
+            EQType.HighPass1stOrder
         };
     }
 
@@ -94,7 +94,7 @@ public class EQBandViewModel : ViewModelBase
             EQType.LowShelf,
             EQType.Notch,
             EQType.Peak,
-            EQType.High
+            EQType.HighPass1stOrder
         };
 
         _band = band;

@@ -21,6 +21,14 @@ public class EQGraphViewModel : ViewModelBase
     private EQHandles? _handles;
     private bool _pointerDown = false;
 
+    public EQGraphViewModel()
+    {
+        Series = new ObservableCollection<ISeries>();
+        XAxes = SetupXAxes();
+        YAxes = SetupYAxes();
+        Frame = new DrawMarginFrameRounded();
+    }
+
     public void AddSeries(ISeries series)
     {
         if (series == null) return;

@@ -97,7 +97,7 @@ public class EQHandles
         s.ChartPointPointerHover += HandleHover;
         s.ChartPointPointerHoverLost += HandleHoverLost;
 
-        s.OnPointMeasured(point =>
+        ConditionalDrawExtensions.OnPointMeasured(s, point =>
         {
             if (point.Visual is null) return;
             if (point.Context.DataSource is not EQHandle p) return;

@@ -10,15 +10,15 @@ using System.Collections.Generic;
 namespace GARTALIN.UI.ViewModels.Controls.EQ
 {
     // The tooltip view
-    public class EQToolTip : IChartTooltip<SkiaSharpDrawingContext>
+    public class EQToolTip : IChartTooltip
     {
-        /// <inheritdoc cref="IChartTooltip{TDrawingContext}.Show(IEnumerable{ChartPoint}, Chart{TDrawingContext})"/>
-        public void Show(IEnumerable<ChartPoint> foundPoints, Chart<SkiaSharpDrawingContext> chart)
+        /// <inheritdoc cref="IChartTooltip.Show(IEnumerable{ChartPoint}, Chart)"/>
+        public void Show(IEnumerable<ChartPoint> foundPoints, Chart chart)
         {
         }
 
-        /// <inheritdoc cref="IChartTooltip{TDrawingContext}.Hide(Chart{TDrawingContext})"/>
-        public void Hide(Chart<SkiaSharpDrawingContext> chart)
+        /// <inheritdoc cref="IChartTooltip.Hide(Chart)"/>
+        public void Hide(Chart chart)
         {
         }
     }
