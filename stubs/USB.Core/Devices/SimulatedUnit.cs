@@ -154,7 +154,8 @@ public static class SimulatedUnit
             Store(9398, [], TextToWords(DEFAULT_NAME.PadRight(16), 16));
             Store(9400, [], [2024, 6]);
         }
-        Present = Setting("GARTALIN_SIM_UNIT", "1") != "0";
+        lock (_lock) _present = Setting("GARTALIN_SIM_UNIT", "1") != "0";
+        BusChanged?.Invoke();
     }
 
     /// <summary>
