@@ -193,7 +193,7 @@ namespace GARTALIN.Updater
         private bool VerifyRemoteFirmwareFile(FirmwareVersion firmware)
         {
             // Verify device type Id
-            if (firmware.DeviceType == MzDeviceTypes.None)
+            if (firmware.DeviceType == MzDeviceTypes.UNKNOWN)
                 return false;
 
             // Check if file name is null or empty
