@@ -19,7 +19,7 @@ namespace GARTALIN.Theme
                 Border border1 = new Border();
                 // A resource observable makes the background follow changes to the DarkBackground
                 // resource.
-                border1.Bind(Border.BackgroundProperty, border1.GetResourceObservable("DarkBackground"), BindingPriority.Template);
+                border1.Bind(Border.BackgroundProperty, border1.GetResourceObservable("DarkBackground", ToBrush), BindingPriority.Template);
                 border1.SetValue(Border.CornerRadiusProperty, new CornerRadius(10.0, 10.0, 10.0, 10.0), BindingPriority.Template);
                 Grid grid = new Grid();
                 // The arrow rows keep their natural height, and the track takes all space left
@@ -49,7 +49,7 @@ namespace GARTALIN.Theme
                 materialIcon1.SetValue(MaterialIcon.KindProperty, MaterialIconKind.KeyboardArrowUp, BindingPriority.Template);
                 // The negative margin lets the icon grow past the button's padding.
                 materialIcon1.SetValue(Layoutable.MarginProperty, new Thickness(-5.0, -5.0, -5.0, -5.0), BindingPriority.Template);
-                materialIcon1.Bind(TemplatedControl.ForegroundProperty, materialIcon1.GetResourceObservable("PrimaryColor"), BindingPriority.Template);
+                materialIcon1.Bind(TemplatedControl.ForegroundProperty, materialIcon1.GetResourceObservable("PrimaryColor", ToBrush), BindingPriority.Template);
                 repeatButton1.Content = materialIcon1;
 
                 Track track = new Track();
@@ -98,7 +98,7 @@ namespace GARTALIN.Theme
                 MaterialIcon materialIcon3 = new MaterialIcon();
                 materialIcon3.SetValue(MaterialIcon.KindProperty, MaterialIconKind.KeyboardArrowDown, BindingPriority.Template);
                 materialIcon3.SetValue(Layoutable.MarginProperty, new Thickness(-5.0, -5.0, -5.0, -5.0), BindingPriority.Template);
-                materialIcon3.Bind(TemplatedControl.ForegroundProperty, materialIcon3.GetResourceObservable("PrimaryColor"), BindingPriority.Template);
+                materialIcon3.Bind(TemplatedControl.ForegroundProperty, materialIcon3.GetResourceObservable("PrimaryColor", ToBrush), BindingPriority.Template);
                 repeatButton5.Content = materialIcon3;
 
                 grid.Children.AddRange(new Control[] { repeatButton1, track, repeatButton5 });

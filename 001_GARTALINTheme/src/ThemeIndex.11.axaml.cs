@@ -3,6 +3,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Templates;
+using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Styling;
@@ -19,7 +20,7 @@ namespace GARTALIN.Theme
 			return TryGetResource(key, null, out var value) ? value as ControlTheme : null;
 		}
 
-		private Control BuildScrollBarTemplate(ScrollBar scrollBar, INameScope scope)
+		private Control BuildScrollBarTemplate(INameScope scope)
 		{
 			var border = new Border
 			{
@@ -27,7 +28,7 @@ namespace GARTALIN.Theme
 			};
 			// Bound to the resource observable so the background follows changes to DarkBackground
 			// at runtime.
-			border.Bind(Border.BackgroundProperty, border.GetResourceObservable("DarkBackground"));
+			border.Bind(Border.BackgroundProperty, border.GetResourceObservable("DarkBackground", ToBrush));
 
 			// The end buttons are sized to their content and the track takes the remaining width.
 			var grid = new Grid
@@ -80,12 +81,12 @@ namespace GARTALIN.Theme
 			var track = new Track
 			{
 				IsDirectionReversed = false,
-				[!Track.MaximumProperty] = scrollBar[!RangeBase.MaximumProperty],
-				[!Track.MinimumProperty] = scrollBar[!RangeBase.MinimumProperty],
-				[!Track.OrientationProperty] = scrollBar[!ScrollBar.OrientationProperty],
-				[!Track.ViewportSizeProperty] = scrollBar[!ScrollBar.ViewportSizeProperty],
-				[!Track.DeferThumbDragProperty] = scrollBar[!ScrollViewer.IsDeferredScrollingEnabledProperty],
-				[!!Track.ValueProperty] = scrollBar[!!RangeBase.ValueProperty],
+				[!Track.MaximumProperty] = new TemplateBinding(RangeBase.MaximumProperty),
+				[!Track.MinimumProperty] = new TemplateBinding(RangeBase.MinimumProperty),
+				[!Track.OrientationProperty] = new TemplateBinding(ScrollBar.OrientationProperty),
+				[!Track.ViewportSizeProperty] = new TemplateBinding(ScrollBar.ViewportSizeProperty),
+				[!Track.DeferThumbDragProperty] = new TemplateBinding(ScrollViewer.IsDeferredScrollingEnabledProperty),
+				[!Track.ValueProperty] = new TemplateBinding(RangeBase.ValueProperty) { Mode = BindingMode.TwoWay },
 				DecreaseButton = pageUpButton,
 				IncreaseButton = pageDownButton,
 				Thumb = thumb

@@ -94,7 +94,7 @@ public partial class ThemeIndex : Styles
             [!TemplatedControl.ForegroundProperty] = new TemplateBinding(TemplatedControl.BorderBrushProperty)
         };
         toggle.Content = toggleIcon;
-        toggleIcon.SetValue(MaterialIcon.KindProperty, (MaterialIconKind)1714, BindingPriority.Template);
+        toggleIcon.SetValue(MaterialIcon.KindProperty, MaterialIconKind.ChevronDown, BindingPriority.Template);
         toggleIcon.SetValue(Layoutable.HeightProperty, 24d, BindingPriority.Template);
         toggleIcon.SetValue(Layoutable.WidthProperty, 24d, BindingPriority.Template);
 
@@ -126,8 +126,8 @@ public partial class ThemeIndex : Styles
         popup.Child = popupBorder;
         // Resource observables follow later changes to these keys, so a theme switch recolours an
         // open list.
-        popupBorder.Bind(Border.BackgroundProperty, popupBorder.GetResourceObservable("DarkBackground"));
-        popupBorder.Bind(Border.BorderBrushProperty, popupBorder.GetResourceObservable("LightBackground"));
+        popupBorder.Bind(Border.BackgroundProperty, popupBorder.GetResourceObservable("DarkBackground", ToBrush));
+        popupBorder.Bind(Border.BorderBrushProperty, popupBorder.GetResourceObservable("LightBackground", ToBrush));
         popupBorder.SetValue(Border.BorderThicknessProperty, new Thickness(2), BindingPriority.Template);
         popupBorder.SetValue(Border.CornerRadiusProperty, new CornerRadius(0, 0, 10, 10), BindingPriority.Template);
         // The -10 top margin pulls the list up under the box's bottom edge. The 10 side insets

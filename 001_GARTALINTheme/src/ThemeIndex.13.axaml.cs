@@ -15,11 +15,6 @@ namespace GARTALIN.Theme
 {
     public partial class ThemeIndex : Styles
     {
-        public ThemeIndex()
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-
         private static Control BuildNumericUpDownTemplate(TemplatedControl parent, INameScope scope)
         {
             var spinner = new ButtonSpinner

@@ -92,7 +92,7 @@ public partial class ThemeIndex : Styles
          new Setter
          {
             Property = TemplatedControl.TemplateProperty,
-            Value = new FuncControlTemplate(BuildValueSliderTemplate)
+            Value = new FuncControlTemplate((_, scope) => BuildValueSliderTemplate(scope))
          }
       },
       Children =

@@ -62,7 +62,7 @@ public partial class ThemeIndex : Styles
         decreaseButton.SetValue(Layoutable.HeightProperty, 14d, BindingPriority.Template);
         // The decrease side is the filled part left of the thumb. Only its left corners are
         // rounded, and the 6-pixel right margin leaves a gap before the handle.
-        decreaseButton.Bind(TemplatedControl.BackgroundProperty, decreaseButton.GetResourceObservable("TextHighlight"), BindingPriority.Template);
+        decreaseButton.Bind(TemplatedControl.BackgroundProperty, decreaseButton.GetResourceObservable("TextHighlight", ToBrush), BindingPriority.Template);
         decreaseButton.SetValue(Layoutable.MarginProperty, new Thickness(0, 0, 6, 0), BindingPriority.Template);
         decreaseButton.SetValue(TemplatedControl.BorderThicknessProperty, new Thickness(0), BindingPriority.Template);
         decreaseButton.SetValue(TemplatedControl.CornerRadiusProperty, new CornerRadius(8, 0, 0, 8), BindingPriority.Template);
@@ -73,7 +73,7 @@ public partial class ThemeIndex : Styles
         increaseButton.SetValue(Layoutable.HeightProperty, 14d, BindingPriority.Template);
         // The increase side is the empty part right of the thumb. It is rounded on the right and
         // gapped on the left.
-        increaseButton.Bind(TemplatedControl.BackgroundProperty, increaseButton.GetResourceObservable("LightBackground"), BindingPriority.Template);
+        increaseButton.Bind(TemplatedControl.BackgroundProperty, increaseButton.GetResourceObservable("LightBackground", ToBrush), BindingPriority.Template);
         increaseButton.SetValue(Layoutable.MarginProperty, new Thickness(6, 0, 0, 0), BindingPriority.Template);
         increaseButton.SetValue(TemplatedControl.CornerRadiusProperty, new CornerRadius(0, 8, 8, 0), BindingPriority.Template);
         increaseButton.SetValue(TemplatedControl.BorderThicknessProperty, new Thickness(0), BindingPriority.Template);
@@ -100,7 +100,7 @@ public partial class ThemeIndex : Styles
         valueText.SetValue(TextBlock.PaddingProperty, new Thickness(0, 0, 2, 0), BindingPriority.Template);
         // The text always shows the formatted value. The input box below shares the same cell and
         // is drawn on top of it when visible.
-        valueText.Bind(TextBlock.TextProperty, new TemplateBinding(ValueSlider.ValueStringProperty));
+        valueText.Bind(TextBlock.TextProperty, TemplateBind(ValueSlider.ValueStringProperty));
 
         var valueInput = new TextBox { Name = "PART_ValueInput" };
         grid.Children.Add(valueInput);
@@ -110,7 +110,7 @@ public partial class ThemeIndex : Styles
         valueInput.Classes.Add("valueInput");
         valueInput.SetValue(TextBox.TextAlignmentProperty, TextAlignment.Center, BindingPriority.Template);
         // Only this binding switches between the text display and the editable box.
-        valueInput.Bind(Visual.IsVisibleProperty, new TemplateBinding(ValueSlider.ShowValueInputBoxProperty));
+        valueInput.Bind(Visual.IsVisibleProperty, TemplateBind(ValueSlider.ShowValueInputBoxProperty));
         valueInput.SetValue(Layoutable.MarginProperty, new Thickness(10, 0, 0, 0), BindingPriority.Template);
         valueInput.SetValue(TemplatedControl.PaddingProperty, new Thickness(0, 0, 2, 0), BindingPriority.Template);
 
@@ -124,14 +124,14 @@ public partial class ThemeIndex : Styles
         tickBar.SetValue(Grid.ColumnProperty, 1, BindingPriority.Template);
         // Ticks, minimum and maximum all bind to the scaled properties, so tick positions match
         // the track's range. The frequency binds to the unscaled property as it stands.
-        tickBar.Bind(TickBar.TicksProperty, new TemplateBinding(ValueSlider.ScaledTicksProperty));
-        tickBar.Bind(TickBar.TickFrequencyProperty, new TemplateBinding(ValueSlider.TickFrequencyProperty));
-        tickBar.Bind(TickBar.MinimumProperty, new TemplateBinding(ValueSlider.ScaledMinimumProperty));
-        tickBar.Bind(TickBar.MaximumProperty, new TemplateBinding(ValueSlider.ScaledMaximumProperty));
+        tickBar.Bind(TickBar.TicksProperty, TemplateBind(ValueSlider.ScaledTicksProperty));
+        tickBar.Bind(TickBar.TickFrequencyProperty, TemplateBind(ValueSlider.TickFrequencyProperty));
+        tickBar.Bind(TickBar.MinimumProperty, TemplateBind(ValueSlider.ScaledMinimumProperty));
+        tickBar.Bind(TickBar.MaximumProperty, TemplateBind(ValueSlider.ScaledMaximumProperty));
         tickBar.SetValue(Layoutable.MarginProperty, margin, BindingPriority.Template);
-        tickBar.Bind(Visual.IsVisibleProperty, new TemplateBinding(ValueSlider.ShowTicksProperty));
+        tickBar.Bind(Visual.IsVisibleProperty, TemplateBind(ValueSlider.ShowTicksProperty));
         tickBar.SetValue(Layoutable.HeightProperty, 6d, BindingPriority.Template);
-        tickBar.Bind(TickBar.FillProperty, tickBar.GetResourceObservable("Text"), BindingPriority.Template);
+        tickBar.Bind(TickBar.FillProperty, tickBar.GetResourceObservable("Text", ToBrush), BindingPriority.Template);
         tickBar.SetValue(TickBar.PlacementProperty, placement, BindingPriority.Template);
         return tickBar;
     }

@@ -32,7 +32,7 @@ namespace GARTALIN.Theme
             grid.Children.Add(marker);
             // Bound as a resource observable, so the marker recolours when TextHighlight changes
             // at runtime.
-            marker.Bind(Border.BackgroundProperty, marker.GetResourceObservable("TextHighlight"), BindingPriority.Template);
+            marker.Bind(Border.BackgroundProperty, marker.GetResourceObservable("TextHighlight", ToBrush), BindingPriority.Template);
             marker.SetValue(Border.CornerRadiusProperty, new CornerRadius(8), BindingPriority.Template);
 
             return grid;
@@ -61,7 +61,7 @@ namespace GARTALIN.Theme
             frame.SetValue(Border.CornerRadiusProperty, new CornerRadius(5), BindingPriority.Template);
             // The border uses the same resource as the theme's default Background, so the 2px edge
             // blends in unless Background is overridden.
-            frame.Bind(Border.BorderBrushProperty, frame.GetResourceObservable("LightBackground"), BindingPriority.Template);
+            frame.Bind(Border.BorderBrushProperty, frame.GetResourceObservable("LightBackground", ToBrush), BindingPriority.Template);
 
             var layout = new Grid
             {
@@ -160,7 +160,7 @@ namespace GARTALIN.Theme
             body.SetValue(Decorator.PaddingProperty, new Thickness(5), BindingPriority.Template);
             // Insets the body 5 on each side, so it sits just inside the header's width.
             body.SetValue(Layoutable.MarginProperty, new Thickness(5, 0, 5, 0), BindingPriority.Template);
-            body.Bind(Border.BorderBrushProperty, body.GetResourceObservable("LightBackground"), BindingPriority.Template);
+            body.Bind(Border.BorderBrushProperty, body.GetResourceObservable("LightBackground", ToBrush), BindingPriority.Template);
             // No top edge, so the body joins the header's frame. The 2px sides and the 5 bottom
             // radius match the header's 2px border and 5 radius.
             body.SetValue(Border.BorderThicknessProperty, new Thickness(2, 0, 2, 2), BindingPriority.Template);

@@ -15,8 +15,6 @@ namespace GARTALIN.Theme;
 
 public partial class ThemeIndex : Styles
 {
-    public ThemeIndex() { InitializeComponent(); }
-
     internal static ControlTheme CreateTextBlockTheme()
     {
         // Built in code, not XAML; the control theme replaces TextBlock's default theme wholesale,

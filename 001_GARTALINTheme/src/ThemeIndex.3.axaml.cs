@@ -25,20 +25,20 @@ public partial class ThemeIndex : Styles
     {
         var border = new Border { Name = "border" };
         scope.Register("border", border);
-        border.Bind(Border.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
-        border.Bind(Border.BorderBrushProperty, new TemplateBinding(TemplatedControl.BorderBrushProperty));
-        border.Bind(Border.BorderThicknessProperty, new TemplateBinding(TemplatedControl.BorderThicknessProperty));
-        border.Bind(Border.CornerRadiusProperty, new TemplateBinding(TemplatedControl.CornerRadiusProperty));
-        border.Bind(Decorator.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
+        border.Bind(Border.BackgroundProperty, TemplateBind(TemplatedControl.BackgroundProperty));
+        border.Bind(Border.BorderBrushProperty, TemplateBind(TemplatedControl.BorderBrushProperty));
+        border.Bind(Border.BorderThicknessProperty, TemplateBind(TemplatedControl.BorderThicknessProperty));
+        border.Bind(Border.CornerRadiusProperty, TemplateBind(TemplatedControl.CornerRadiusProperty));
+        border.Bind(Decorator.PaddingProperty, TemplateBind(TemplatedControl.PaddingProperty));
         // MinHeight goes on the border so padding and border thickness count toward the minimum.
-        border.Bind(Layoutable.MinHeightProperty, new TemplateBinding(Layoutable.MinHeightProperty));
+        border.Bind(Layoutable.MinHeightProperty, TemplateBind(Layoutable.MinHeightProperty));
 
         var panel = new Panel();
         border.Child = panel;
         // The panel, not the border, follows the box's alignment, so the border keeps filling the
         // box while its content is placed inside it.
-        panel.Bind(Layoutable.HorizontalAlignmentProperty, new TemplateBinding(Layoutable.HorizontalAlignmentProperty));
-        panel.Bind(Layoutable.VerticalAlignmentProperty, new TemplateBinding(Layoutable.VerticalAlignmentProperty));
+        panel.Bind(Layoutable.HorizontalAlignmentProperty, TemplateBind(Layoutable.HorizontalAlignmentProperty));
+        panel.Bind(Layoutable.VerticalAlignmentProperty, TemplateBind(Layoutable.VerticalAlignmentProperty));
 
         var textPresenter = new TextPresenter();
         panel.Children.Add(textPresenter);
@@ -50,20 +50,20 @@ public partial class ThemeIndex : Styles
         // alignments.
         textPresenter.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Stretch, BindingPriority.Template);
         textPresenter.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
-        textPresenter.Bind(TextElement.FontSizeProperty, new TemplateBinding(TemplatedControl.FontSizeProperty));
-        textPresenter.Bind(TextElement.FontFamilyProperty, new TemplateBinding(TemplatedControl.FontFamilyProperty));
-        textPresenter.Bind(TextPresenter.CaretBrushProperty, new TemplateBinding(TextBox.CaretBrushProperty));
-        textPresenter.Bind(TextPresenter.CaretIndexProperty, new TemplateBinding(TextBox.CaretIndexProperty));
-        textPresenter.Bind(TextPresenter.CaretBlinkIntervalProperty, new TemplateBinding(TextBox.CaretBlinkIntervalProperty));
-        textPresenter.Bind(TextPresenter.SelectionBrushProperty, new TemplateBinding(TextBox.SelectionBrushProperty));
-        textPresenter.Bind(TextPresenter.SelectionStartProperty, new TemplateBinding(TextBox.SelectionStartProperty));
-        textPresenter.Bind(TextPresenter.SelectionEndProperty, new TemplateBinding(TextBox.SelectionEndProperty));
-        textPresenter.Bind(TextPresenter.SelectionForegroundBrushProperty, new TemplateBinding(TextBox.SelectionForegroundBrushProperty));
+        textPresenter.Bind(TextElement.FontSizeProperty, TemplateBind(TemplatedControl.FontSizeProperty));
+        textPresenter.Bind(TextElement.FontFamilyProperty, TemplateBind(TemplatedControl.FontFamilyProperty));
+        textPresenter.Bind(TextPresenter.CaretBrushProperty, TemplateBind(TextBox.CaretBrushProperty));
+        textPresenter.Bind(TextPresenter.CaretIndexProperty, TemplateBind(TextBox.CaretIndexProperty));
+        textPresenter.Bind(TextPresenter.CaretBlinkIntervalProperty, TemplateBind(TextBox.CaretBlinkIntervalProperty));
+        textPresenter.Bind(TextPresenter.SelectionBrushProperty, TemplateBind(TextBox.SelectionBrushProperty));
+        textPresenter.Bind(TextPresenter.SelectionStartProperty, TemplateBind(TextBox.SelectionStartProperty));
+        textPresenter.Bind(TextPresenter.SelectionEndProperty, TemplateBind(TextBox.SelectionEndProperty));
+        textPresenter.Bind(TextPresenter.SelectionForegroundBrushProperty, TemplateBind(TextBox.SelectionForegroundBrushProperty));
         // TwoWay is needed because the presenter is where typed text lands; a one-way template
         // binding would let edits show but never reach the TextBox's Text.
-        textPresenter.Bind(TextPresenter.TextProperty, new TemplateBinding(TextBox.TextProperty) { Mode = BindingMode.TwoWay });
-        textPresenter.Bind(TextPresenter.TextAlignmentProperty, new TemplateBinding(TextBox.TextAlignmentProperty));
-        textPresenter.Bind(TextPresenter.TextWrappingProperty, new TemplateBinding(TextBox.TextWrappingProperty));
+        textPresenter.Bind(TextPresenter.TextProperty, (IBinding)new TemplateBinding(TextBox.TextProperty) { Mode = BindingMode.TwoWay });
+        textPresenter.Bind(TextPresenter.TextAlignmentProperty, TemplateBind(TextBox.TextAlignmentProperty));
+        textPresenter.Bind(TextPresenter.TextWrappingProperty, TemplateBind(TextBox.TextWrappingProperty));
 
         return border;
     }

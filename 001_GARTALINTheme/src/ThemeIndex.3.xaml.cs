@@ -15,17 +15,15 @@ namespace GARTALIN.Theme;
 
 public partial class ThemeIndex : Styles
 {
+    #region Toast
+
     /// <summary>
-    /// All themes are added to Resources when the style set is built, so they exist before any
-    /// Toast or ToastHost is styled.
+    /// Built when Resources first looks up the Toast key; keying the theme by the control's type
+    /// makes it the default theme for every Toast that sets no theme of its own.
     /// </summary>
-    public ThemeIndex()
+    private static ControlTheme BuildToastTheme(IServiceProvider? _)
     {
-        #region Toast
-        
-        // Keying the theme by the control's type makes it the default theme for every Toast that
-        // sets no theme of its own.
-        Resources[typeof(Toast)] = new ControlTheme(typeof(Toast))
+        return new ControlTheme(typeof(Toast))
         {
             Setters =
             {
@@ -138,11 +136,14 @@ public partial class ThemeIndex : Styles
                 }))
             }
         };
+    }
 
-        // Toasts are laid out in a DockPanel. Each item docks by its own Dock value, which
-        // defaults to left, and the last toast fills the remaining space. The template is only an
-        // ItemsPresenter, so the host draws nothing of its own around the toasts.
-        Resources[typeof(ToastHost)] = new ControlTheme(typeof(ToastHost))
+    // Toasts are laid out in a DockPanel. Each item docks by its own Dock value, which
+    // defaults to left, and the last toast fills the remaining space. The template is only an
+    // ItemsPresenter, so the host draws nothing of its own around the toasts.
+    private static ControlTheme BuildToastHostTheme(IServiceProvider? _)
+    {
+        return new ControlTheme(typeof(ToastHost))
         {
             Setters =
             {
@@ -151,6 +152,6 @@ public partial class ThemeIndex : Styles
                 new Setter(TemplatedControl.TemplateProperty, new FuncControlTemplate<ToastHost>((_, _) => new ItemsPresenter()))
             }
         };
-        #endregion
     }
+    #endregion
 }

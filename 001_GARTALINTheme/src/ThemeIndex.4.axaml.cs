@@ -17,10 +17,9 @@ namespace GARTALIN.Theme;
 public partial class ThemeIndex : Styles
 {
     /// <summary>
-    /// Icon kind is given as a raw enum value, so it depends on the numbering in the referenced
-    /// Material.Icons package and can change meaning if that enum is renumbered.
+    /// The chevron drawn at the right edge of every radio button (the menu items).
     /// </summary>
-    private const MaterialIconKind RadioButtonIconKind = (MaterialIconKind)1724;
+    private const MaterialIconKind RadioButtonIconKind = MaterialIconKind.ChevronRight;
 
     private static void BindToTemplate(AvaloniaObject target, AvaloniaProperty property, AvaloniaProperty source)
     {
@@ -42,6 +41,8 @@ public partial class ThemeIndex : Styles
         BindToTemplate(presenter, ContentPresenter.CornerRadiusProperty, TemplatedControl.CornerRadiusProperty);
         BindToTemplate(presenter, ContentPresenter.ContentProperty, ContentControl.ContentProperty);
         BindToTemplate(presenter, ContentPresenter.ContentTemplateProperty, ContentControl.ContentTemplateProperty);
+        BindToTemplate(presenter, ContentPresenter.HorizontalContentAlignmentProperty, ContentControl.HorizontalContentAlignmentProperty);
+        BindToTemplate(presenter, ContentPresenter.VerticalContentAlignmentProperty, ContentControl.VerticalContentAlignmentProperty);
         // Template priority lets a style or local value on the presenter still override these
         // fixed text settings.
         presenter.SetValue(ContentPresenter.RecognizesAccessKeyProperty, true, BindingPriority.Template);

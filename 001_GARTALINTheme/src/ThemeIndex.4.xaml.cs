@@ -6,6 +6,7 @@ using Avalonia.Controls.Metadata;
 using Avalonia.Controls.Presenters;
 using Avalonia.Controls.Primitives;
 using Avalonia.Controls.Shapes;
+using Path = Avalonia.Controls.Shapes.Path;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 using Avalonia.Input;
@@ -19,11 +20,6 @@ namespace GARTALIN.Theme;
 
 public partial class ThemeIndex : Styles
 {
-    public ThemeIndex()
-    {
-        InitializeComponent();
-    }
-
     /// <summary>
     /// Builds the LevelMeter template tree in code. Every PART_ and LevelBar element is registered
     /// in the name scope under the same string as its Name, so the control can look them up once
@@ -84,14 +80,14 @@ public partial class ThemeIndex : Styles
         scope.Register("LevelBar", levelMask);
         // The mask uses the control's Background, so it only hides the gradient if that matches
         // what sits behind the bar.
-        levelMask.Bind(Shape.FillProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+        levelMask.Bind(Shape.FillProperty, TemplateBind(TemplatedControl.BackgroundProperty));
         levelMask.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Right, BindingPriority.Template);
         // The mask is far wider than any bar, so shifting it right by LevelPosition always leaves
         // the rest of the canvas covered. With Left = 120, the gradient shows from 0 to 120 and
         // everything past it takes the control's Background.
         levelMask.SetValue(Layoutable.WidthProperty, 10000d, BindingPriority.Template);
         levelMask.SetValue(Layoutable.HeightProperty, 30d, BindingPriority.Template);
-        levelMask.Bind(Canvas.LeftProperty, new TemplateBinding(LevelMeter.LevelPositionProperty));
+        levelMask.Bind(Canvas.LeftProperty, TemplateBind(LevelMeter.LevelPositionProperty));
 
         var zeroDbIndicator = new Path();
         levelBarCanvas.Children.Add(zeroDbIndicator);
@@ -137,7 +133,7 @@ public partial class ThemeIndex : Styles
         // A minimum width keeps column 1 from resizing as the readout text changes length.
         dbText.SetValue(Layoutable.MinWidthProperty, 100d, BindingPriority.Template);
         dbText.SetValue(TextBlock.PaddingProperty, new Thickness(5, 0, 2, 0), BindingPriority.Template);
-        dbText.Bind(TextBlock.TextProperty, new TemplateBinding(LevelMeter.LevelDbStringProperty));
+        dbText.Bind(TextBlock.TextProperty, TemplateBind(LevelMeter.LevelDbStringProperty));
         dbText.SetValue(TextBlock.TextAlignmentProperty, TextAlignment.Right, BindingPriority.Template);
         dbText.SetValue(Layoutable.MarginProperty, new Thickness(5, 0, 0, 0), BindingPriority.Template);
 
@@ -150,7 +146,7 @@ public partial class ThemeIndex : Styles
     /// </summary>
     private static void BindResource(AvaloniaObject target, AvaloniaProperty property, IResourceHost anchor, string key)
     {
-        target.Bind(property, anchor.GetResourceObservable(key), BindingPriority.Template);
+        target.Bind(property, anchor.GetResourceObservable(key, property.PropertyType == typeof(IBrush) ? ToBrush : null), BindingPriority.Template);
     }
 
     /// <summary>

@@ -9,6 +9,8 @@ using Avalonia.Input;
 using Avalonia.Input.GestureRecognizers;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
+using Avalonia.Markup.Xaml.Templates;
+using Avalonia.Markup.Xaml.XamlIl.Runtime;
 using Avalonia.Media.Immutable;
 using Avalonia.Styling;
 
@@ -44,7 +46,7 @@ namespace GARTALIN.Theme {
             }
 
             // Control theme applied to controls of type ScrollViewer.
-            public static object BuildScrollViewerTheme(IServiceProvider serviceProvider) {
+            public static unsafe object BuildScrollViewerTheme(IServiceProvider serviceProvider) {
                 var theme = new ControlTheme(typeof(ScrollViewer));
                 theme.Add(new Setter(TemplatedControl.BackgroundProperty, new ImmutableSolidColorBrush(16777215u)));
                 theme.Add(new Setter(TemplatedControl.TemplateProperty,
@@ -52,8 +54,9 @@ namespace GARTALIN.Theme {
 
                 // While the class is present, this template replaces the default one.
                 var tabViewer = new Style(x => x.Nesting().Class("tabViewer"));
-                tabViewer.Add(new Setter(TemplatedControl.TemplateProperty,
-                    new FuncControlTemplate<ScrollViewer>((parent, scope) => (Control)Build_40(serviceProvider))));
+                tabViewer.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate {
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&XamlClosure_24.Build_40, serviceProvider)
+                }));
                 theme.Add(tabViewer);
 
                 return theme;
@@ -76,8 +79,8 @@ namespace GARTALIN.Theme {
                 // Registering the name in the template scope is what lets that lookup find the
                 // part.
                 scope.Register("PART_ContentPresenter", presenter);
-                presenter.Bind(ContentPresenter.PaddingProperty, new TemplateBinding(TemplatedControl.PaddingProperty));
-                presenter.Bind(ContentPresenter.BackgroundProperty, new TemplateBinding(TemplatedControl.BackgroundProperty));
+                presenter.Bind(ContentPresenter.PaddingProperty, TemplateBind(TemplatedControl.PaddingProperty));
+                presenter.Bind(ContentPresenter.BackgroundProperty, TemplateBind(TemplatedControl.BackgroundProperty));
 
                 var scrollRecognizer = new ScrollGestureRecognizer();
                 // Touch panning is allowed only along the axes the presenter can currently scroll.

@@ -14,21 +14,19 @@ using GARTALIN.Controls.Level;
 using GARTALIN.Controls;
 using GARTALIN.Controls.Dialogs;
 using GARTALIN.Controls.Toasts;
-using GARTALIN.Controls.Panels;
-using GARTALIN.Controls.Units;
-using GARTALIN.Controls.Animations;
 
 namespace GARTALIN.Theme
 {
         public partial class ThemeIndex : Styles
         {
 		/// <summary>
-		/// The service provider is accepted but not used; construction only fills Resources, so the
-		/// theme can be created without one.
+		/// Fills Resources first, then loads the XAML, which adds its own resources and styles to
+		/// them; the theme can be created without a service provider.
 		/// </summary>
 		public ThemeIndex(IServiceProvider? sp = null)
                 {
 			Resources = CreateResources();
+			AvaloniaXamlLoader.Load(sp, this);
                 }
 
 		private ResourceDictionary CreateResources()

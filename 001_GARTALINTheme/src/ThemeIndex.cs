@@ -16,17 +16,6 @@ namespace GARTALIN.Theme;
 
 public partial class ThemeIndex : Styles
 {
-    public ThemeIndex() : this(null)
-    {
-    }
-
-    /// <summary>
-    /// Both constructors end here; the parameterless one passes null, so the loader receives no
-    /// service provider.
-    /// </summary>
-    public ThemeIndex(IServiceProvider? serviceProvider) =>
-        AvaloniaXamlLoader.Load((IServiceProvider)serviceProvider!, (object)this);
-
     private static ControlTheme BuildLevelMeterTheme()
     {
         var theme = new ControlTheme

@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.LogicalTree;
+using Avalonia.Markup.Xaml;
+using Avalonia.Markup.Xaml.Templates;
+using Avalonia.Styling;
+
+namespace GARTALIN.Theme
+{
+    public partial class ThemeIndex : Styles
+    {
+        private partial class XamlClosure_24
+        {
+            private static CompiledAvaloniaXaml.XamlIlContext.Context<ThemeIndex> CreateContext(IServiceProvider? serviceProvider) =>
+                new(serviceProvider, null);
+
+            // The ToggleSwitch templates: the default one (ThemeIndex.axaml), "dipswitch"
+            // (ThemeIndex.2.axaml) and "mode" (ThemeIndex.xaml).
+            public static object Build_11(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "BodyToggleTemplate");
+
+            public static object Build_12(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "DipSwitchTemplate");
+
+            public static object Build_13(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "ModeToggleTemplate");
+
+            // The ToggleButton template.
+            public static object Build_16(IServiceProvider serviceProvider) => BuildContentPresenter(Scope(serviceProvider));
+
+            // The ScrollBar templates: horizontal, vertical, the thumb and the thin "tabControl" bar.
+            public static object Build_42(IServiceProvider serviceProvider) => BuildHorizontalScrollBarTemplate(Scope(serviceProvider));
+
+            public static object Build_43(IServiceProvider serviceProvider) => TemplateBuilders.BuildScrollBarTemplate(Scope(serviceProvider));
+
+            public static object Build_44(IServiceProvider serviceProvider) => TemplateBuilders.BuildThumbTemplate(Scope(serviceProvider));
+
+            public static object Build_45(IServiceProvider serviceProvider) => Root(serviceProvider).BuildScrollBarTemplate(Scope(serviceProvider));
+
+            private static INameScope Scope(IServiceProvider serviceProvider) =>
+                (INameScope)serviceProvider.GetService(typeof(INameScope))!;
+
+            private static ThemeIndex Root(IServiceProvider serviceProvider) =>
+                (ThemeIndex)((IRootObjectProvider)serviceProvider.GetService(typeof(IRootObjectProvider))!).RootObject;
+
+            /// <summary>
+            /// Builds the XAML ControlTemplate stored under key and registers its named parts in the
+            /// name scope of the template being applied, where the control looks them up.
+            /// </summary>
+            private static Control BuildFromTemplate(IServiceProvider serviceProvider, string key)
+            {
+                Root(serviceProvider).TryGetResource(key, null, out var template);
+                var content = ((ControlTemplate)template!).Build(null!)!.Result;
+                var scope = Scope(serviceProvider);
+                foreach (var element in content.GetSelfAndLogicalDescendants().OfType<StyledElement>())
+                {
+                    if (element.Name is { } name)
+                    {
+                        scope.Register(name, element);
+                    }
+                }
+
+                return content;
+            }
+        }
+    }
+}
