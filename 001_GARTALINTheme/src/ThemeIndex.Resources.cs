@@ -22,7 +22,6 @@ public partial class ThemeIndex : Styles
     private static ControlTheme BuildTextBlockTheme(IServiceProvider? _) => CreateTextBlockTheme();
     private static ControlTheme BuildTextBoxTheme(IServiceProvider? _) => CreateTextBoxTheme();
     private static ControlTheme BuildBorderTheme(IServiceProvider? _) => BuildBorderTheme();
-    private static ControlTheme BuildWindowTheme(IServiceProvider? _) => BuildWindowTheme();
     private static ControlTheme BuildButtonTheme(IServiceProvider? _) => BuildButtonTheme();
     private static ControlTheme BuildRadioButtonTheme(IServiceProvider? _) => BuildRadioButtonTheme();
     private object BuildToggleSwitchTheme(IServiceProvider? sp) => XamlClosure_24.Build_10(CreateRootContext(sp));
@@ -77,6 +76,17 @@ public partial class ThemeIndex : Styles
 
     private static IControlTemplate CreateButtonTemplate() =>
         new FuncControlTemplate<Button>((_, scope) => BuildContentPresenter(scope));
+
+    /// <summary>
+    /// The window theme sets only colours, so it builds on the theme before it (SimpleTheme's), which
+    /// gives windows their template.
+    /// </summary>
+    private ControlTheme BuildWindowTheme(IServiceProvider? sp)
+    {
+        var theme = BuildWindowTheme();
+        theme.BasedOn = (ControlTheme)new StaticResourceExtension(typeof(Window)).ProvideValue(CreateRootContext(sp));
+        return theme;
+    }
 
     private static ControlTheme BuildDialogHostTheme(IServiceProvider? _) => new(typeof(DialogHost))
     {
