@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Threading;
 using GARTALIN.Core;
 using GARTALIN.Core.Devices;
 using GARTALIN.UI.Views;
@@ -44,6 +45,14 @@ public class StartViewModel : ViewModelBase
 
     private void DeviceListChanged()
     {
+        // List changes are reported on the USB monitor's thread; the bound flags change on the UI
+        // thread.
+        if (!Dispatcher.UIThread.CheckAccess())
+        {
+            Dispatcher.UIThread.Post(DeviceListChanged);
+            return;
+        }
+
         // An empty list clears the selection so Connect cannot act on a stale index.
         if (_deviceManager.AvailableDevices.Count == 0)
         {
