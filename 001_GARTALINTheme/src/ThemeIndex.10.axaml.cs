@@ -44,7 +44,7 @@ public partial class ThemeIndex : Styles
         var track = new Track();
         grid.Children.Add(track);
         track.SetValue(Grid.ColumnProperty, 1, BindingPriority.Template);
-        track.SetValue(Track.IsDirectionReversedProperty, true, BindingPriority.Template);
+        track.SetValue(Track.IsDirectionReversedProperty, false, BindingPriority.Template);
         track[!Track.MaximumProperty] = new TemplateBinding(RangeBase.MaximumProperty);
         track[!Track.MinimumProperty] = new TemplateBinding(RangeBase.MinimumProperty);
         track[!Track.OrientationProperty] = new TemplateBinding(ScrollBar.OrientationProperty);

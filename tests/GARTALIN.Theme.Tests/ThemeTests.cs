@@ -4,6 +4,7 @@ using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Layout;
 using Avalonia.Logging;
 using Avalonia.Media;
 using Avalonia.Threading;
@@ -42,6 +43,7 @@ public class ThemeTests
         var button = new Button { Content = "Tip" };
         ToolTip.SetTip(button, "A tip");
         var slider = new ValueSlider { Width = 300, Minimum = 0, Maximum = 10, Value = 4, ShowTicks = true, Ticks = new AvaloniaList<double> { 0, 5, 10 } };
+        var scroll = new ScrollViewer { Width = 100, Height = 60, HorizontalScrollBarVisibility = ScrollBarVisibility.Visible, Content = new Border { Width = 300, Height = 300 } };
         var combo = new ComboBox { ItemsSource = new[] { "One", "Two" }, SelectedIndex = 0 };
         var controls = new WrapPanel { Width = 1400 };
         controls.Children.AddRange(new Control[]
@@ -54,7 +56,7 @@ public class ThemeTests
             new ToggleSwitch { Content = "Default", IsChecked = true }, new ToggleSwitch { Content = "Dip", Classes = { "dipswitch" } },
             new ToggleSwitch { Content = "Mode", OnContent = "On", OffContent = "Off", Classes = { "mode" } },
             new ToggleSwitch { Content = "Enable", IsChecked = true, Classes = { "enable" } }, new ToggleButton { Content = "Toggle" },
-            new ScrollViewer { Width = 100, Height = 60, HorizontalScrollBarVisibility = ScrollBarVisibility.Visible, Content = new Border { Width = 300, Height = 300 } },
+            scroll,
             new ListBox { ItemsSource = new[] { "A", "B" }, SelectedIndex = 0 }, combo, new NumericUpDown { Value = 3 },
             new Expander { Header = "Expander", Content = "Inside", IsExpanded = true },
             new TabControl { ItemsSource = new[] { new TabItem { Header = "Tab 1", Content = "First" }, new TabItem { Header = "Tab 2" } } },
@@ -84,6 +86,8 @@ public class ThemeTests
         Assert.Empty(sink.Messages);
         // Brushes bound to the theme's colour resources get a brush, not null.
         Assert.NotNull(slider.GetVisualDescendants().OfType<RepeatButton>().First(b => b.Name == "PART_DecreaseButton").Background);
+        // Scrolled to the start, the horizontal thumb sits at the left end of its bar.
+        Assert.True(scroll.GetVisualDescendants().OfType<Thumb>().First(t => t.FindAncestorOfType<ScrollBar>()!.Orientation == Orientation.Horizontal).Bounds.X < 10);
         Assert.Subset(ShownTexts(dialog), new HashSet<string> { "Dialog title", "Dialog content", "OK" });
         Assert.Subset(ShownTexts(toast), new HashSet<string> { "Toast title", "Toast content" });
         // Headings are drawn in the theme's own Montserrat, at their weight.
