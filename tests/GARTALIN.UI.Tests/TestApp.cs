@@ -1,0 +1,31 @@
+using System.Runtime.CompilerServices;
+using Avalonia;
+using Avalonia.Headless;
+using Avalonia.ReactiveUI;
+
+[assembly: AvaloniaTestApplication(typeof(GARTALIN.UI.Tests.TestApp))]
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GARTALIN.UI.Tests;
+
+/// <summary>
+/// The program's own App, on the headless platform, with data kept in a temporary folder.
+/// </summary>
+public static class TestApp
+{
+    [ModuleInitializer]
+    internal static void UseTempData()
+    {
+        Environment.SetEnvironmentVariable("GARTALIN_DATA_DIR",
+            Path.Combine(Path.GetTempPath(), "gartalin-ui-tests-" + Environment.ProcessId));
+        // Nothing listens here, so update checks fail fast instead of waiting.
+        Environment.SetEnvironmentVariable("GARTALIN_UPDATE_URL", "http://127.0.0.1:9/");
+    }
+
+    public static AppBuilder BuildAvaloniaApp() =>
+        AppBuilder.Configure<App>()
+            .UseSkia()
+            .UseHeadless(new AvaloniaHeadlessPlatformOptions { UseHeadlessDrawing = false })
+            .WithInterFont()
+            .UseReactiveUI();
+}
