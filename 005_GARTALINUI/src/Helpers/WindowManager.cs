@@ -188,7 +188,7 @@ public class WindowManager
         }
     }
 
-    public static void ShowOpenFileDialog(string title, FilePickerFileType[] fileTypes, Action<string>? fileSelected)
+    public static async void ShowOpenFileDialog(string title, FilePickerFileType[] fileTypes, Action<string>? fileSelected)
     {
         if (_mainWindow == null) { return; }
 
@@ -199,9 +199,8 @@ public class WindowManager
             FileTypeFilter = fileTypes
         };
 
-        // This blocks on the picker task with .Result, and it has no dispatcher switch unlike the
-        // other methods, so it runs on the calling thread.
-        var files = _mainWindow.StorageProvider.OpenFilePickerAsync(_options).Result;
+        // Awaited, not blocked on: the picker needs the UI thread it is called from.
+        var files = await _mainWindow.StorageProvider.OpenFilePickerAsync(_options);
 
         // No selection, or a file with no local path, is reported as an empty string, never null.
         if (files == null || files.Count < 1)

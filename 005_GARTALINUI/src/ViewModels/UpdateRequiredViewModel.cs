@@ -174,9 +174,11 @@ internal class UpdateRequiredViewModel : ViewModelBase
         firmware.SetUpdateFilePath(Path.Combine(Constants.FILE_LOCATION_SYSTEM_FIRMWARE, _fm.LastestAvailableVersion.LocalFileName));
         // A new handler is attached on every call and never detached, so repeated updates on the
         // same updater stack handlers.
+        // The update runs off the UI thread (UpdateFirmwareDialogViewModel); the state machine
+        // shows dialogs, so it continues on the UI thread.
         firmware.OnUpdateFailed += (object? _, FirmwareFailedEventArgs e) =>
         {
-            CurrentState = UpdateState.UpdateFailed;
+            Avalonia.Threading.Dispatcher.UIThread.Post(() => CurrentState = UpdateState.UpdateFailed);
         };
         IDialog dialog = DialogBuilder.Create(WindowManager.DialogManager)
             .SetViewModel(dialog =>

@@ -13,6 +13,7 @@ using Serilog;
 using System;
 using System.IO;
 using System.Text.Json;
+using System.Threading.Tasks;
 
 namespace GARTALIN.UI.ViewModels.Controls;
 
@@ -54,12 +55,14 @@ public class  UpdateFirmwareDialogViewModel : ViewModelBase
         }
 
         // Handlers are attached before StartUpdate so that progress or a failure raised during the
-        // call still reaches the dialog.
-        _firmwareUpdater.OnProgressChanged += ProgressChanged;
-        _firmwareUpdater.OnUpdateCompleted += UpdateCompleted;
-        _firmwareUpdater.OnUpdateFailed += UpdateFailed;
+        // call still reaches the dialog. The USB updater blocks until the flash ends, so it runs off
+        // the UI thread (the dialog shows and draws its progress meanwhile) and its events come back
+        // to the UI thread, where the dialogs are built.
+        _firmwareUpdater.OnProgressChanged += (s, e) => Dispatcher.UIThread.Post(() => ProgressChanged(s, e));
+        _firmwareUpdater.OnUpdateCompleted += (s, e) => Dispatcher.UIThread.Post(() => UpdateCompleted(s, e));
+        _firmwareUpdater.OnUpdateFailed += (s, e) => Dispatcher.UIThread.Post(() => UpdateFailed(s, e));
 
-        _firmwareUpdater.StartUpdate();
+        Task.Run(_firmwareUpdater.StartUpdate);
 
 }
     private void ProgressChanged(object sender, FirmwareProgressEventArgs e)

@@ -10,10 +10,12 @@ using GARTALIN.Helpers;
 using GARTALIN.UI.Controls;
 using GARTALIN.UI.Controls.EQ;
 using GARTALIN.UI.Helpers;
+using GARTALIN.UI.ViewModels.Controls;
 using ReactiveUI;
 using Serilog;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 
 namespace GARTALIN.UI.ViewModels.Panels
@@ -105,7 +107,11 @@ namespace GARTALIN.UI.ViewModels.Panels
             IDialog dialog = DialogBuilder.Create(WindowManager.DialogManager)
                 .SetViewModel(dialog =>
                 {
-                    return new LimiterDialog(dialog);
+                    // The sample edits the first output's peak limiter of the connected unit.
+                    var limiterVM = new CompressorLimiterViewModel();
+                    var output = DeviceManager.Instance.CurrentDevice?.GetFeatures<GARTALIN.Core.Features.OutputChannel>().FirstOrDefault();
+                    if (output != null) limiterVM.SetCompressorLimiter(output.PeakLimiter, true, output.Position);
+                    return new LimiterDialog(dialog, limiterVM);
                 }).SetCanDissmissWithClick(true).Build();
 
             WindowManager.DialogManager.TryShowDialog(dialog);
@@ -252,12 +258,12 @@ namespace GARTALIN.UI.ViewModels.Panels
         }
 
         /// <summary>
-        /// The file picker returns null on cancel, and a missing device or updater also ends this
-        /// silently with no message.
+        /// The file picker hands back an empty path on cancel, and a missing device or updater also
+        /// ends this silently with no message.
         /// </summary>
         private void DoDeviceUpdate(string? filePath)
         {
-            if (filePath == null)
+            if (string.IsNullOrEmpty(filePath))
             {
                 return;
             }
