@@ -169,7 +169,7 @@ public class EQHandles
         
         // Converts the pointer pixel position to chart data units, so X is the log of the
         // frequency in EQGraphConstants.LogBase, not hertz.
-        var position = ((ICartesianChartView<SkiaSharpDrawingContext>)args.Chart).ScalePixelsToData(args.PointerPosition);
+        var position = ((ICartesianChartView)args.Chart).ScalePixelsToData(args.PointerPosition);
         
         // Keeps the handle between 20 Hz and 20 kHz on the log axis; with base 10 that is about
         // 1.30 to 4.30.
