@@ -18,8 +18,12 @@ public static class TestApp
     {
         Environment.SetEnvironmentVariable("GARTALIN_DATA_DIR",
             Path.Combine(Path.GetTempPath(), "gartalin-ui-tests-" + Environment.ProcessId));
-        // Nothing listens here, so update checks fail fast instead of waiting.
-        Environment.SetEnvironmentVariable("GARTALIN_UPDATE_URL", "http://127.0.0.1:9/");
+        // A free loopback port: nothing listens there, so update checks fail fast instead of waiting,
+        // except while UpdateTests run the update-server stand-in on it.
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        Environment.SetEnvironmentVariable("GARTALIN_UPDATE_URL", $"http://127.0.0.1:{((System.Net.IPEndPoint)probe.LocalEndpoint).Port}/");
+        probe.Stop();
     }
 
     public static AppBuilder BuildAvaloniaApp() =>

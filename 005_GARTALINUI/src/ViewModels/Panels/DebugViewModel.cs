@@ -58,7 +58,8 @@ namespace GARTALIN.UI.ViewModels.Panels
 
         public void ShowErrorDialog()
         {
-            ErrorManager.Report("Test error!");
+            // Only a fatal report reaches the error dialog; lesser ones become toasts.
+            ErrorManager.Report("Test error!", ErrorSeverity.Fatal);
         }
 
         public void ShowNotifyDialog()
