@@ -133,6 +133,7 @@ public class CrossoverViewModel : ChannelEQViewModel
             _crossover.LpfEnabled = value;
         }
 
+        UseSingleSlopeForSteepHighPass();
         // Passing this as the source of the change lets the feature tell this view model apart
         // from other listeners.
         _crossover.SetFeatureInfo(this);
@@ -200,8 +201,19 @@ public class CrossoverViewModel : ChannelEQViewModel
         // The property change is raised after the write and save, so bindings read back the value
         // the feature now holds.
         updateAction?.Invoke(_crossover, newValue);
+        UseSingleSlopeForSteepHighPass();
         _crossover.SetFeatureInfo(this);
         this.RaisePropertyChanged(propertyName);
+    }
+
+    /// <summary>
+    /// A high-pass slope of more than two biquads takes all four bands (the rule the crossover's
+    /// read applies), so the single-slope option follows the chosen high-pass type.
+    /// </summary>
+    private void UseSingleSlopeForSteepHighPass()
+    {
+        _crossover!.SingleSlope = _crossover.SingleSlopeIsHighPass =
+            BiquadCrossover.OrderBandMap[_crossover.HighPassType].numBands > 2;
     }
 
     /// <summary>
