@@ -300,6 +300,11 @@ public class InputEQDialogViewTests : PanelSession
         Assert.Equal(band.Gain, CurveAt(eq, 20), 0.5);
         Assert.Equal(band.Gain, dialog.GraphViewModel.Series.OfType<LineSeries<EQPoint>>().First().Values!.First().Y!.Value, 0.5);
 
+        // A band first enabled on its tab after another band's is a Peak, as Core makes it, not that band's type.
+        dialog.SelectedBandIndex = 3;
+        Click(Find<ToggleSwitch>(Find<GARTALIN.UI.Controls.EQ.EQBand>(dialogView)));
+        Assert.Equal((true, EQType.Peak), (dialog.Bands[3].IsEnabled, dialog.Bands[3].Type));
+
         Click(Find<Button>(dialogView, b => b.Content as string == "Close"));
         Assert.Null(WindowManager.DialogManager.ActiveDialog);
 

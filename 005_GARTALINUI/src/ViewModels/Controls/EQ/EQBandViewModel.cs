@@ -10,7 +10,12 @@ namespace GARTALIN.UI.ViewModels.Controls.EQ;
 /// </summary>
 public class EQBandViewModel : ViewModelBase
 {
-    public List<EQType> Types { get;}
+    /// <summary>
+    /// One list for every band: the dialog's type box is shared by its tabs, and a new list on each
+    /// tab switch kept the previous band's type selected and wrote it into an unused band.
+    /// </summary>
+    public List<EQType> Types => _types!;
+    private static List<EQType>? _types;
 
     private EQBand? _band;
     /// <summary>
@@ -57,7 +62,7 @@ public class EQBandViewModel : ViewModelBase
 
     public EQBandViewModel()
     {
-        Types = new List<EQType>()
+        _types ??= new List<EQType>()
         {
             EQType.AllPass,
             EQType.HighPass,
@@ -85,7 +90,7 @@ public class EQBandViewModel : ViewModelBase
 
     public EQBandViewModel(EQBand band)
     {
-        Types = new List<EQType>()
+        _types ??= new List<EQType>()
         {
             EQType.AllPass,
             EQType.HighPass,
