@@ -8,6 +8,7 @@ using GARTALIN.Controls.Toasts;
 using GARTALIN.Core;
 using GARTALIN.Core.Devices;
 using GARTALIN.UI.Controls;
+using GARTALIN.UI.Controls.EQ;
 using GARTALIN.UI.Helpers;
 using GARTALIN.UI.ViewModels.Controls;
 using GARTALIN.UI.ViewModels.Panels;
@@ -110,25 +111,30 @@ public class DebugPanelTests() : DialogSession(withViewModel: false)
     }
 
     [AvaloniaTheory]
-    [InlineData(nameof(DebugViewModel.ShowErrorDialog), true)]
-    [InlineData(nameof(DebugViewModel.ShowNotifyDialog), true)]
-    [InlineData(nameof(DebugViewModel.ShowYesNoDialog), true)]
-    [InlineData(nameof(DebugViewModel.ShowInputDialog), true)]
-    [InlineData(nameof(DebugViewModel.ShowEQDialog), true)]
-    [InlineData(nameof(DebugViewModel.ShowLimiterDialog), true)]
-    [InlineData(nameof(DebugViewModel.ShowInfoToast), false)]
-    [InlineData(nameof(DebugViewModel.ShowSuccessToast), false)]
-    [InlineData(nameof(DebugViewModel.ShowWarningToast), false)]
-    [InlineData(nameof(DebugViewModel.ShowErrorToast), false)]
-    [InlineData(nameof(DebugViewModel.ShowActionToast), false)]
-    public void Each_sample_shows_its_dialog_or_toast(string sample, bool isDialog)
+    [InlineData(nameof(DebugViewModel.ShowErrorDialog), true, "Test error!")]
+    [InlineData(nameof(DebugViewModel.ShowNotifyDialog), true, "Notification Test!")]
+    [InlineData(nameof(DebugViewModel.ShowYesNoDialog), true, "Do you like eggs?")]
+    [InlineData(nameof(DebugViewModel.ShowInputDialog), true, "Input Required")]
+    [InlineData(nameof(DebugViewModel.ShowEQDialog), true, nameof(EQDialog))]
+    [InlineData(nameof(DebugViewModel.ShowLimiterDialog), true, nameof(LimiterDialog))]
+    [InlineData(nameof(DebugViewModel.ShowInfoToast), false, "An Info Toast")]
+    [InlineData(nameof(DebugViewModel.ShowSuccessToast), false, "A Success Toast")]
+    [InlineData(nameof(DebugViewModel.ShowWarningToast), false, "A Warning Toast")]
+    [InlineData(nameof(DebugViewModel.ShowErrorToast), false, "A toast test error!")]
+    [InlineData(nameof(DebugViewModel.ShowActionToast), false, "Update Available")]
+    public void Each_sample_shows_its_dialog_or_toast(string sample, bool isDialog, string text)
     {
         typeof(DebugViewModel).GetMethod(sample)!.Invoke(new DebugViewModel(), null);
         Dispatcher.UIThread.RunJobs();
 
         Assert.Equal(isDialog, Dialog != null);
-        Assert.Equal(isDialog ? 0 : 1, WindowManager.ToastManager.Toasts.Count);
+        Assert.Equal(isDialog, new[] { Dialog?.Title, Dialog?.Content, Dialog?.ViewModel?.GetType().Name }.Contains(text));
+        Assert.Equal(!isDialog, ToastsShowing(text));
     }
+
+    /// <summary>Whether a toast with this title or text is up (others may come from earlier tests' update checks).</summary>
+    private static bool ToastsShowing(string text) =>
+        WindowManager.ToastManager.Toasts.OfType<Toast>().Any(t => t.Title as string == text || t.Content as string == text);
 
     [AvaloniaFact]
     public void Input_sample_returns_the_typed_text_in_a_toast_and_Cancel_shows_nothing()
@@ -136,12 +142,12 @@ public class DebugPanelTests() : DialogSession(withViewModel: false)
         var vm = new DebugViewModel();
         vm.ShowInputDialog();
         Answer("Cancel");
-        Assert.Empty(WindowManager.ToastManager.Toasts);
+        Assert.False(ToastsShowing("Input received!"));
 
         vm.ShowInputDialog();
         ((StackPanel)Dialog!.Content!).Children.OfType<TextBox>().Single().Text = "once upon a time";
         Answer("Ok");
-        Assert.Equal("once upon a time", ((Toast)WindowManager.ToastManager.Toasts.Single()).Content);
+        Assert.True(ToastsShowing("once upon a time"));
     }
 
     [AvaloniaFact]
