@@ -69,7 +69,8 @@ public class DebugPanelTests() : DialogSession(withViewModel: false)
         Connect();
         new DebugViewModel().ShowFrontPanelTest();
         var view = (FrontPanelTestDialog)Dialog!.ViewModel!;
-        new Window { Content = view }.Show();
+        var window = new Window { Content = view };
+        window.Show();
         Button StartStop(string text) => view.GetLogicalDescendants().OfType<Button>().Single(b => b.Content!.ToString()!.StartsWith(text));
 
         StartStop("Start Test").Command!.Execute(null);
@@ -86,6 +87,7 @@ public class DebugPanelTests() : DialogSession(withViewModel: false)
 
         StartStop("End Test").Command!.Execute(null);
         Assert.Equal(0, SimulatedUnit.TestMode);
+        window.Close();
     }
 
     [AvaloniaFact]
