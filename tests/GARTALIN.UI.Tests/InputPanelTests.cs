@@ -113,7 +113,8 @@ public class InputPanelTests : PanelSession
 
         gain.InputSensitivity = InputGainViewModel.InputSensitivityTypes.First(s => s.StringName == "-10dBv");
         Reconnect();
-        Assert.Equal(12, new InputChannelViewModel(1).InputGainVM.GainDB);
+        gain = new InputChannelViewModel(1).InputGainVM;
+        Assert.Equal((12.0, "-10dBv"), (gain.GainDB, gain.InputSensitivity.StringName));
     }
 
     [AvaloniaFact]
