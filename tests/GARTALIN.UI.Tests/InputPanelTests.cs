@@ -213,15 +213,14 @@ public class InputPanelTests : PanelSession
 }
 
 /// <summary>
-/// The input panel in the program's window: User EQ on, Configuration opens the EQ dialog, a band is edited
-/// with its controls and by dragging its handle, the curve redraws and Close shuts the dialog.
+/// The panels in the program's window, connected to the stand-in unit.
 /// </summary>
-public class InputEQDialogViewTests : PanelSession
+public class PanelViewTests : PanelSession
 {
     private readonly MainWindowViewModel _vm = new();
     private readonly MainWindow _window;
 
-    public InputEQDialogViewTests()
+    public PanelViewTests()
     {
         _window = new MainWindow { DataContext = _vm, Width = 1400, Height = 1100 };
         _window.Show();
@@ -233,6 +232,8 @@ public class InputEQDialogViewTests : PanelSession
         DeviceManager.Instance.OnConnectionChanged -= _vm.OnDeviceConnected;
         ErrorManager.OnErrorOccurred -= _window.HandleError;
         WindowManager.ToastManager.DismissAll();
+        // Each test has its own window on the shared managers: this one lets go of them.
+        _window.DataContext = null;
         _window.Close();
         base.Dispose();
     }
@@ -270,12 +271,24 @@ public class InputEQDialogViewTests : PanelSession
         Dispatcher.UIThread.RunJobs();
     }
 
+    private MenuViewModel ShowPanel(Action<MenuViewModel> show)
+    {
+        var menu = (MenuViewModel)((MenuView)_vm.MainView).DataContext!;
+        var leaving = menu.CurrentView;
+        show(menu);
+        // The panels slide in and out on the render timer.
+        WaitFor(() =>
+        {
+            AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+            return menu.CurrentView.IsAttachedToVisualTree() && !leaving.IsAttachedToVisualTree();
+        });
+        return menu;
+    }
+
     [AvaloniaFact]
     public void Configuration_opens_the_EQ_dialog_where_a_band_is_edited_dragged_drawn_and_written_to_the_unit()
     {
-        var menu = (MenuViewModel)((MenuView)_vm.MainView).DataContext!;
-        menu.ShowInput();
-        WaitFor(() => menu.CurrentView.IsAttachedToVisualTree());
+        ShowPanel(menu => menu.ShowInput());
         var channel = Find<InputChannel>(_window);
         Find<Expander>(channel).IsExpanded = true;
         var inputEQ = Find<InputEQ>(channel);
@@ -313,5 +326,20 @@ public class InputEQDialogViewTests : PanelSession
         Reconnect();
         dialog = OpenEQDialog(new InputChannelViewModel(0).InputEQVM);
         AssertBand(dialog.Bands[0], true, EQType.LowShelf, held.Frequency, held.Gain, 2);
+    }
+
+    [AvaloniaFact]
+    public void Leaving_the_output_panel_keeps_the_crossover_frequencies_on_the_unit()
+    {
+        ShowPanel(menu => menu.ShowOutput());
+        var channel = Find<OutputChannel>(_window);
+        Find<Expander>(channel).IsExpanded = true;
+        var crossover = ((OutputChannelViewModel)channel.DataContext!).OutputEQVM.CrossoverVM!;
+        crossover.IsHPFEnabled = true;
+        crossover.HighPassFrequency = 160;
+
+        ShowPanel(menu => menu.ShowHome());
+        Reconnect();
+        Assert.Equal(160, new OutputChannelViewModel(0).OutputEQVM.CrossoverVM!.HighPassFrequency);
     }
 }
