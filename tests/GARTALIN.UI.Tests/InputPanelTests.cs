@@ -17,7 +17,6 @@ using GARTALIN.UI.ViewModels;
 using GARTALIN.UI.ViewModels.Controls;
 using GARTALIN.UI.ViewModels.Controls.EQ;
 using GARTALIN.UI.ViewModels.Controls.Input;
-using GARTALIN.UI.ViewModels.Panels;
 using GARTALIN.UI.Views;
 using GARTALIN.Updater;
 using LiveChartsCore.Drawing;
