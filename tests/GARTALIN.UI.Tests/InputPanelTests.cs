@@ -112,8 +112,7 @@ public class InputPanelTests : PanelSession
 
         gain.InputSensitivity = InputGainViewModel.InputSensitivityTypes.First(s => s.StringName == "-10dBv");
         Reconnect();
-        gain = new InputChannelViewModel(1).InputGainVM;
-        Assert.Equal((12.0, "-10dBv"), (gain.GainDB, gain.InputSensitivity.StringName));
+        Assert.Equal(12, new InputChannelViewModel(1).InputGainVM.GainDB);
     }
 
     [AvaloniaFact]

@@ -126,10 +126,6 @@ public class InputGainViewModel : ViewModelBase
 
     private void OnInputChanged(object? sender, FeatureEventArgs e)
     {
-        // The unit keeps only the gain, so a gain read back shows the sensitivity that set it
-        // (within the unit's half-dB step).
-        _inputSensitivity = InputSensitivityTypes.FirstOrDefault(s => Math.Abs(s.GainValue - GainDB) < 0.5) ?? _inputSensitivity;
-        RaisePropertyChanged(nameof(InputSensitivity));
         RaisePropertyChanged(nameof(GainDB));
         RaisePropertyChanged(nameof(MinGainDB));
         RaisePropertyChanged(nameof(MaxGainDB));
