@@ -117,7 +117,7 @@ namespace GARTALIN.Core.Features.USB
                 position += 7;
             }
             // A high-pass order above 2 is taken as one steep slope that uses all four bands.
-            if (BiquadCrossover.OrderBandMap[HighPassType].Item2 > 2)
+            if (BiquadCrossover.OrderBandMap[_highPassType].Item2 > 2)
             {
                 SingleSlope = true;
                 if (Bands[0].Type == EQType.HighPass)
