@@ -113,9 +113,6 @@ public class USBDeviceManager
 
     private static UsbDeviceInfo DescribeUnit() => new()
     {
-        VendorId = SimulatedUnit.VENDOR_ID,
-        ProductId = SimulatedUnit.PRODUCT_ID,
-        Manufacturer = SimulatedUnit.MANUFACTURER,
         Name = SimulatedUnit.PRODUCT,
         SerialNumber = SimulatedUnit.Serial,
     };

@@ -4,9 +4,6 @@ namespace USB.Core.Devices;
 
 public sealed class UsbDeviceInfo
 {
-    public ushort VendorId { get; init; }
-    public ushort ProductId { get; init; }
-    public string Manufacturer { get; init; } = "";
     public string Name { get; init; } = "";
     public string SerialNumber { get; init; } = "";
 }
