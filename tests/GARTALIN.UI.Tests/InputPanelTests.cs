@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Headless;
@@ -30,45 +29,19 @@ namespace GARTALIN.UI.Tests;
 /// <summary>
 /// Each test starts connected to a fresh stand-in unit; a reconnect makes every feature read from the unit.
 /// </summary>
-public abstract class PanelSession : IDisposable
+public abstract class PanelSession : UnitTestBase
 {
-    protected PanelSession()
-    {
-        DeviceManager.Instance.TryDeviceDisconnect();
-        SimulatedUnit.Reset();
-        Connect();
-    }
+    protected PanelSession() => Connect();
 
-    public virtual void Dispose()
+    public override void Dispose()
     {
-        DeviceManager.Instance.TryDeviceDisconnect();
         WindowManager.DialogManager.DismissDialog();
         Dispatcher.UIThread.RunJobs();
-        SimulatedUnit.Reset();
+        base.Dispose();
     }
 
-    protected static void Connect()
-    {
-        WaitFor(() => DeviceManager.Instance.AvailableDevices.Count > 0);
-        DeviceManager.Instance.ConnectToDeviceAtIndex(0);
-    }
-
-    protected static void Reconnect()
-    {
-        DeviceManager.Instance.TryDeviceDisconnect();
-        Connect();
-    }
-
-    protected static void WaitFor(Func<bool> condition)
-    {
-        var sw = Stopwatch.StartNew();
-        while (!condition())
-        {
-            Assert.True(sw.ElapsedMilliseconds < 5000, "Condition not met in time.");
-            Dispatcher.UIThread.RunJobs();
-            Thread.Sleep(10);
-        }
-    }
+    /// <summary>Connecting drops the connection first.</summary>
+    protected static void Reconnect() => Connect();
 
     /// <summary>The channel graph's total curve, in dB, at the plotted frequency nearest to hz.</summary>
     protected static double CurveAt(ChannelEQViewModel eq, double hz)
