@@ -6,7 +6,4 @@ namespace Material.Icons.Avalonia;
 
 public class MaterialIconStyles : Styles
 {
-    public MaterialIconStyles(IServiceProvider? serviceProvider = null)
-    {
-    }
 }
