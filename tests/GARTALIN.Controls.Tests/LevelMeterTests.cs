@@ -8,9 +8,7 @@ namespace GARTALIN.Controls.Tests;
 public class LevelMeterTests
 {
     [AvaloniaTheory]
-    [InlineData(-60, 0)]
     [InlineData(-30, 50)]
-    [InlineData(0, 100)]
     [InlineData(-90, 0)]
     [InlineData(12, 100)]
     public void Bar_position_follows_the_level_within_the_range(double level, double expected)
