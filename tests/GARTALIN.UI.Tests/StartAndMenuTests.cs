@@ -17,69 +17,45 @@ using Xunit;
 
 namespace GARTALIN.UI.Tests;
 
-public class StartAndMenuTests : IDisposable
+public class StartAndMenuTests() : DialogSession(withViewModel: true)
 {
-    private readonly MainWindowViewModel _vm = new();
-    private readonly MainWindow _window;
-
-    public StartAndMenuTests()
-    {
-        SimulatedUnit.Reset();
-        _window = new MainWindow { DataContext = _vm };
-        _window.Show();
-        Dispatcher.UIThread.RunJobs();
-    }
-
-    public void Dispose()
-    {
-        DeviceManager.Instance.TryDeviceDisconnect();
-        WindowManager.DialogManager.DismissDialog();
-        WindowManager.ToastManager.DismissAll();
-        // Each test has its own application and window; the managers and events are shared statics.
-        DeviceManager.Instance.OnConnectionChanged -= _vm.OnDeviceConnected;
-        ErrorManager.OnErrorOccurred -= _window.HandleError;
-        _window.DataContext = null;
-        _window.Close();
-        SimulatedUnit.Reset();
-    }
-
     private void Click(Control control)
     {
         Dispatcher.UIThread.RunJobs();
-        _window.UpdateLayout();
-        var centre = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), _window)!.Value;
-        _window.MouseDown(centre, MouseButton.Left);
-        _window.MouseUp(centre, MouseButton.Left);
+        Window.UpdateLayout();
+        var centre = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), Window)!.Value;
+        Window.MouseDown(centre, MouseButton.Left);
+        Window.MouseUp(centre, MouseButton.Left);
         Dispatcher.UIThread.RunJobs();
-        _window.UpdateLayout();
+        Window.UpdateLayout();
     }
 
     /// <summary>
     /// Runs the UI thread's queue and layout until the condition holds (events from the USB
     /// monitor's thread arrive through the queue).
     /// </summary>
-    private void WaitFor(Func<bool> condition)
+    private new void WaitFor(Func<bool> condition)
     {
         var sw = Stopwatch.StartNew();
         while (!condition())
         {
             Assert.True(sw.ElapsedMilliseconds < 5000, "Condition not met in time.");
             Dispatcher.UIThread.RunJobs();
-            _window.UpdateLayout();
+            Window.UpdateLayout();
             Thread.Sleep(10);
         }
     }
 
     private T Find<T>(Func<T, bool>? match = null) where T : Control =>
-        _window.GetVisualDescendants().OfType<T>().First(c => c.IsEffectivelyVisible && (match?.Invoke(c) ?? true));
+        Window.GetVisualDescendants().OfType<T>().First(c => c.IsEffectivelyVisible && (match?.Invoke(c) ?? true));
 
     private static bool ShowsText(Button b, string text) =>
         b.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == text) || b.Content as string == text;
 
     private void ConnectStandInUnit()
     {
-        Assert.IsType<StartView>(_vm.MainView);
-        WaitFor(() => _window.GetVisualDescendants().OfType<ListBoxItem>().Any());
+        Assert.IsType<StartView>(Vm!.MainView);
+        WaitFor(() => Window.GetVisualDescendants().OfType<ListBoxItem>().Any());
         Click(Find<ListBoxItem>());
         Click(Find<Button>(b => ShowsText(b, "Connect to device")));
     }
@@ -94,14 +70,14 @@ public class StartAndMenuTests : IDisposable
         ConnectStandInUnit();
 
         Assert.Contains(SimulatedUnit.Serial, DeviceManager.Instance.AvailableDevices[0].ToString());
-        Assert.IsType(expected, _vm.MainView);
+        Assert.IsType(expected, Vm!.MainView);
     }
 
     [AvaloniaFact]
     public void Demo_opens_the_menu_and_each_menu_button_shows_its_panel()
     {
         Click(Find<Button>(b => ShowsText(b, "Demo")));
-        var menu = Assert.IsType<MenuView>(_vm.MainView);
+        var menu = Assert.IsType<MenuView>(Vm!.MainView);
         var menuVm = (MenuViewModel)menu.DataContext!;
 
         string[] expected = ["HomePanel", "InputPanel", "ZonePanel", "OutputPanel", "DebugPanel", "SettingsPanel", "AboutPanel"];
@@ -123,14 +99,14 @@ public class StartAndMenuTests : IDisposable
     public void Disconnect_or_a_unit_that_leaves_returns_to_the_start_screen(bool unplug)
     {
         ConnectStandInUnit();
-        Assert.IsType<MenuView>(_vm.MainView);
+        Assert.IsType<MenuView>(Vm!.MainView);
 
         if (unplug)
             SimulatedUnit.Present = false;
         else
             Click(Find<Button>(b => ShowsText(b, "Disconnect")));
 
-        WaitFor(() => _vm.MainView is StartView);
+        WaitFor(() => Vm!.MainView is StartView);
         Assert.Null(DeviceManager.Instance.CurrentDevice);
     }
 
