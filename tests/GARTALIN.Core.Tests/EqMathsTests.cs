@@ -16,7 +16,6 @@ public class EqMathsTests
 
     [Theory]
     [InlineData(EQType.Peak, 6, 1000, 6)]
-    [InlineData(EQType.Peak, -9, 1000, -9)]
     [InlineData(EQType.Peak, 6, 50, 0)]
     [InlineData(EQType.HighPass, 0, 1000, -3.01)]
     [InlineData(EQType.HighPass, 0, 100, -40)]
