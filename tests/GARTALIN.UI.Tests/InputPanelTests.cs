@@ -150,28 +150,21 @@ public class InputPanelTests : PanelSession
     [AvaloniaFact]
     public void Compressor_values_round_trip_in_the_display_unit_chosen_in_Settings()
     {
+        // UnitTestBase puts the display units back afterwards.
         ConfigManager.Config.InputDisplayUnit = Constants.LevelDisplayUnit.Volts;
         ConfigManager.Save();
-        try
-        {
-            var comp = new InputChannelViewModel(1).InputCompVM;
-            comp.IsEnabled = true;
-            comp.Threshold = -10;
-            comp.Ratio = 4;
-            comp.Attack = 20;
-            comp.Release = 0.5;
-            Reconnect();
-            comp = new InputChannelViewModel(1).InputCompVM;
-            Assert.Equal(("dBu", true, -10.0, 4.0), (comp.UnitType, comp.IsEnabled, comp.Threshold, comp.Ratio));
-            // Attack and release are stored in whole device steps.
-            Assert.Equal(20, comp.Attack, 0.01);
-            Assert.Equal(0.5, comp.Release, 0.001);
-        }
-        finally
-        {
-            ConfigManager.Config.InputDisplayUnit = Constants.LevelDisplayUnit.Decibels;
-            ConfigManager.Save();
-        }
+        var comp = new InputChannelViewModel(1).InputCompVM;
+        comp.IsEnabled = true;
+        comp.Threshold = -10;
+        comp.Ratio = 4;
+        comp.Attack = 20;
+        comp.Release = 0.5;
+        Reconnect();
+        comp = new InputChannelViewModel(1).InputCompVM;
+        Assert.Equal(("dBu", true, -10.0, 4.0), (comp.UnitType, comp.IsEnabled, comp.Threshold, comp.Ratio));
+        // Attack and release are stored in whole device steps.
+        Assert.Equal(20, comp.Attack, 0.01);
+        Assert.Equal(0.5, comp.Release, 0.001);
     }
 
     [AvaloniaFact]
