@@ -21,7 +21,7 @@ public class FeatureRoundTripTests : UnitSession
         input.HighPassFilter.SetFeatureInfo();
         Set(input.DelayPhase, enabled: true, phase: true, time: 960);
         var comp = input.Compressor;
-        comp.Enabled = true; comp.Threshold = -20; comp.Ratio = 4; comp.Attack = 10; comp.Release = 200;
+        comp.Enabled = true; comp.Threshold = -12.5; comp.Ratio = 4; comp.Attack = 10; comp.Release = 200;
         comp.SetFeatureInfo();
         SetBand(input.EQ, 2, EQType.Peak, 2000, 2, -3);
         var source = device.GetFeature<IInputSource>()!;
@@ -36,7 +36,7 @@ public class FeatureRoundTripTests : UnitSession
         Assert.True(input.HighPassFilter.Enabled);
         Assert.Equal(120, input.HighPassFilter.Frequency);
         AssertDelay(input.DelayPhase, true, true, 960);
-        AssertDynamics(input.Compressor, -20, 4, 10, 200);
+        AssertDynamics(input.Compressor, -12.5, 4, 10, 200);
         AssertBand(input.EQ, 2, EQType.Peak, 2000, 2, -3);
         Assert.Equal([0, 1], device.GetFeature<IInputSource>()!.InputSource);
     }

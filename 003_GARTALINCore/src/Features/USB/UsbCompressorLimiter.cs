@@ -42,9 +42,7 @@ namespace GARTALIN.Core.Features.USB
         }
         private static double ThresholdShortToDouble(int usb_value)
         {
-            // Integer division, so the result is truncated to whole steps before it becomes a
-            // double. A raw 0x7FFF gives 0.
-            return (usb_value - 0x7FFF) / 256;
+            return (usb_value - 0x7FFF) / 256.0;
         }
         private static short ThresholdDoubleToShort(double gui_value)
         {
