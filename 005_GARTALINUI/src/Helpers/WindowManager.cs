@@ -109,7 +109,7 @@ public class WindowManager
         }
     }
 
-    public static void ShowYesNoMessage(string messageString, Action<bool> resultAction, string title = "Question", bool canDismissWithClick = true)
+    public static void ShowYesNoMessage(string messageString, Action<bool>? resultAction = null, string title = "Question", bool canDismissWithClick = true, bool blurBackground = false)
     {
         if (Dispatcher.UIThread.CheckAccess())
         {
@@ -131,7 +131,18 @@ public class WindowManager
                 .SetCanDissmissWithClick(canDismissWithClick)
                 .Build();
 
-            DialogManager.TryShowDialog(dialog);
+            if (DialogManager.TryShowDialog(dialog) && blurBackground && _mainWindow is { } window)
+            {
+                // The blur stays while this dialog shows and goes when it closes, however it closes.
+                window.ToggleBlurBackground(true);
+                DialogManager.ActiveDialogChanged += OnDialogChanged;
+                void OnDialogChanged(object? sender, EventArgs e)
+                {
+                    if (DialogManager.ActiveDialog == dialog) { return; }
+                    DialogManager.ActiveDialogChanged -= OnDialogChanged;
+                    window.ToggleBlurBackground(false);
+                }
+            }
         }
 
     }

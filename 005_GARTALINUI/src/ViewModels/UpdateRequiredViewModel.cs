@@ -243,7 +243,7 @@ internal class UpdateRequiredViewModel : ViewModelBase
 
     public void ShowUpdateMessage()
     {
-        WindowManager.ShowYesNoMessage(Localiser.Instance["UPD_Required"], _ => { }, title: _title);
+        WindowManager.ShowYesNoMessage(Localiser.Instance["UPD_Required"], title: _title, blurBackground: false);
     }
 
     /// <summary>

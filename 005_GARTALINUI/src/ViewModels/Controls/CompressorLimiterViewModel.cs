@@ -30,6 +30,7 @@ public class CompressorLimiterViewModel : ViewModelBase
     private bool _isOutput;
     private bool _ampConfig = false;
     private bool _limiterConfig = false;
+    private bool _changingUnit;
 
     public bool IsEnabled
     {
@@ -46,8 +47,12 @@ public class CompressorLimiterViewModel : ViewModelBase
         }
         set
         {
-            // Handle user input and convert from display units to dream value
-            UpdateThresholdValue(value);
+            // Handle user input and convert from display units to dream value. While the unit
+            // changes, the slider's value coerced into the new range is not user input.
+            if (!_changingUnit)
+            {
+                UpdateThresholdValue(value);
+            }
         }
     }
 
@@ -165,6 +170,7 @@ public class CompressorLimiterViewModel : ViewModelBase
 
     public void UpdateUnitType()
     {
+        _changingUnit = true;
         _unitType = GetUnitType();
 
         if (!_isOutput)
@@ -179,6 +185,7 @@ public class CompressorLimiterViewModel : ViewModelBase
         this.RaisePropertyChanged(nameof(UnitType));
         // Threshold is raised because the same stored value reads differently under the new unit.
         this.RaisePropertyChanged(nameof(Threshold));
+        _changingUnit = false;
     }
 
     private void UpdateInputThresholdMaxMin()

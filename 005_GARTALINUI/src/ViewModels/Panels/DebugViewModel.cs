@@ -10,12 +10,10 @@ using GARTALIN.Helpers;
 using GARTALIN.UI.Controls;
 using GARTALIN.UI.Controls.EQ;
 using GARTALIN.UI.Helpers;
-using GARTALIN.UI.ViewModels.Controls;
 using ReactiveUI;
 using Serilog;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 
 namespace GARTALIN.UI.ViewModels.Panels
@@ -69,7 +67,7 @@ namespace GARTALIN.UI.ViewModels.Panels
 
         public void ShowYesNoDialog()
         {
-            WindowManager.ShowYesNoMessage("Do you like eggs?", _ => { }, title: "Question");
+            WindowManager.ShowYesNoMessage("Do you like eggs?", title: "Question", blurBackground: true);
         }
 
         public void ShowInputDialog()
@@ -108,11 +106,7 @@ namespace GARTALIN.UI.ViewModels.Panels
             IDialog dialog = DialogBuilder.Create(WindowManager.DialogManager)
                 .SetViewModel(dialog =>
                 {
-                    // The sample edits the first output's peak limiter of the connected unit.
-                    var limiterVM = new CompressorLimiterViewModel();
-                    var output = DeviceManager.Instance.CurrentDevice?.GetFeatures<GARTALIN.Core.Features.OutputChannel>().FirstOrDefault();
-                    if (output != null) limiterVM.SetCompressorLimiter(output.PeakLimiter, true, output.Position);
-                    return new LimiterDialog(dialog, limiterVM);
+                    return new LimiterDialog(dialog);
                 }).SetCanDissmissWithClick(true).Build();
 
             WindowManager.DialogManager.TryShowDialog(dialog);
