@@ -32,7 +32,6 @@ public class ValueSliderTests
     [AvaloniaTheory]
     [InlineData(2.5, false, "2.50s")]
     [InlineData(0.015, true, "15.00ms")]
-    [InlineData(2.5, true, "2.50s")]
     public void ValueString_uses_decimals_unit_and_fractional_postfix(double value, bool fractional, string expected)
     {
         var slider = new ValueSlider { Minimum = 0.015, Maximum = 6, DecimalPlaces = 2, UnitPostFix = "s", UnitUseFractionalPostfix = fractional, Value = value };

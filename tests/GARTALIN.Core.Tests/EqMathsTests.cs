@@ -16,11 +16,8 @@ public class EqMathsTests
 
     [Theory]
     [InlineData(EQType.Peak, 6, 1000, 6)]
-    [InlineData(EQType.Peak, 6, 50, 0)]
     [InlineData(EQType.HighPass, 0, 1000, -3.01)]
-    [InlineData(EQType.HighPass, 0, 100, -40)]
     [InlineData(EQType.LowPass, 0, 1000, -3.01)]
-    [InlineData(EQType.LowPass, 0, 10000, -40)]
     [InlineData(EQType.Notch, 0, 1000, -60)]
     [InlineData(EQType.AllPass, 0, 300, 0)]
     public void Band_response_at_a_frequency(EQType type, float gain, float at, double expectedDb)

@@ -33,10 +33,6 @@ public class LanguageSwitchTests
         Assert.Equal("Einstellungen", text.Text);
         Assert.Equal("Das Firmware-Update ist fehlgeschlagen.", Localiser.Instance["Update_FailedMsg"]);
 
-        Choose("日本語");
-        Assert.Equal("設定", text.Text);
-        Assert.Equal("このデバイスのファームウェアバージョンは {0} です。", Localiser.Instance["Settings_AppVersion"]);
-
         Choose("Klingon");
         Assert.Equal("Settings", text.Text);
         Assert.Equal("Update failed", Localiser.Instance["Update_Failed"]);

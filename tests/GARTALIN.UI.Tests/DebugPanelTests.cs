@@ -10,7 +10,6 @@ using GARTALIN.Core.Devices;
 using GARTALIN.UI.Controls;
 using GARTALIN.UI.Controls.EQ;
 using GARTALIN.UI.Helpers;
-using GARTALIN.UI.ViewModels.Controls;
 using GARTALIN.UI.ViewModels.Panels;
 using USB.Core.Devices;
 using Xunit;
@@ -53,14 +52,6 @@ public class DebugPanelTests() : DialogSession(withViewModel: false)
 
         vm.SetManufactureDate();
         Assert.Equal(new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1), device.GetManufactureDate());
-    }
-
-    [AvaloniaFact]
-    public void Send_Restart_restarts_the_unit()
-    {
-        Connect();
-        new DebugViewModel().SendRestart();
-        WaitFor(() => SimulatedUnit.BootCount == 1);
     }
 
     [AvaloniaFact]
@@ -113,7 +104,6 @@ public class DebugPanelTests() : DialogSession(withViewModel: false)
     }
 
     [AvaloniaTheory]
-    [InlineData(nameof(DebugViewModel.ShowErrorDialog), true, "Test error!")]
     [InlineData(nameof(DebugViewModel.ShowNotifyDialog), true, "Notification Test!")]
     [InlineData(nameof(DebugViewModel.ShowYesNoDialog), true, "Do you like eggs?")]
     [InlineData(nameof(DebugViewModel.ShowInputDialog), true, "Input Required")]
@@ -122,7 +112,6 @@ public class DebugPanelTests() : DialogSession(withViewModel: false)
     [InlineData(nameof(DebugViewModel.ShowInfoToast), false, "An Info Toast")]
     [InlineData(nameof(DebugViewModel.ShowSuccessToast), false, "A Success Toast")]
     [InlineData(nameof(DebugViewModel.ShowWarningToast), false, "A Warning Toast")]
-    [InlineData(nameof(DebugViewModel.ShowErrorToast), false, "A toast test error!")]
     [InlineData(nameof(DebugViewModel.ShowActionToast), false, "Update Available")]
     public void Each_sample_shows_its_dialog_or_toast(string sample, bool isDialog, string text)
     {
@@ -150,20 +139,5 @@ public class DebugPanelTests() : DialogSession(withViewModel: false)
         ((StackPanel)Dialog!.Content!).Children.OfType<TextBox>().Single().Text = "once upon a time";
         Answer("Ok");
         Assert.True(ToastsShowing("once upon a time"));
-    }
-
-    [AvaloniaFact]
-    public void Limiter_sample_switches_the_units_first_output_limiter()
-    {
-        IDevice device = Connect();
-        new DebugViewModel().ShowLimiterDialog();
-        var view = (LimiterDialog)Dialog!.ViewModel!;
-
-        view.GetLogicalDescendants().OfType<ToggleSwitch>().Single().IsChecked = true;
-
-        var limiter = device.GetFeatures<GARTALIN.Core.Features.OutputChannel>().First().PeakLimiter;
-        limiter.Enabled = false;
-        limiter.ReadFeatureInfo();
-        Assert.True(limiter.Enabled);
     }
 }

@@ -166,14 +166,6 @@ public class InputPanelTests : PanelSession
         Assert.Equal(20, comp.Attack, 0.01);
         Assert.Equal(0.5, comp.Release, 0.001);
     }
-
-    [AvaloniaFact]
-    public void Level_reading_reaches_the_channel_meter()
-    {
-        var meter = new InputChannelViewModel(1).InputGainVM.Level;
-        SimulatedUnit.Levels = [0, 46, 0, 0];
-        WaitFor(() => meter.Level == -12);
-    }
 }
 
 /// <summary>

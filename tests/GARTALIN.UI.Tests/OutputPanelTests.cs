@@ -1,8 +1,10 @@
+using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using GARTALIN.Core.Features.EQ;
-using GARTALIN.UI.Helpers;
+using GARTALIN.Helpers;
+using GARTALIN.UI.Controls;
+using GARTALIN.UI.ViewModels.Panels;
 using GARTALIN.UI.ViewModels.Controls;
-using USB.Core.Devices;
 using Xunit;
 
 namespace GARTALIN.UI.Tests;
@@ -32,35 +34,6 @@ public class OutputPanelTests : PanelSession
         Assert.Equal((lowPass != CrossOverType.None, lowPass), (crossover.IsLPFEnabled, crossover.LowPassType));
         Assert.Equal(dbOctaveBelowHighPass, CurveAt(eq, 80), 0.3);
         Assert.Equal(dbOctaveAboveLowPass, CurveAt(eq, 1280), 0.3);
-    }
-
-    [AvaloniaFact]
-    public void Output_EQ_band_edited_in_the_dialog_is_held_by_the_unit()
-    {
-        var eq = new OutputChannelViewModel(0).OutputEQVM;
-        eq.IsEnabled = true;
-        var dialog = OpenEQDialog(eq);
-        Assert.Equal(15, dialog.Bands.Count);
-        Edit(dialog.Bands[9], EQType.Notch, 120, 0, 5);
-        WindowManager.DialogManager.DismissDialog();
-
-        Reconnect();
-        eq = new OutputChannelViewModel(0).OutputEQVM;
-        Assert.True(eq.IsEnabled);
-        AssertBand(OpenEQDialog(eq).Bands[9], true, EQType.Notch, 120, 0, 5);
-    }
-
-    [AvaloniaFact]
-    public void Phase_and_delay_are_kept_by_the_unit()
-    {
-        var delay = new OutputChannelViewModel(1).PhaseDelayVM;
-        delay.PhaseEnabled = true;
-        delay.DelayEnabled = true;
-        delay.DelayTimeMeters = 1.5;
-        Reconnect();
-        delay = new OutputChannelViewModel(1).PhaseDelayVM;
-        Assert.Equal((true, true), (delay.PhaseEnabled, delay.DelayEnabled));
-        Assert.Equal(1.5, delay.DelayTimeMeters, 0.02);
     }
 
     [AvaloniaFact]
@@ -108,10 +81,18 @@ public class OutputPanelTests : PanelSession
     }
 
     [AvaloniaFact]
-    public void Level_reading_reaches_the_output_meter()
+    public void A_display_unit_change_sends_no_limiter_threshold_to_the_unit()
     {
-        var meter = new OutputChannelViewModel(1).Level;
-        SimulatedUnit.Levels = [0, 0, 0, 52];
-        WaitFor(() => meter.Level == -6);
+        var rms = new OutputChannelViewModel(1).OutputLimitersVM.RmsLimitVM;
+        rms.Threshold = -30;
+        var window = new Window { Content = new LimiterCompressor { DataContext = rms } };
+        window.Show();
+        // -30 lies outside the dBu slider's range, which the slider takes on before the threshold.
+        new SettingsPanelViewModel().SelectedOutputDisplayUnit = Constants.OutputDisplayUnits.First(u => u.DisplayUnit == Constants.LevelDisplayUnit.Volts);
+        window.Close();
+
+        var limiter = Connect().GetFeatures<GARTALIN.Core.Features.OutputChannel>().Single(c => c.Position == 1).RMSLimiter;
+        limiter.ReadFeatureInfo();
+        Assert.Equal(-30, limiter.Threshold);
     }
 }

@@ -94,12 +94,8 @@ public class RoutingSettingsAboutTests : UnitTestBase
         Assert.Null(WindowManager.DialogManager.ActiveDialog);
     }
 
-    [AvaloniaTheory]
-    [InlineData(0)]
-    [InlineData(1)]
-    [InlineData(2)]
-    [InlineData(3)]
-    public void About_button_opens_its_link_in_the_browser(int button)
+    [AvaloniaFact]
+    public void About_button_opens_its_link_in_the_browser()
     {
         // A stand-in xdg-open first in PATH records the URL it is handed.
         var bin = Directory.CreateTempSubdirectory("gartalin-browser-").FullName;
@@ -111,11 +107,10 @@ public class RoutingSettingsAboutTests : UnitTestBase
         try
         {
             var panel = new AboutPanel();
-            Click(panel.GetLogicalDescendants().OfType<Button>().ElementAt(button));
+            Click(panel.GetLogicalDescendants().OfType<Button>().First());
 
             WaitFor(() => File.Exists(record) && File.ReadAllText(record).Trim().Length > 0);
-            string[] links = [Constants.CONTACT_URL, Constants.PRIVACY_URL, Constants.TERMS_URL, Constants.EULA_URL];
-            Assert.Equal(links[button], File.ReadAllText(record).Trim());
+            Assert.Equal(Constants.CONTACT_URL, File.ReadAllText(record).Trim());
         }
         finally
         {

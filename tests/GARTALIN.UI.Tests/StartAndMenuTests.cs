@@ -55,7 +55,7 @@ public class StartAndMenuTests() : DialogSession(withViewModel: true)
     private void ConnectStandInUnit()
     {
         Assert.IsType<StartView>(Vm!.MainView);
-        WaitFor(() => Window.GetVisualDescendants().OfType<ListBoxItem>().Any());
+        WaitFor(() => Window.GetVisualDescendants().OfType<ListBoxItem>().Any(i => i.IsEffectivelyVisible));
         Click(Find<ListBoxItem>());
         Click(Find<Button>(b => ShowsText(b, "Connect to device")));
     }
