@@ -1,19 +1,19 @@
 // Stand-in for the maker's USB.Core library (not available here): watches the (simulated) bus for
-// units with the given vendor and product ids. It reports from its own background thread: the state
-// at start, shortly after StartMonitor returns, then every arrival and removal in order.
-using System.Collections.Concurrent;
+// units with the given vendor and product ids. It reports on the thread that created it (through
+// that thread's SynchronizationContext, as a window message would arrive): the state at start, just
+// after StartMonitor returns, then once for every arrival and removal. Each report gives the bus as
+// it is when the report runs, so a report still queued cannot undo a later change.
 using USB.Core.Devices;
 
 namespace USB.Core;
 
 public class UsbMonitor
 {
-    private const int START_REPORT_DELAY_MS = 50;
-
     private readonly ushort _vendorId;
     private readonly ushort[] _productIds;
+    private readonly SynchronizationContext? _context = SynchronizationContext.Current;
     private readonly object _lock = new();
-    private BlockingCollection<bool>? _changes;
+    private readonly object _reportLock = new();
     private CancellationTokenSource? _cts;
 
     /// <summary>
@@ -34,13 +34,9 @@ public class UsbMonitor
             if (_cts != null)
                 return;
             _cts = new CancellationTokenSource();
-            _changes = new BlockingCollection<bool>();
-            var changes = _changes;
-            var token = _cts.Token;
             SimulatedUnit.BusChanged += OnBusChanged;
-            var thread = new Thread(() => Run(changes, token)) { IsBackground = true, Name = "UsbMonitor" };
-            thread.Start();
         }
+        OnBusChanged();
     }
 
     public void StopMonitoring()
@@ -51,9 +47,7 @@ public class UsbMonitor
                 return;
             SimulatedUnit.BusChanged -= OnBusChanged;
             _cts.Cancel();
-            _changes?.CompleteAdding();
             _cts = null;
-            _changes = null;
         }
     }
 
@@ -73,28 +67,25 @@ public class UsbMonitor
 
     private void OnBusChanged()
     {
+        CancellationToken token;
         lock (_lock)
         {
-            if (_changes != null && !_changes.IsAddingCompleted)
-                _changes.Add(AnyValidDevice());
-        }
-    }
-
-    private void Run(BlockingCollection<bool> changes, CancellationToken token)
-    {
-        try
-        {
-            Thread.Sleep(START_REPORT_DELAY_MS);
-            if (token.IsCancellationRequested)
+            if (_cts == null)
                 return;
-            OnDeviceChanged?.Invoke(AnyValidDevice());
-            foreach (bool present in changes.GetConsumingEnumerable(token))
+            token = _cts.Token;
+        }
+        // One report at a time, where the context (or, without one, the thread pool) has several threads.
+        void Report(object? _)
+        {
+            lock (_reportLock)
             {
-                OnDeviceChanged?.Invoke(present);
+                if (!token.IsCancellationRequested)
+                    OnDeviceChanged?.Invoke(AnyValidDevice());
             }
         }
-        catch (OperationCanceledException)
-        {
-        }
+        if (_context != null)
+            _context.Post(Report, null);
+        else
+            ThreadPool.QueueUserWorkItem(Report);
     }
 }

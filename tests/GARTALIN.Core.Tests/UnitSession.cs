@@ -56,7 +56,7 @@ public abstract class UnitSession
             }
             catch (InvalidOperationException)
             {
-                // The device list was changed by the monitor thread while being read; try again.
+                // The device list was changed by a monitor report while being read; try again.
             }
             Thread.Sleep(20);
         }

@@ -31,8 +31,8 @@ public class StartAndMenuTests() : DialogSession(withViewModel: true)
     }
 
     /// <summary>
-    /// Runs the UI thread's queue and layout until the condition holds (events from the USB
-    /// monitor's thread arrive through the queue).
+    /// Runs the UI thread's queue and layout until the condition holds (the USB monitor's reports
+    /// arrive through the queue).
     /// </summary>
     private new void WaitFor(Func<bool> condition)
     {

@@ -4,6 +4,9 @@ using Avalonia.Headless;
 using Avalonia.ReactiveUI;
 
 [assembly: AvaloniaTestApplication(typeof(GARTALIN.UI.Tests.TestApp))]
+// One application and dispatcher for all tests, as the program has: its singletons (DeviceManager and the
+// USB monitor behind it, WindowManager) are made once and report on the dispatcher they were made on.
+[assembly: AvaloniaTestIsolation(AvaloniaTestIsolationLevel.PerAssembly)]
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace GARTALIN.UI.Tests;

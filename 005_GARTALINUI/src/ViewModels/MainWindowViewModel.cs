@@ -1,5 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Threading;
 using GARTALIN.Controls.Dialogs;
 using GARTALIN.Controls.Toasts;
 using GARTALIN.Core;
@@ -43,14 +42,6 @@ public class MainWindowViewModel : ViewModelBase
 
     public void OnDeviceConnected(bool connected, IDevice device)
     {
-        // A unit that leaves the bus is reported on the USB monitor's thread; views are built on
-        // the UI thread.
-        if (!Dispatcher.UIThread.CheckAccess())
-        {
-            Dispatcher.UIThread.Post(() => OnDeviceConnected(connected, device));
-            return;
-        }
-
         if (connected && device != null)
         {
             // A device that needs an update gets the update screen instead of the menu.

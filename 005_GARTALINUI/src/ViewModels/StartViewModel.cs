@@ -1,5 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Threading;
 using GARTALIN.Core;
 using GARTALIN.Core.Devices;
 using GARTALIN.UI.Views;
@@ -45,14 +44,6 @@ public class StartViewModel : ViewModelBase
 
     private void DeviceListChanged()
     {
-        // List changes are reported on the USB monitor's thread; the bound flags change on the UI
-        // thread.
-        if (!Dispatcher.UIThread.CheckAccess())
-        {
-            Dispatcher.UIThread.Post(DeviceListChanged);
-            return;
-        }
-
         // An empty list clears the selection so Connect cannot act on a stale index.
         if (_deviceManager.AvailableDevices.Count == 0)
         {
