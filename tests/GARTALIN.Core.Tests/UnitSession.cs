@@ -1,3 +1,4 @@
+using System.Collections.Concurrent;
 using GARTALIN.Core.Devices;
 using USB.Core.Devices;
 using Xunit;
@@ -13,7 +14,40 @@ public class SimulatedUnitCollection;
 [Collection("Simulated unit")]
 public abstract class UnitSession
 {
-    protected static DeviceManager Manager => DeviceManager.Instance;
+    private static readonly ReportQueue Reports = new();
+
+    protected static DeviceManager Manager { get; } = MakeManager();
+
+    /// <summary>
+    /// The USB monitor reports through the context current where it is made: here, a queue that
+    /// WaitFor runs, as the program's UI thread runs the reports between its own work.
+    /// </summary>
+    private static DeviceManager MakeManager()
+    {
+        var previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(Reports);
+        try
+        {
+            return DeviceManager.Instance;
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(previous);
+        }
+    }
+
+    private sealed class ReportQueue : SynchronizationContext
+    {
+        private readonly ConcurrentQueue<(SendOrPostCallback Callback, object? State)> _queue = new();
+
+        public override void Post(SendOrPostCallback d, object? state) => _queue.Enqueue((d, state));
+
+        public void RunAll()
+        {
+            while (_queue.TryDequeue(out var report))
+                report.Callback(report.State);
+        }
+    }
 
     protected UnitSession()
     {
@@ -49,15 +83,9 @@ public abstract class UnitSession
         var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
         while (DateTime.UtcNow < deadline)
         {
-            try
-            {
-                if (condition())
-                    return;
-            }
-            catch (InvalidOperationException)
-            {
-                // The device list was changed by a monitor report while being read; try again.
-            }
+            Reports.RunAll();
+            if (condition())
+                return;
             Thread.Sleep(20);
         }
         Assert.Fail("Timed out waiting for the unit.");
