@@ -21,6 +21,7 @@ using GARTALIN.Updater;
 using LiveChartsCore.Drawing;
 using LiveChartsCore.SkiaSharpView;
 using LiveChartsCore.SkiaSharpView.Avalonia;
+using LiveChartsCore.SkiaSharpView.Drawing.Geometries;
 using USB.Core.Devices;
 using Xunit;
 
@@ -216,6 +217,11 @@ public class PanelViewTests : PanelSession
             var p = chart.ScaleDataToPixels(new LvcPointD(Math.Log10(hz), db));
             return chart.TranslatePoint(new Point(p.X, p.Y), _window)!.Value;
         }
+        // The chart draws a band's change on its next update: the drag starts once a handle is drawn there.
+        var start = chart.ScaleDataToPixels(new LvcPointD(Math.Log10(fromHz), fromDb));
+        var handles = chart.Series.OfType<ScatterSeries<EQHandle, CircleGeometry>>().Single().Values!;
+        WaitFor(() => handles.Any(h => h.Visual is { } v
+            && Math.Abs(v.X + v.Width / 2 - start.X) < 1 && Math.Abs(v.Y + v.Height / 2 - start.Y) < 1));
         Point from = At(fromHz, fromDb), to = At(toHz, toDb);
         _window.MouseDown(from, MouseButton.Left);
         foreach (var point in new[] { (from + to) / 2, to })
