@@ -82,7 +82,7 @@ namespace GARTALIN.Localisation
                     // Falls back to "Localise:" plus the key when a key is missing, so gaps show
                     // on screen instead of blank text. A literal backslash-n in the resource text
                     // becomes a real line break.
-                    return _resources?.GetString(key, _currentCulture)?.Replace(@"\\n", "\n") ?? "Localise:"+key;
+                    return _resources?.GetString(key, _currentCulture)?.Replace(@"\n", "\n") ?? "Localise:"+key;
                 }
             }
         }

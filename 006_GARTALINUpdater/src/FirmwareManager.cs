@@ -196,8 +196,8 @@ namespace GARTALIN.Updater
             if (firmware.DeviceType == MzDeviceTypes.UNKNOWN)
                 return false;
 
-            // Check if file name is null or empty
-            if (string.IsNullOrEmpty(firmware.LocalFileName))
+            // Check if file name is null or empty, or names a file outside the firmware folder
+            if (string.IsNullOrEmpty(firmware.LocalFileName) || Path.GetFileName(firmware.LocalFileName) != firmware.LocalFileName)
                 return false;
             // Check if MD5 checksum is null or empty
             if (string.IsNullOrEmpty(firmware.MD5_Checksum))
