@@ -143,8 +143,8 @@ namespace GARTALIN.Updater
             if (version.Platform != SystemInfo.Os)
                 return false;
 
-            // Check if file name is null or empty
-            if (string.IsNullOrEmpty(version.FileName))
+            // Check if file name is null or empty, or names a file outside the temp folder
+            if (string.IsNullOrEmpty(version.FileName) || Path.GetFileName(version.FileName) != version.FileName)
                 return false;
             // Check if MD5 checksum is null or empty
             if (string.IsNullOrEmpty(version.MD5_Checksum))
