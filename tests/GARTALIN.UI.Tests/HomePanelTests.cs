@@ -1,6 +1,10 @@
 using System.Diagnostics;
+using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
+using Avalonia.Layout;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
 using GARTALIN.Core;
@@ -70,6 +74,25 @@ public class HomePanelTests : UnitTestBase
         Assert.Equal("Lobby", vm.DeviceName.Trim());
         Connect();
         Assert.Equal("Lobby", new DeviceNameViewModel().DeviceName.Trim());
+    }
+
+    [AvaloniaFact]
+    public void Click_outside_cancels_the_rename_after_the_name_is_shown_again()
+    {
+        Connect();
+        var name = new DeviceName { HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top };
+        var window = new Window { Content = name, Width = 600, Height = 400 };
+        window.Show();
+        // Leaving the panel and coming back takes the control out of the window and puts it back.
+        window.Content = null;
+        window.Content = name;
+        var vm = (DeviceNameViewModel)name.DataContext!;
+        vm.OnShowInputBox();
+
+        window.MouseDown(new Point(590, 390), MouseButton.Left);
+
+        Assert.False(vm.ShowInputBox);
+        window.Close();
     }
 
     [AvaloniaFact]

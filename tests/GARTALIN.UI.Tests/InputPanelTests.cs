@@ -45,9 +45,12 @@ public abstract class PanelSession : UnitTestBase
     protected static void Reconnect() => Connect();
 
     /// <summary>The channel graph's total curve, in dB, at the plotted frequency nearest to hz.</summary>
-    protected static double CurveAt(ChannelEQViewModel eq, double hz)
+    protected static double CurveAt(ChannelEQViewModel eq, double hz) => CurveAt(eq.GraphViewModel, hz);
+
+    /// <summary>A graph's total curve (its first series, as in the channel graph and the EQ dialog), in dB, at the plotted frequency nearest to hz.</summary>
+    protected static double CurveAt(EQGraphViewModel graph, double hz)
     {
-        var points = ((LineSeries<EQPoint>)eq.GraphViewModel.Series[0]).Values!;
+        var points = ((LineSeries<EQPoint>)graph.Series[0]).Values!;
         var frequencies = EQGraphConstants.DefaultFrequencies;
         int index = Array.IndexOf(frequencies, frequencies.MinBy(f => Math.Abs(Math.Log(f / hz))));
         return points.ElementAt(index).Y!.Value;
@@ -106,13 +109,16 @@ public class InputPanelTests : PanelSession
     }
 
     [AvaloniaFact]
-    public void High_pass_filter_is_kept_by_the_unit_and_drawn_on_the_channel_graph()
+    public void High_pass_filter_is_kept_by_the_unit_and_drawn_on_the_channel_graph_and_in_the_open_EQ_dialog()
     {
         var eq = new InputChannelViewModel(1).InputEQVM;
+        var dialog = OpenEQDialog(eq);
         Assert.Equal(0, CurveAt(eq, 50), 0.01);
         eq.HPF.IsEnabled = true;
         eq.HPF.Frequency = 150;
         Assert.True(CurveAt(eq, 50) < -15);
+        Assert.True(CurveAt(dialog.GraphViewModel, 50) < -15);
+        WindowManager.DialogManager.DismissDialog();
 
         Reconnect();
         eq = new InputChannelViewModel(1).InputEQVM;
@@ -126,9 +132,12 @@ public class InputPanelTests : PanelSession
         var eq = new InputChannelViewModel(0).InputEQVM;
         eq.IsEnabled = true;
         var dialog = OpenEQDialog(eq);
+        dialog.SelectedBandIndex = 0;   // as the dialog's band tabs do once shown
         Edit(dialog.Bands[2], EQType.Peak, 2000, 6, 3);
         Edit(dialog.Bands[5], EQType.Notch, 500, 0, 8);
         Assert.True(CurveAt(eq, 2000) > 5);
+        // Band 2 is not the selected band: the dialog's total draws it all the same.
+        Assert.True(CurveAt(dialog.GraphViewModel, 2000) > 5);
 
         dialog.Bands[2].OnBandReset();
         AssertBand(dialog.Bands[2], false, EQType.Flat, 1000, 0, 1);
@@ -146,6 +155,24 @@ public class InputPanelTests : PanelSession
         Reconnect();
         dialog = OpenEQDialog(new InputChannelViewModel(0).InputEQVM);
         Assert.All(dialog.Bands, band => AssertBand(band, false, EQType.Flat, 1000, 0, 1));
+    }
+
+    [AvaloniaFact]
+    public void A_band_curve_hidden_while_one_band_is_shown_is_shown_again_once_all_bands_are_shown()
+    {
+        var line = new EQLineSeries(SkiaSharp.SKColors.Red);
+        try
+        {
+            ConfigManager.Config.EQ_ShowAllBands = false;
+            line.SetLineSeriesVisible(false);
+            ConfigManager.Config.EQ_ShowAllBands = true;
+            line.SetLineSeriesVisible(true);
+            Assert.True(line.LineSeries.IsVisible);
+        }
+        finally
+        {
+            ConfigManager.Config.EQ_ShowAllBands = true;
+        }
     }
 
     [AvaloniaFact]

@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using GARTALIN.Core.Features.EQ;
 using GARTALIN.Helpers;
 using GARTALIN.UI.Controls;
+using GARTALIN.UI.Helpers;
 using GARTALIN.UI.ViewModels.Panels;
 using GARTALIN.UI.ViewModels.Controls;
 using Xunit;
@@ -18,7 +19,9 @@ public class OutputPanelTests : PanelSession
     public void Crossover_types_and_frequencies_reach_the_unit_read_back_and_draw_their_curve(
         CrossOverType highPass, CrossOverType lowPass, double dbOctaveBelowHighPass, double dbOctaveAboveLowPass)
     {
-        var crossover = new OutputChannelViewModel(1).OutputEQVM.CrossoverVM!;
+        var eq = new OutputChannelViewModel(1).OutputEQVM;
+        var crossover = eq.CrossoverVM!;
+        var dialog = OpenEQDialog(eq);
         crossover.IsHPFEnabled = true;
         crossover.HighPassType = highPass;
         crossover.HighPassFrequency = 160;
@@ -26,14 +29,29 @@ public class OutputPanelTests : PanelSession
         crossover.LowPassType = lowPass;
         crossover.LowPassFrequency = 640;
         Assert.Contains(highPass, crossover.CrossoverTypes);
+        // The open EQ dialog's total takes the crossover in as it changes.
+        Assert.Equal(dbOctaveBelowHighPass, CurveAt(dialog.GraphViewModel, 80), 0.3);
+        WindowManager.DialogManager.DismissDialog();
 
         Reconnect();
-        var eq = new OutputChannelViewModel(1).OutputEQVM;
+        eq = new OutputChannelViewModel(1).OutputEQVM;
         crossover = eq.CrossoverVM!;
         Assert.Equal((true, highPass, 160f), (crossover.IsHPFEnabled, crossover.HighPassType, crossover.HighPassFrequency));
         Assert.Equal((lowPass != CrossOverType.None, lowPass), (crossover.IsLPFEnabled, crossover.LowPassType));
         Assert.Equal(dbOctaveBelowHighPass, CurveAt(eq, 80), 0.3);
         Assert.Equal(dbOctaveAboveLowPass, CurveAt(eq, 1280), 0.3);
+    }
+
+    [AvaloniaFact]
+    public void Crossover_frequencies_set_from_another_view_are_shown()
+    {
+        var shown = new OutputChannelViewModel(0).OutputEQVM.CrossoverVM!;
+        var changed = new List<string?>();
+        shown.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+        new OutputChannelViewModel(0).OutputEQVM.CrossoverVM!.HighPassFrequency = 160;
+
+        Assert.Contains(nameof(shown.HighPassFrequency), changed);
     }
 
     [AvaloniaFact]

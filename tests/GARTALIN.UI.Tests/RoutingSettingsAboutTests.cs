@@ -69,11 +69,15 @@ public class RoutingSettingsAboutTests : UnitTestBase
         var output = new LevelMonitorViewModel(0, -36.0, false);
         var vm = new SettingsPanelViewModel();
         Assert.Equal(0, input.Level);
+        var changed = new List<string?>();
+        input.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
 
         vm.SelectedInputDisplayUnit = vm.InputDisplayUnits.Single(u => u.DisplayUnit == Constants.LevelDisplayUnit.Volts);
         vm.SelectedOutputDisplayUnit = vm.OutputDisplayUnits.Single(u => u.DisplayUnit == Constants.LevelDisplayUnit.VoltsRms);
 
         Assert.Equal(10, input.Level);                 // 0 dB on an input is +10 dBu
+        Assert.Contains(nameof(input.UnitType), changed);
+        Assert.Contains(nameof(input.Level), changed);
         Assert.Equal(0.775, output.Level, 0.001);      // -36 dB on an output is 0 dBu, 0.775 V
         Assert.Contains("\"InputDisplayUnit\": 1", File.ReadAllText(Constants.FILE_LOCATION_CONFIG));
     }

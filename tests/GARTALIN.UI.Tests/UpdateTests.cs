@@ -152,6 +152,29 @@ public class UpdateTests : DialogSession, IClassFixture<UpdateServerStandIn>
     }
 
     [AvaloniaFact]
+    public void Failed_firmware_download_returns_to_the_start_screen()
+    {
+        // A folder where the download is to be written makes the download fail.
+        string download = Path.Combine(Constants.FILE_LOCATION_SYSTEM_FIRMWARE, "MZ140DX_0.15.0.bin");
+        File.Delete(download);
+        Directory.CreateDirectory(download);
+        try
+        {
+            SimulatedUnit.Firmware = new Version(0, 12);
+            Connect();
+            WaitFor(() => Dialog?.Content as string == L("UPDR_FirmwareAvailableToDownload"));
+            Answer("YES");
+
+            WaitFor(() => Vm!.MainView is StartView);
+            Assert.Equal(new Version(0, 12), SimulatedUnit.Firmware);
+        }
+        finally
+        {
+            Directory.Delete(download);
+        }
+    }
+
+    [AvaloniaFact]
     public void Dialog_shows_the_updaters_progress_then_asks_to_restart_and_shows_a_failure()
     {
         IDevice device = Connect();

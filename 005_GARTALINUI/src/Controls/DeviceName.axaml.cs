@@ -30,7 +30,6 @@ public partial class DeviceName : UserControl
         // Use the attached event for when this control joins the logical tree
         this.AttachedToLogicalTree += ControlAttachedToLogicalTree;
         this.DetachedFromLogicalTree += ControlDetachedFromLogicalTree;
-        _viewModel.PropertyChanged += _viewModel_PropertyChanged;
     }
 
     private void ControlAttachedToLogicalTree(object? sender, LogicalTreeAttachmentEventArgs e)
@@ -39,13 +38,13 @@ public partial class DeviceName : UserControl
         // below depend on that.
         _editPanel = this.FindControl<StackPanel>("EditStackPanel");
         _inputBox = this.FindControl<TextBox>("NameTextBox");
+        _viewModel.PropertyChanged += _viewModel_PropertyChanged;
     }
 
     private void ControlDetachedFromLogicalTree(object? sender, LogicalTreeAttachmentEventArgs e)
     {
         RemoveGlobalClickHandler();
-        // Once unsubscribed, reattaching does not subscribe again, so focus and the global click
-        // handler stop following ShowInputBox.
+        // Reattaching subscribes again, so focus and the global click handler follow ShowInputBox.
         _viewModel.PropertyChanged -= _viewModel_PropertyChanged;
     }
 

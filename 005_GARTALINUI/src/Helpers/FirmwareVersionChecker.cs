@@ -84,9 +84,9 @@ namespace GARTALIN.UI.Helpers
         {
             if (await _fm.HasRemoteFirmware() == true)
             {
-                // A missing remote version falls back to 0.0.0, which never exceeds the local
+                // A missing remote version falls back to the empty 0.0, which never exceeds the local
                 // version, so no download toast appears.
-                _remoteVersion = _fm.LastestAvailableRemoteVersion?.Version ?? new Version(0, 0, 0);
+                _remoteVersion = _fm.LastestAvailableRemoteVersion?.Version ?? new Version();
 
                 if (DownloadAvailable())
                 {

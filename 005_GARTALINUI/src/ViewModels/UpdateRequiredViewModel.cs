@@ -93,8 +93,7 @@ internal class UpdateRequiredViewModel : ViewModelBase
     }
 
     /// <summary>
-    /// Initial, StartUpdate's dialog and DownloadFailed leave the flow waiting, since they set no
-    /// follow-up state.
+    /// Initial and StartUpdate's dialog leave the flow waiting, since they set no follow-up state.
     /// </summary>
     public void ProcessState()
     {
@@ -136,6 +135,7 @@ internal class UpdateRequiredViewModel : ViewModelBase
                 break;
             case UpdateState.DownloadFailed:
                 WindowManager.ShowErrorToast(Localiser.Instance["UPD_DownloadFailed"], Localiser.Instance["UPD_FirmwareDownloadFailed"]);
+                ReturnToHomeScreen();
                 break;
             case UpdateState.DownloadSuccess:
                 WindowManager.ShowInfoToast(Localiser.Instance["UPD_DownloadSuccess"], Localiser.Instance["UPD_FirmwareDownloadSuccess"]);

@@ -15,7 +15,7 @@ namespace GARTALIN.UI.Controls.TitleBars
             InitializeComponent();
 
             // On other systems the bar is hidden and no drag handlers are attached.
-            if (!SystemInfo.IsWindows())
+            if (!SystemInfo.IsMac())
             {
                 IsVisible = false;
                 return;

@@ -162,11 +162,11 @@ public class CrossoverViewModel : ChannelEQViewModel
 
         // Update UI
         this.RaisePropertyChanged(nameof(IsHPFEnabled));
-        // Frequencies are not raised here, so a frequency change made elsewhere only shows on
-        // screen once its own setter runs.
         this.RaisePropertyChanged(nameof(IsLPFEnabled));
         this.RaisePropertyChanged(nameof(HighPassType));
         this.RaisePropertyChanged(nameof(LowPassType));
+        this.RaisePropertyChanged(nameof(HighPassFrequency));
+        this.RaisePropertyChanged(nameof(LowPassFrequency));
         // Rebuilds the summed curve so that it picks up the new crossover magnitudes.
         UpdateEntireEQ();
     }

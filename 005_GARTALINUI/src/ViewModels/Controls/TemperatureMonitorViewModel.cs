@@ -49,9 +49,8 @@ public class TemperatureMonitorViewModel : ViewModelBase
                 return;
             }
 
-            // The read is started before the handler is added, so a reply that comes back at once
-            // can be missed until the next change.
-            tempMonitor.ReadFeatureInfo();
+            // The handler is added before the read is started, so a reply that comes back at once
+            // is not missed.
             tempMonitor.OnFeatureChanged += (sender, args) =>
             {
                 if (args.Feature is ITemperatureMonitor monitor)
@@ -61,6 +60,7 @@ public class TemperatureMonitorViewModel : ViewModelBase
                     Temperature = monitor.Temperature.ToString("F1") + "C";
                 }
             };
+            tempMonitor.ReadFeatureInfo();
         }
     }
 }

@@ -156,6 +156,8 @@ public class LevelMonitorViewModel : ViewModelBase
 
             UpdateLevelMeterOutput();
         }
+        this.RaisePropertyChanged(nameof(UnitType));
+        this.RaisePropertyChanged(nameof(Level));
     }
 
     private void UpdateLevelMeterInput()

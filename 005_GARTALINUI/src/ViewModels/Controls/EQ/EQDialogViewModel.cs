@@ -85,6 +85,7 @@ public class EQDialogViewModel : ViewModelBase
             EQGraphConstants.GetMagnitudesFromEQBands(_hpfMagnitudes, _hpf.Bands);
             _hpfLine.UpdateEQLine(_hpfMagnitudes);
         }
+        if (_eq != null) UpdateEntireUserEQ();
     }
 
     private void CrossoverUpdated(object? sender, FeatureEventArgs e)
@@ -97,6 +98,7 @@ public class EQDialogViewModel : ViewModelBase
             EQGraphConstants.GetMagnitudesFromEQBands(_crossoverMagnitudes, _crossover.Bands);
             _crossoverLine.UpdateEQLine(_crossoverMagnitudes);
         }
+        if (_eq != null) UpdateEntireUserEQ();
     }
 
     public void SetBiquadEqualiser(IBiquadEqualiser eq)
@@ -137,12 +139,12 @@ public class EQDialogViewModel : ViewModelBase
 
     private void UserEQUpdated(object? sender, FeatureEventArgs? e)
     {
-        // Only the selected band's curve is recalculated, so a change to another band is not
-        // redrawn until that band is selected.
+        // Every band's curve is recalculated, so a change to a band that is not selected is drawn too.
         if (_eq == null || SelectedBandIndex == -1) return;
         if(_eq.Enabled)
         {
-            SetUserBandEQLine(SelectedBandIndex);
+            foreach (EQBand band in _eq.Bands)
+                SetUserBandEQLine(band.BandIndex);
             UpdateEntireUserEQ();
         }
     }

@@ -76,6 +76,7 @@ public class EQLineSeries
         // behind; otherwise deselected curves are hidden.
         if (ConfigManager.Config.EQ_ShowAllBands)
         {
+            LineSeries.IsVisible = true;
             // Unfilled curves keep their look in this mode.
             if (!_fill) return;
             // Alpha 140 when selected and 40 otherwise, out of 255.
