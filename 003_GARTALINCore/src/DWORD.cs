@@ -115,22 +115,22 @@ namespace GARTALIN.Core
 
         public static DWORD operator &(DWORD left, DWORD right)
         {
-            return left & right;
+            return new(left.SignedValue & right.SignedValue);
         }
 
         public static DWORD operator |(DWORD left, DWORD right)
         {
-            return left | right;
+            return new(left.SignedValue | right.SignedValue);
         }
 
         public static DWORD operator ^(DWORD left, DWORD right)
         {
-            return left ^ right;
+            return new(left.SignedValue ^ right.SignedValue);
         }
 
         public static DWORD operator ~(DWORD value)
         {
-            return ~value;
+            return new(~value.SignedValue);
         }
 
         // ----------
@@ -139,49 +139,49 @@ namespace GARTALIN.Core
 
         public static DWORD operator %(DWORD left, DWORD right)
         {
-            return left % right;
+            return new((int)(left.Value % right.Value));
         }
 
 
 
         public static DWORD operator +(DWORD left, DWORD right)
         {
-            return left + right;
+            return new(left.SignedValue + right.SignedValue);
         }
 
         public static DWORD operator --(DWORD value)
         {
-            return --value;
+            return new(value.SignedValue - 1);
         }
 
         public static DWORD operator ++(DWORD value)
         {
-            return ++value;
+            return new(value.SignedValue + 1);
         }
 
         public static DWORD operator /(DWORD left, DWORD right)
         {
-            return left / right;
+            return new((int)(left.Value / right.Value));
         }
 
         public static DWORD operator *(DWORD left, DWORD right)
         {
-            return left * right;
+            return new(left.SignedValue * right.SignedValue);
         }
 
         public static DWORD operator -(DWORD left, DWORD right)
         {
-            return left - right;
+            return new(left.SignedValue - right.SignedValue);
         }
 
         public static DWORD operator -(DWORD value)
         {
-            return -value;
+            return new(-value.SignedValue);
         }
 
         public static DWORD operator +(DWORD value)
         {
-            return +value;
+            return value;
         }
 
         // ------
@@ -191,19 +191,19 @@ namespace GARTALIN.Core
         // Shifts the value left.
         public static DWORD operator <<(DWORD value, int shiftAmount)
         {
-            return value << shiftAmount;
+            return new(value.SignedValue << shiftAmount);
         }
 
         // Shifts the value right.
         public static DWORD operator >>(DWORD value, int shiftAmount)
         {
-            return value >> shiftAmount;
+            return new((int)(value.Value >> shiftAmount));
         }
 
         // Shifts the value right (unsigned shift).
         public static DWORD operator >>>(DWORD value, int shiftAmount)
         {
-            return value >>> shiftAmount;
+            return new((int)(value.Value >>> shiftAmount));
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace GARTALIN.Core
         // Converts the value to given type. The param passed in represents the type to convert to.
         public object ToType(Type conversionType, IFormatProvider? provider)
         {
-            return Convert.ChangeType(this, conversionType, provider);
+            return Convert.ChangeType(Value, conversionType, provider);
         }
 
         public string ToString(IFormatProvider? provider)

@@ -97,7 +97,6 @@ namespace GARTALIN.Core
         {
             CurrentDevice?.Disconnect();
             CurrentDevice = null;
-            AvailableDevices.Clear();
             OnConnectionChanged?.Invoke(false, null);
         }
 

@@ -1,6 +1,7 @@
 using GARTALIN.Core.Devices;
 using GARTALIN.Core.Features;
 using GARTALIN.Core.Features.EQ;
+using GARTALIN.Core.Services;
 using GARTALIN.Core.Updater;
 using USB.Core.Devices;
 using Xunit;
@@ -49,6 +50,20 @@ public class DeviceTests : UnitSession
     }
 
     [Fact]
+    public void A_connection_reads_the_serial_the_unit_came_back_with()
+    {
+        var usb = new UsbService();
+        Assert.True(usb.ConnectToDevice(0));
+        Assert.Equal(SimulatedUnit.DEFAULT_SERIAL, usb.GetSerialNumber());
+
+        Assert.True(usb.SetSerialNumber("GTL-NEW-42"));
+        WaitFor(() => Manager.AvailableDevices.Any(d => d.Serial == "GTL-NEW-42"));
+        Assert.True(usb.ConnectToDevice(0));
+
+        Assert.Equal("GTL-NEW-42", usb.GetSerialNumber());
+    }
+
+    [Fact]
     public void Restart_drops_the_unit_and_it_comes_back()
     {
         var device = Connect();
@@ -60,6 +75,17 @@ public class DeviceTests : UnitSession
         WaitFor(() => lastConnection == false && Manager.CurrentDevice == null);
         Assert.Equal(SimulatedUnit.Serial, Connect().GetSerialNumber());
         Assert.Equal(1, SimulatedUnit.BootCount);
+    }
+
+    [Fact]
+    public void Units_still_attached_stay_listed_when_the_connected_one_goes()
+    {
+        Connect();
+
+        Manager.DeviceListChanged([[SimulatedUnit.MANUFACTURER, SimulatedUnit.PRODUCT, "GTL140DX-000002"]]);
+
+        Assert.Null(Manager.CurrentDevice);
+        Assert.Equal("GTL140DX-000002", Assert.Single(Manager.AvailableDevices).Serial);
     }
 
     [Fact]
@@ -120,6 +146,22 @@ public class DeviceTests : UnitSession
     }
 
     [Fact]
+    public void Firmware_update_without_a_connected_unit_fails()
+    {
+        string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "MZ140DX_0.15.0.bin");
+        File.WriteAllText(file, "firmware image");
+        var device = Connect();
+        Exception? error = null;
+        device.FirmwareUpdater.OnUpdateFailed += (_, e) => error = e.Error;
+        Manager.TryDeviceDisconnect();
+
+        device.FirmwareUpdater.SetUpdateFilePath(file);
+        device.FirmwareUpdater.StartUpdate();
+
+        Assert.IsType<FirmwareUpdateException>(error);
+    }
+
+    [Fact]
     public void Levels_temperature_and_dip_switches_are_polled_from_the_unit()
     {
         SimulatedUnit.Levels = [58, 0, 46, 52];
@@ -138,6 +180,42 @@ public class DeviceTests : UnitSession
         WaitFor(() => dips.InputRoute);
         Assert.Equal([true, false], dips.AmpConfig);
         Assert.Equal([false, false], dips.LimiterConfig);
+    }
+
+    [Fact]
+    public void Polling_starts_again_after_a_read_that_throws_and_right_after_a_stop()
+    {
+        var poller = new Poller();
+        poller.StartPolling();
+        WaitFor(() => poller.Loop.IsCompleted);
+
+        poller.StartPolling();
+        WaitFor(() => poller.Reads > 2);
+        poller.StopPolling();
+        poller.StartPolling();
+        int reads = poller.Reads;
+
+        WaitFor(() => poller.Reads > reads + 2);
+        poller.StopPolling();
+    }
+
+    /// <summary>
+    /// Polls every 10 ms; its first read throws.
+    /// </summary>
+    private sealed class Poller : PollingFeature
+    {
+        public int Reads;
+        public Task Loop => _pollingTask;
+        public override string Name => "Poller";
+        public override int PollingTimeMs { get; set; } = 10;
+
+        public override void ReadFeatureInfo()
+        {
+            if (++Reads == 1)
+                throw new InvalidOperationException("First read fails.");
+        }
+
+        public override void SetFeatureInfo(object sender = null) { }
     }
 
     [Fact]

@@ -68,4 +68,18 @@ public class EqMathsTests
         Assert.Equal([1419.2f, 1591.2f], lowPass.Take(2).Select(b => MathF.Round(b.Frequency, 1)));
         Assert.All(highPass.Skip(2), b => Assert.Equal(EQType.Flat, b.Type));
     }
+
+    [Fact]
+    public void Dword_operators_work_on_the_32_bit_value()
+    {
+        var a = new DWORD(0x12345678);
+        var b = new DWORD(0x0000FFFF);
+
+        Assert.Equal(0x00005678u, (a & b).Value);
+        Assert.Equal(0x12355677u, (a + b).Value);
+        Assert.Equal(0xFFFFFFFFu, (DWORD.Zero - DWORD.One).Value);
+        Assert.Equal(0x2468ACF0u, (a << 1).Value);
+        Assert.Equal(0x7FFFFFFFu, (DWORD.MaxValue >> 1).Value);
+        Assert.Equal(0x12345679u, (++a).Value);
+    }
 }

@@ -1,5 +1,7 @@
 using GARTALIN.Core.Features;
 using GARTALIN.Core.Features.EQ;
+using GARTALIN.Core.Features.USB;
+using GARTALIN.Core.Services;
 using Xunit;
 
 namespace GARTALIN.Core.Tests;
@@ -72,6 +74,45 @@ public class FeatureRoundTripTests : UnitSession
         Assert.Equal((CrossOverType.BW24, 80f), (output.Crossover.HighPassType, output.Crossover.HighPassFrequency));
         Assert.Equal((CrossOverType.LR24, 8000f), (output.Crossover.LowPassType, output.Crossover.LowPassFrequency));
         AssertBand(output.EQ, 14, EQType.HighShelf, 8000, 0.7f, 4);
+    }
+
+    [Fact]
+    public void Crossover_bands_the_unit_reports_flat_are_read_as_disabled()
+    {
+        var crossover = Connect().GetFeatures<OutputChannel>().Single(c => c.Position == 0).Crossover;
+
+        crossover.ReadFeatureInfo();
+
+        Assert.All(crossover.Bands, band => Assert.False(band.Enabled));
+    }
+
+    [Fact]
+    public void Second_order_shelf_band_is_written_back_as_second_order()
+    {
+        var band = new EQBand(new UsbBand { Type = EQDreamType._BIQUAD_FILTER_LS2, Frequency = 100, Q = 0.707f, Gain = 3 }, null!, 0);
+
+        Assert.Equal((short)EQDreamType._BIQUAD_FILTER_LS2, UsbBand.GetUsbDataFromEQBand(band)[0]);
+    }
+
+    [Fact]
+    public void Crossover_read_follows_the_unit_into_and_out_of_single_slope()
+    {
+        var usb = new UsbService();
+        Assert.True(usb.ConnectToDevice(0));
+        var writer = new UsbCrossover(0, usb);
+        var reader = new UsbCrossover(0, usb);
+        writer.HpfEnabled = true; writer.HighPassFrequency = 80; writer.HighPassType = CrossOverType.BW48;
+        writer.SingleSlope = writer.SingleSlopeIsHighPass = true;
+        writer.SetFeatureInfo();
+
+        reader.ReadFeatureInfo();
+        Assert.True(reader.SingleSlope && reader.SingleSlopeIsHighPass);
+
+        writer.HighPassType = CrossOverType.BW24;
+        writer.SingleSlope = writer.SingleSlopeIsHighPass = false;
+        writer.SetFeatureInfo();
+        reader.ReadFeatureInfo();
+        Assert.False(reader.SingleSlope || reader.SingleSlopeIsHighPass);
     }
 
     private static void Set(IDelayPhase delay, bool enabled, bool phase, int time)

@@ -62,6 +62,8 @@ namespace GARTALIN.Core.Features
                 return;
             }
             _isInTestMode = true;
+            // No value has been sent in this test yet, so the first one (0 included) goes out.
+            _lastValue = -1;
             _StartTest();
         }
         protected abstract void _StartTest();

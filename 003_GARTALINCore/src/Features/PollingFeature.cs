@@ -26,13 +26,15 @@ public abstract class PollingFeature : IPollingFeature
 
     public virtual void StartPolling()
     {
-        // A non-null token source means a loop is already running, so a second start is ignored.
-        if (_cts != null)
+        // A loop that is running and not asked to stop means a second start is ignored; after a
+        // stop, or a loop ended by an exception, a fresh loop starts.
+        if (_cts is { IsCancellationRequested: false } && _pollingTask is { IsCompleted: false })
             return;
         _cts = new CancellationTokenSource();
+        var token = _cts.Token;
         _pollingTask = Task.Run(async () =>
         {
-            while (!_cts.Token.IsCancellationRequested)
+            while (!token.IsCancellationRequested)
             {
                 try
                 {
@@ -48,9 +50,7 @@ public abstract class PollingFeature : IPollingFeature
                 // next wait.
                 await Task.Delay(PollingTimeMs);
             }
-            // Cleared on exit so StartPolling can start a fresh loop after a stop.
-            _cts = null;
-        }, _cts.Token);
+        }, token);
     }
 
 

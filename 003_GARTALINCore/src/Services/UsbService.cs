@@ -38,6 +38,7 @@ namespace GARTALIN.Core.Services
                     return false;
                 }
                 _deviceIndex = index;
+                _deviceSerialNumber = string.Empty;
                 _isConnected = true;
             }
             catch(Exception ex)
@@ -78,8 +79,8 @@ namespace GARTALIN.Core.Services
         {
             if (_isConnected && _usbManager.AvailableDevices.TryGetValue(_deviceIndex, out var usbDeviceInfo))
             {
-                // The cached serial is returned without asking the device; SetSerialNumber does
-                // not update this cache.
+                // The cached serial is returned without asking the device; a connect or
+                // SetSerialNumber clears this cache.
                 if(!string.IsNullOrEmpty(_deviceSerialNumber))
                     return _deviceSerialNumber;
 
@@ -109,6 +110,7 @@ namespace GARTALIN.Core.Services
             Buffer.BlockCopy(serialNumber.ToCharArray(), 0, param, 0, (Math.Min(serialNumber.Length, param.Length) * 2));
             if (SendMessage(DeviceProtocol.USB_SETSERIAL, param) != MessageStatus.Success)
                 return false;
+            _deviceSerialNumber = string.Empty;
             // A reset follows so the device picks up the new serial; its status is not checked.
             SendMessage(DeviceProtocol.USB_RESET);
             return true;

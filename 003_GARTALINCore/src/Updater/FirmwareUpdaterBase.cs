@@ -79,7 +79,7 @@ namespace GARTALIN.Core.Updater
                     return false;
 
                 // Require the .bin file extension
-                if (Path.GetExtension(path)?.ToLower() != ".bin")
+                if (Path.GetExtension(path)?.ToLowerInvariant() != ".bin")
                     return false;
 
                 // Check that the file exists

@@ -15,12 +15,15 @@ namespace GARTALIN.Core.Updater
         }
 
         /// <summary>
-        /// When not connected this returns silently, and neither completed nor failed is raised.
+        /// When not connected this raises failed and returns.
         /// </summary>
         protected override void StartUpdate(string filePath)
         {
             if (!_com.IsConnected())
+            {
+                UpdateFailed(new FirmwareFailedEventArgs(this) { Error = new FirmwareUpdateException("No device connected.") });
                 return;
+            }
 
             try
             {

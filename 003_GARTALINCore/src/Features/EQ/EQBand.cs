@@ -22,12 +22,14 @@ public class EQBand
         { EQDreamType._BIQUAD_FILTER_PBS, EQType.Notch },
         { EQDreamType._BIQUAD_FILTER_LP1, EQType.LowPass1stOrder },
         { EQDreamType._BIQUAD_FILTER_HP1, EQType.HighPass1stOrder },
-        { EQDreamType._BIQUAD_FILTER_LS1, EQType.LowShelf },
-        { EQDreamType._BIQUAD_FILTER_HS1, EQType.HighShelf },
-        { EQDreamType._BIQUAD_FILTER_AP1, EQType.AllPass },
+        // Second-order shelves and all-pass come before the first-order ones, so the reverse
+        // lookup (UsbBand) sends the second-order type that Biquad draws.
         { EQDreamType._BIQUAD_FILTER_AP2, EQType.AllPass },
         { EQDreamType._BIQUAD_FILTER_LS2, EQType.LowShelf },
-        { EQDreamType._BIQUAD_FILTER_HS2, EQType.HighShelf }
+        { EQDreamType._BIQUAD_FILTER_HS2, EQType.HighShelf },
+        { EQDreamType._BIQUAD_FILTER_LS1, EQType.LowShelf },
+        { EQDreamType._BIQUAD_FILTER_HS1, EQType.HighShelf },
+        { EQDreamType._BIQUAD_FILTER_AP1, EQType.AllPass }
     };
 
     /// <summary>
@@ -52,7 +54,7 @@ public class EQBand
     /// <param name="bandIndex"></param>
     public EQBand(UsbBand usbband, IEQBandHolder parent, int bandIndex)
     {
-        // The band is marked enabled before parsing, and a Flat device type does not clear it.
+        // The band is marked enabled before parsing, and a Flat device type clears it.
         _parent = parent;
         BandIndex = bandIndex;
         Enabled = true;
@@ -155,11 +157,8 @@ public class EQBand
         // Throws if the device reports a type missing from DreamToEQType.
         Type = DreamToEQType[usbBand.Type];
 
-        // set enabled
-        if (Type != EQType.Flat)
-        {
-            Enabled = true;
-        }
+        // set enabled; a Flat band is disabled
+        Enabled = Type != EQType.Flat;
 
         Frequency = usbBand.Frequency;
         Q = usbBand.Q;

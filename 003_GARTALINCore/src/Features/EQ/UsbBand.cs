@@ -64,8 +64,8 @@ public struct UsbBand
         UsbBand usbBand = new();
 
         // Several device types map to the same EQType (Notch, AllPass, LowShelf, HighShelf). The
-        // reverse lookup takes whichever entry enumeration yields first, and an unmapped type
-        // gives the enum's default value.
+        // reverse lookup takes whichever entry enumeration yields first (the second-order type),
+        // and an unmapped type gives the enum's default value.
         usbBand.Type = EQBand.DreamToEQType.FirstOrDefault(kv => kv.Value == band.Type).Key;
 
         // Disabled bands are always sent as Flat, whatever their type.

@@ -121,9 +121,11 @@ namespace GARTALIN.Core.Features.USB
                 return;
             var request = new short[] { (short)_position, (short)(Enabled ? 1 : 0) }; // eq enabled     
             DeviceProtocol protocol = _isOutput ? DeviceProtocol.USB_SETEQ_OUTUSERINFO : DeviceProtocol.USB_SETEQ_INPUTUSERINFO;
-            // The send result is not checked here, so the change event fires even when the send
-            // fails.
-            _usb.SendMessage(protocol, request);
+            if (_usb.SendMessage(protocol, request) != MessageStatus.Success)
+            {
+                ErrorManager.Report($"Failed to set EQ settings for {(_isOutput ? "Output" : "Input")} {_position}", ErrorSeverity.Info);
+                return;
+            }
             OnFeatureChanged?.Invoke(this, new FeatureEventArgs(this, sender));
         }
     }

@@ -117,6 +117,8 @@ namespace GARTALIN.Core.Features.USB
                 position += 7;
             }
             // A high-pass order above 2 is taken as one steep slope that uses all four bands.
+            SingleSlope = false;
+            SingleSlopeIsHighPass = false;
             if (BiquadCrossover.OrderBandMap[_highPassType].Item2 > 2)
             {
                 SingleSlope = true;

@@ -51,17 +51,17 @@ public class UsbInputGain : IGainAndLevel
     {
         int guiUsbGain = ConvertToUsbGain(GainDB);
         // Nothing is sent when the converted value equals the last one read or sent. Gain is
-        // updated before the send, so a failed send is not retried for the same dB.
+        // updated only after a successful send, so a failed send is retried for the same dB.
         if (guiUsbGain == this.Gain) { return; }
-        this.Gain = guiUsbGain;
 
-        short[] value = new short[2] { (short)_position, (short)Gain };
+        short[] value = new short[2] { (short)_position, (short)guiUsbGain };
 
         if (_usb.SendMessage(DeviceProtocol.USB_SETINPUTGAIN, value) != 0)
         {
             ErrorManager.Report($"Failed to set input gain on channel {_position}");
             return;
         }
+        this.Gain = guiUsbGain;
         Log.Information($"Setting Gain {_position} : Gain [{GainDB}dB] : USB value [0x{Gain:X}]");
 
         this.OnFeatureChanged?.Invoke(this, new FeatureEventArgs(this, sender));

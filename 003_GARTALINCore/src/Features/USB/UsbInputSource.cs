@@ -77,17 +77,17 @@ public class UsbInputSource : IInputSource
         if (!_usb.IsConnected()) { return; }
         for (int i = 0; i < _numberOfInputs; i++)
         {
-            // _lastSources is updated before the send. If the send fails, the entry counts as sent
-            // and will not be resent unless it changes again.
+            // _lastSources is updated after a successful send, so a failed entry is resent on
+            // the next set.
             if (_lastSources[i] != InputSource[i])
             {
-                _lastSources[i] = InputSource[i];
                 if (!SetInputSource(i))
                 {
                     // On the first failure the remaining inputs are skipped and no change event is
                     // raised.
                     return;
                 }
+                _lastSources[i] = InputSource[i];
             }
         }
         OnFeatureChanged?.Invoke(this, new FeatureEventArgs(this, this));

@@ -31,9 +31,9 @@ public class UsbLimiterMode : ILimiterMode
         short[] replyBuffer = new short[1];
         if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETOUTLIMITMODE, who, replyBuffer) != 0) 
         {
-            // A failed read is reported but not returned from. The zeroed buffer is then parsed as
-            // false.
+            // A failed read is reported and returned from, so the zeroed buffer is not parsed.
             ErrorManager.Report(new MZDeviceException($"Failed to get Limiter Mode for channel {_position}"));
+            return;
         }
 
         Mode = replyBuffer[0] != 0;
@@ -44,6 +44,7 @@ public class UsbLimiterMode : ILimiterMode
             if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETPOWERSHARING, replyBuffer) != 0)
             {
                 ErrorManager.Report(new MZDeviceException($"Failed to get Limiter Mode Power Saving for channel."));
+                return;
             }
             PowerSavingEnabled = replyBuffer[0] != 0;
         }
