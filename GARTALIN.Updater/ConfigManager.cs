@@ -39,7 +39,6 @@ namespace GARTALIN.Updater
             try
             {
                 string json = File.ReadAllText(_filePath);
-                JsonTextReader reader = new JsonTextReader(new StringReader(json));
                 _config = JsonConvert.DeserializeObject<AppConfig>(json) ?? new AppConfig(); ;
                 Localiser.Instance.ChangeLanguage(Config.Language);
             }
