@@ -176,7 +176,6 @@ namespace GARTALIN.Updater
                 if (SystemInfo.IsWindows())
                 {
                     string directory = Path.GetDirectoryName(localpath) ?? "";
-                    string file = Path.GetFileName(localpath);
 
                     Process updateProcess = new Process
                     {
