@@ -39,7 +39,7 @@ namespace GARTALIN.Updater
             try
             {
                 string json = File.ReadAllText(_filePath);
-                _config = JsonConvert.DeserializeObject<AppConfig>(json) ?? new AppConfig(); ;
+                _config = JsonConvert.DeserializeObject<AppConfig>(json) ?? new AppConfig();
                 Localiser.Instance.ChangeLanguage(Config.Language);
             }
             catch (Exception ex)
