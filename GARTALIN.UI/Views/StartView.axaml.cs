@@ -36,17 +36,13 @@ public partial class StartView : UserControl
     /// Handles the device list's SelectionChanged; the index is passed even when selection is
     /// cleared, where ListBox reports -1, so the view model must accept that value.
     /// </summary>
-    private void DevieSelectionChanged(object? sender, SelectionChangedEventArgs e)
+    private void DeviceSelectionChanged(object? sender, SelectionChangedEventArgs e)
     {
         if (DataContext is StartViewModel viewModel)
         {
-            if (e is SelectionChangedEventArgs selectionEvent)
+            if (sender is ListBox listbox)
             {
-                if (sender is ListBox listbox)
-                {
-                    var idx = listbox.SelectedIndex;
-                    viewModel.DeviceSelectionChanged(idx);
-                }
+                viewModel.DeviceSelectionChanged(listbox.SelectedIndex);
             }
         }
     }
