@@ -54,7 +54,7 @@ public class OutputChannelViewModel : ViewModelBase
     /// <summary>
     /// Output Limiters ViewModel.
     /// </summary>
-    private OutputLimitersViewModel _outputLimtersVM = new();
+    private OutputLimitersViewModel _outputLimitersVM = new();
 
     /// <summary>
     /// Gets our Volume.
@@ -141,8 +141,8 @@ public class OutputChannelViewModel : ViewModelBase
     /// </summary>
     public OutputLimitersViewModel OutputLimitersVM
     {
-        get => _outputLimtersVM;
-        set => this.RaiseAndSetIfChanged(ref _outputLimtersVM, value);
+        get => _outputLimitersVM;
+        set => this.RaiseAndSetIfChanged(ref _outputLimitersVM, value);
     }
 
     /// <summary>
