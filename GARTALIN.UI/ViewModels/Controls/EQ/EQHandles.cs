@@ -195,10 +195,10 @@ public class EQHandles
     {
         for (int i = 0; i < _numberOfBands; i++)
         {
-            EQBand handle = _eq.Bands[i];
-            if (handle.Enabled)
+            EQBand band = _eq.Bands[i];
+            if (band.Enabled)
             {
-                Points[i].UpdateCoords(Math.Log(handle.Frequency, EQGraphConstants.LogBase), handle.Gain);
+                Points[i].UpdateCoords(Math.Log(band.Frequency, EQGraphConstants.LogBase), band.Gain);
             }
             else
             {
