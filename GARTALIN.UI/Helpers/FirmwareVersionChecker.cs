@@ -49,11 +49,11 @@ namespace GARTALIN.UI.Helpers
 
         public void CheckDeviceFirmware()
         {
-            IDevice d = DeviceManager.Instance.CurrentDevice;
+            IDevice device = DeviceManager.Instance.CurrentDevice;
 
-            if (d is UsbDevice)
+            if (device is UsbDevice)
             {
-                _deviceVersion = d.GetVersion();
+                _deviceVersion = device.GetVersion();
                 return;
             }
 
