@@ -94,14 +94,12 @@ namespace GARTALIN.UI.Helpers
         {
             string content = Localiser.Instance["UPD_SoftwareDownloaded1"] + SoftwareManager.LatestAvailableVersion?.ToString() + " " + Localiser.Instance["UPD_SoftwareDownloaded2"];
             string title = Localiser.Instance["GENERAL_Success"];
-            // The variable names are swapped: cancelText holds "Now" and confirmText holds
-            // "Later".
-            string cancelText = Localiser.Instance["UPD_Now"];
-            string confirmText = Localiser.Instance["UPD_Later"];
+            string nowText = Localiser.Instance["UPD_Now"];
+            string laterText = Localiser.Instance["UPD_Later"];
             
-            // Passed in swapped order, the subtle button reads Later and runs InstallLater, and
-            // the primary button reads Now and runs DoInstall.
-            WindowManager.ShowActionToast(title, content, _ => InstallLater(), _ => DoInstall(), confirmText, cancelText);
+            // The subtle button reads Later and runs InstallLater, and the primary button reads Now
+            // and runs DoInstall.
+            WindowManager.ShowActionToast(title, content, _ => InstallLater(), _ => DoInstall(), laterText, nowText);
         }
 
         private static void DoInstall()
