@@ -162,8 +162,8 @@ internal class UpdateRequiredViewModel : ViewModelBase
             return;
         }
 
-        var firmware = _device?.FirmwareUpdater;
-        if (firmware == null)
+        var updater = _device?.FirmwareUpdater;
+        if (updater == null)
         {
             CurrentState = UpdateState.UpdateFailed;
             return;
@@ -171,12 +171,12 @@ internal class UpdateRequiredViewModel : ViewModelBase
 
         // The file name comes from the latest available version, so a remote download must have
         // updated LastestAvailableVersion before this runs.
-        firmware.SetUpdateFilePath(Path.Combine(Constants.FILE_LOCATION_SYSTEM_FIRMWARE, _fm.LastestAvailableVersion.LocalFileName));
+        updater.SetUpdateFilePath(Path.Combine(Constants.FILE_LOCATION_SYSTEM_FIRMWARE, _fm.LastestAvailableVersion.LocalFileName));
         // A new handler is attached on every call and never detached, so repeated updates on the
         // same updater stack handlers.
         // The update runs off the UI thread (UpdateFirmwareDialogViewModel); the state machine
         // shows dialogs, so it continues on the UI thread.
-        firmware.OnUpdateFailed += (object? _, FirmwareFailedEventArgs e) =>
+        updater.OnUpdateFailed += (object? _, FirmwareFailedEventArgs e) =>
         {
             Avalonia.Threading.Dispatcher.UIThread.Post(() => CurrentState = UpdateState.UpdateFailed);
         };

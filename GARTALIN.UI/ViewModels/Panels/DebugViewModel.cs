@@ -80,14 +80,14 @@ namespace GARTALIN.UI.ViewModels.Panels
             // A null input means the dialog was cancelled, so no toast is shown.
             if (input == null) return;
 
-            IToast v = ToastBuilder.Create(WindowManager.ToastManager)
+            IToast toast = ToastBuilder.Create(WindowManager.ToastManager)
                 .SetTitle("Input received!")
                 .SetContent(input ?? "")
                 .SetCanDismissByClicking(true)
                 .SetNotificationType(Avalonia.Controls.Notifications.NotificationType.Information)
                 .Build();
 
-            WindowManager.ToastManager.Queue(v);
+            WindowManager.ToastManager.Queue(toast);
         }
 
         public void ShowEQDialog()
@@ -124,13 +124,13 @@ namespace GARTALIN.UI.ViewModels.Panels
 
         public void ShowWarningToast()
         {
-            IToast v = ToastBuilder.Create(WindowManager.ToastManager)
+            IToast toast = ToastBuilder.Create(WindowManager.ToastManager)
                 .SetTitle("A Warning Toast")
                 .SetContent("This is the content of the toast.")
                 .SetCanDismissByClicking(true)
                 .SetNotificationType(Avalonia.Controls.Notifications.NotificationType.Warning)
                 .Build();
-            WindowManager.ToastManager.Queue(v);
+            WindowManager.ToastManager.Queue(toast);
         }
 
         public void ShowErrorToast()
@@ -140,14 +140,14 @@ namespace GARTALIN.UI.ViewModels.Panels
 
         public void ShowActionToast()
         {
-            IToast v = ToastBuilder.Create(WindowManager.ToastManager)
+            IToast toast = ToastBuilder.Create(WindowManager.ToastManager)
                 .SetTitle("Update Available")
                 .SetContent("Information, Update v6.9. is available.")
                 .AddActionButton("Later", _ => { }, true, "Subtle")
                 .AddActionButton("Update", _ => { }, true, "Primary")
                 .SetIcon(Material.Icons.MaterialIconKind.Download)
                 .Build();
-            WindowManager.ToastManager.Queue(v);
+            WindowManager.ToastManager.Queue(toast);
         }
 
         public void SendRestart()
@@ -169,18 +169,18 @@ namespace GARTALIN.UI.ViewModels.Panels
 
             string curSerial = device.GetSerialNumber();
 
-            Guid gid = Guid.NewGuid();
-            string newSerial = gid.ToString("N");
+            Guid guid = Guid.NewGuid();
+            string newSerial = guid.ToString("N");
 
-            bool tSerial = device.SetSerialNumber(newSerial);
+            bool success = device.SetSerialNumber(newSerial);
 
-            string t = $"Generating new serial number!" +
-                       $"\nOld: {curSerial}\nNew: {newSerial}\nResult: {tSerial} ";
+            string message = $"Generating new serial number!" +
+                       $"\nOld: {curSerial}\nNew: {newSerial}\nResult: {success} ";
 
-            if (tSerial)
-                WindowManager.ShowNotifyMessage(t, "Sucess!");
+            if (success)
+                WindowManager.ShowNotifyMessage(message, "Sucess!");
             else
-                WindowManager.ShowErrorMessage(t, "Failed!");
+                WindowManager.ShowErrorMessage(message, "Failed!");
 
             // Read back from the device so the field shows what it actually stored, not what was
             // requested.
@@ -199,9 +199,9 @@ namespace GARTALIN.UI.ViewModels.Panels
             string curSerial = device.GetSerialNumber();
             string newName = "GARTALIN " + curSerial.Substring(0, 6).ToUpper();
 
-            bool b = device.SetDeviceName(newName);
+            bool success = device.SetDeviceName(newName);
 
-            if (b)
+            if (success)
                 WindowManager.ShowNotifyMessage("Name Updated!", "Sucess!");
             else
                 WindowManager.ShowErrorMessage("Name Update Failed!", "Failed!");
@@ -214,9 +214,9 @@ namespace GARTALIN.UI.ViewModels.Panels
 
             // Local time is written, and the display shows only the month and year.
             DateTime now = DateTime.Now;
-            bool b = device.SetManufactureDate(now);
+            bool success = device.SetManufactureDate(now);
 
-            if (b)
+            if (success)
                 WindowManager.ShowNotifyMessage("Manufacture Date Updated!", "Sucess!");
             else
                 WindowManager.ShowErrorMessage("Manufacture Date Update Failed!", "Failed!");
@@ -231,9 +231,9 @@ namespace GARTALIN.UI.ViewModels.Panels
 
             // Writes a fixed date instead of the current time.
             DateTime date = new DateTime(2025, 4, 1);
-            bool b = device.SetManufactureDate(date);
+            bool success = device.SetManufactureDate(date);
 
-            if (b)
+            if (success)
                 WindowManager.ShowNotifyMessage("Manufacture Date Updated!", "Sucess!");
             else
                 WindowManager.ShowErrorMessage("Manufacture Date Update Failed!", "Failed!");
@@ -269,15 +269,15 @@ namespace GARTALIN.UI.ViewModels.Panels
                 return;
             }
 
-            var firmware = device.FirmwareUpdater;
-            if (firmware == null)
+            var updater = device.FirmwareUpdater;
+            if (updater == null)
             {
                 return;
             }
 
             // The path must be set before the dialog opens, because the dialog runs the update
             // with this updater.
-            firmware.SetUpdateFilePath(filePath);
+            updater.SetUpdateFilePath(filePath);
 
             IDialog dialog = DialogBuilder.Create(WindowManager.DialogManager)
                 .SetViewModel(dialog =>
