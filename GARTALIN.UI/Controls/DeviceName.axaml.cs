@@ -85,12 +85,12 @@ public partial class DeviceName : UserControl
         if (!_isListeningForGlobalClicks)
         {
             // Get the top-level control
-            var inputElement = TopLevel.GetTopLevel(this as Visual);
-            if (inputElement is not null)
+            var topLevel = TopLevel.GetTopLevel(this);
+            if (topLevel is not null)
             {
                 // Tunnel routing lets the top level see every press before any child can mark it
                 // handled, so clicks on buttons outside the edit panel still cancel the edit.
-                inputElement.AddHandler(InputElement.PointerPressedEvent, OnGlobalPointerPressed, 
+                topLevel.AddHandler(InputElement.PointerPressedEvent, OnGlobalPointerPressed, 
                     RoutingStrategies.Tunnel);
                 // The flag is set only when a top level was found, so a detached control never
                 // records a handler it did not add.
@@ -129,7 +129,7 @@ public partial class DeviceName : UserControl
         if (_isListeningForGlobalClicks)
         {
             // Remove the global handler
-            var topLevel = TopLevel.GetTopLevel(this as Visual);
+            var topLevel = TopLevel.GetTopLevel(this);
             if (topLevel is not null)
             {
                 topLevel.RemoveHandler(InputElement.PointerPressedEvent, OnGlobalPointerPressed);
