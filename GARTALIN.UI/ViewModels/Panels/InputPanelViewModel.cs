@@ -49,8 +49,7 @@ namespace GARTALIN.UI.ViewModels.Panels
                 foreach (var channel in channels)
                 {
                     // Each channel's Position becomes the index of its view model.
-                    InputChannelViewModel c = new InputChannelViewModel(channel.Position);
-                    InputChannels.Add(c);
+                    InputChannels.Add(new InputChannelViewModel(channel.Position));
                 }
             }
         }

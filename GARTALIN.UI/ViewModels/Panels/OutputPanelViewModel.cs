@@ -46,8 +46,7 @@ public class OutputPanelViewModel : ViewModelBase
 
             foreach (var outputChannel in outputChannels)
             {
-                var newOutputControl = new OutputChannelViewModel(outputChannel.Position);
-                OutputChannels.Add(newOutputControl);
+                OutputChannels.Add(new OutputChannelViewModel(outputChannel.Position));
             }
         }
     }
