@@ -165,7 +165,7 @@ public class WindowManager
 
         void ShowInputMessageCore()
         {
-            StackPanel _panel = new()
+            StackPanel panel = new()
             {
                 Orientation = Orientation.Vertical,
                 Margin = new Thickness(10),
@@ -173,25 +173,25 @@ public class WindowManager
             };
 
 
-            TextBlock _text = new()
+            TextBlock text = new()
             {
                 Text = message
             };
 
-            TextBox _input = new()
+            TextBox input = new()
             {
                 Width = 200,
                 Watermark = defaultText,
             };
 
-            _panel.Children.Add(_text);
-            _panel.Children.Add(_input);
+            panel.Children.Add(text);
+            panel.Children.Add(input);
 
             IDialog dialog = DialogBuilder.Create(DialogManager)
                 .SetTitle(title)
-                .SetContent(_panel)
+                .SetContent(panel)
                 .AddActionButton("Cancel", _ => resultAction?.Invoke(null), true, "Subtle")
-                .AddActionButton("Ok", _ => resultAction?.Invoke(_input.Text), true, "")
+                .AddActionButton("Ok", _ => resultAction?.Invoke(input.Text), true, "")
                 .SetCanDissmissWithClick(true)
                 .Build();
 
@@ -203,7 +203,7 @@ public class WindowManager
     {
         if (_mainWindow == null) { return; }
 
-        FilePickerOpenOptions _options = new()
+        FilePickerOpenOptions options = new()
         {
             Title = title,
             AllowMultiple = false,
@@ -211,7 +211,7 @@ public class WindowManager
         };
 
         // Awaited, not blocked on: the picker needs the UI thread it is called from.
-        var files = await _mainWindow.StorageProvider.OpenFilePickerAsync(_options);
+        var files = await _mainWindow.StorageProvider.OpenFilePickerAsync(options);
 
         // No selection, or a file with no local path, is reported as an empty string, never null.
         if (files == null || files.Count < 1)
