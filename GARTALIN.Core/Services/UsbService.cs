@@ -215,7 +215,7 @@ namespace GARTALIN.Core.Services
             lock (_lock)
             {
                 // After this the service marks itself disconnected without waiting for the device.
-                _usbManager.SendProctocol(9393);
+                _usbManager.SendProctocol((int)DeviceProtocol.USB_RESET);
                 _isConnected = false;
             }
         }
