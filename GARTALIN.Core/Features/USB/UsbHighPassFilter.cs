@@ -62,7 +62,7 @@ public class UsbHighPassFilter : IHighPassFilter, IEQBandHolder
         short[] data = new short[] { (short)_position };
         short[] reply = new short[_usbPacketLength];
 
-        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETEQ_INPUTHPF, data, reply) != 0)
+        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETEQ_INPUTHPF, data, reply) != MessageStatus.Success)
         {
             ErrorManager.Report($"Failed to get HPF settings at position: {_position}");
             return;
@@ -142,7 +142,7 @@ public class UsbHighPassFilter : IHighPassFilter, IEQBandHolder
         // the reply is parsed.
         value = value.Concat(data1).Concat(data2).ToArray();
 
-        if (_usb.SendMessage(DeviceProtocol.USB_SETEQ_INPUTHPF, value) != 0)
+        if (_usb.SendMessage(DeviceProtocol.USB_SETEQ_INPUTHPF, value) != MessageStatus.Success)
         {
             ErrorManager.Report($"Failed to set HPF for channel {_position}");
             return;

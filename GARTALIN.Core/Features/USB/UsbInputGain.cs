@@ -36,7 +36,7 @@ public class UsbInputGain : IGainAndLevel
 
         short[] reply = new short[1];
         short[] value = new short[1] { (short)_position };
-        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETINPUTGAIN, value, reply) != 0)
+        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETINPUTGAIN, value, reply) != MessageStatus.Success)
         {
             ErrorManager.Report($"Failed to get input gain on channel {_position}");
             return;
@@ -56,7 +56,7 @@ public class UsbInputGain : IGainAndLevel
 
         short[] value = new short[2] { (short)_position, (short)guiUsbGain };
 
-        if (_usb.SendMessage(DeviceProtocol.USB_SETINPUTGAIN, value) != 0)
+        if (_usb.SendMessage(DeviceProtocol.USB_SETINPUTGAIN, value) != MessageStatus.Success)
         {
             ErrorManager.Report($"Failed to set input gain on channel {_position}");
             return;

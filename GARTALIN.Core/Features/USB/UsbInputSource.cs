@@ -51,7 +51,7 @@ public class UsbInputSource : IInputSource
         short[] who = new short[] { (short)location };
         short[] reply = new short[1];
 
-        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETINPUTSOURCE, who, reply) != 0)
+        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETINPUTSOURCE, who, reply) != MessageStatus.Success)
         {
             ErrorManager.Report($"Failed to get input source at position {location}");
             return -1;
@@ -64,7 +64,7 @@ public class UsbInputSource : IInputSource
         if (!_usb.IsConnected()) { return false; }
 
         short[] set = new short[] { (short)location, (short)InputSource[location] };
-        if (_usb.SendMessage(DeviceProtocol.USB_SETINPUTSOURCE, set) != 0)
+        if (_usb.SendMessage(DeviceProtocol.USB_SETINPUTSOURCE, set) != MessageStatus.Success)
         {
             ErrorManager.Report($"Failed to set input source at {location}");
             return false;

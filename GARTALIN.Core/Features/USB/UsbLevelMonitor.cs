@@ -38,7 +38,7 @@ internal class UsbLevelMonitor : PollingFeature, ILevelMonitors
         // The reply holds four words: inputs first, then outputs. InputChannelCount +
         // OutputChannelCount must not exceed 4, or the loops read past the buffer.
         short[] replyBuffer = new short[2 * 2];
-        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETINOUTLEVELS, replyBuffer) != 0)
+        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETINOUTLEVELS, replyBuffer) != MessageStatus.Success)
         {
             ErrorManager.Report("Failed to get input / output levels");
             return;

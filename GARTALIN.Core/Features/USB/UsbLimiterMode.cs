@@ -29,7 +29,7 @@ public class UsbLimiterMode : ILimiterMode
 
         short[] who = new short[] { (short)_position };
         short[] replyBuffer = new short[1];
-        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETOUTLIMITMODE, who, replyBuffer) != 0) 
+        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETOUTLIMITMODE, who, replyBuffer) != MessageStatus.Success) 
         {
             // A failed read is reported and returned from, so the zeroed buffer is not parsed.
             ErrorManager.Report(new MZDeviceException($"Failed to get Limiter Mode for channel {_position}"));
@@ -41,7 +41,7 @@ public class UsbLimiterMode : ILimiterMode
         if (_position == 0) // DREAM only supports for first instance.
         {
             replyBuffer = new short[1];
-            if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETPOWERSHARING, replyBuffer) != 0)
+            if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETPOWERSHARING, replyBuffer) != MessageStatus.Success)
             {
                 ErrorManager.Report(new MZDeviceException($"Failed to get Limiter Mode Power Saving for channel."));
                 return;
@@ -57,7 +57,7 @@ public class UsbLimiterMode : ILimiterMode
         if (!_usb.IsConnected()) { return; }
 
         short[] value = new short[2] { (short)_position, Mode ? (short)1: (short)0 };
-        if (_usb.SendMessage(DeviceProtocol.USB_SETOUTLIMITMODE, value) != 0)
+        if (_usb.SendMessage(DeviceProtocol.USB_SETOUTLIMITMODE, value) != MessageStatus.Success)
         {
             // This failure is reported as a warning only. Power sharing is still written and the
             // change event still fires.
@@ -66,7 +66,7 @@ public class UsbLimiterMode : ILimiterMode
         if (_position == 0) // DREAM only supports for first instance.
         {
             value = new short[1] { PowerSavingEnabled ? (short)1 : (short)0 };
-            if (_usb.SendMessage(DeviceProtocol.USB_SETPOWERSHARING, value) != 0)
+            if (_usb.SendMessage(DeviceProtocol.USB_SETPOWERSHARING, value) != MessageStatus.Success)
             {
                 ErrorManager.Report(new MZDeviceException($"Failed to set Limiter Mode Power Saving for channel."));
             }

@@ -27,7 +27,7 @@ public class UsbTemperatureMonitor : PollingFeature, ITemperatureMonitor
         if (!_usb.IsConnected()) { return; }
 
         short[] replyBuffer = new short[1];
-        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETTEMP, replyBuffer) != 0)
+        if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETTEMP, replyBuffer) != MessageStatus.Success)
         {
             ErrorManager.Report("Failed to get temperature settings.");
             return;
