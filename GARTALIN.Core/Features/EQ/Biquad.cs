@@ -225,23 +225,23 @@ public class Biquad
         double A = Math.Pow(10, gain / 40.0f);
         double k_A = A - 1;
         double k_a = A + 1;
-        double k_b = 2 * Math.PI * frequency / SAMPLE_RATE;
-        double cos_b = Math.Cos(k_b);
-        double alpha = Math.Sin(k_b) * Math.Sqrt(A) / q;
+        double w0 = 2 * Math.PI * frequency / SAMPLE_RATE;
+        double cos_b = Math.Cos(w0);
+        double alpha = Math.Sin(w0) * Math.Sqrt(A) / q;
         double k_a_alpha = k_a * alpha;
         double k_A_cos_b = k_A * cos_b;
-        double a = A * (k_a - k_A_cos_b + k_a_alpha);
-        double b = A * 2 * (k_A - k_a * cos_b);
-        double kk = A * (k_a - k_A_cos_b - k_a_alpha);
-        double kA_a = k_a + k_A_cos_b + k_a_alpha;
-        double k2 = -2 * (k_A + k_a * cos_b);
-        double kaa = k_a + k_A_cos_b - k_a_alpha;
-        Coeffs.b0 = a / kA_a;
-        Coeffs.b1 = b / kA_a;
-        Coeffs.b2 = kk / kA_a;
+        double b0 = A * (k_a - k_A_cos_b + k_a_alpha);
+        double b1 = A * 2 * (k_A - k_a * cos_b);
+        double b2 = A * (k_a - k_A_cos_b - k_a_alpha);
+        double a0 = k_a + k_A_cos_b + k_a_alpha;
+        double a1 = -2 * (k_A + k_a * cos_b);
+        double a2 = k_a + k_A_cos_b - k_a_alpha;
+        Coeffs.b0 = b0 / a0;
+        Coeffs.b1 = b1 / a0;
+        Coeffs.b2 = b2 / a0;
         Coeffs.a0 = 1;
-        Coeffs.a1 = k2 / kA_a;
-        Coeffs.a2 = kaa / kA_a;
+        Coeffs.a1 = a1 / a0;
+        Coeffs.a2 = a2 / a0;
     }
 
     private void MakeHighShelf(float frequency, float q, float gain)
@@ -250,23 +250,23 @@ public class Biquad
         double A = Math.Pow(10, gain / 40.0f);
         double k_A = A - 1;
         double k_a = A + 1;
-        double k_b = 2 * Math.PI * frequency / SAMPLE_RATE;
-        double cos_b = Math.Cos(k_b);
-        double alpha = Math.Sin(k_b) * Math.Sqrt(A) / q;
+        double w0 = 2 * Math.PI * frequency / SAMPLE_RATE;
+        double cos_b = Math.Cos(w0);
+        double alpha = Math.Sin(w0) * Math.Sqrt(A) / q;
         double k_a_alpha = k_a * alpha;
         double k_A_cos_b = k_A * cos_b;
-        double a = A * (k_a + k_A_cos_b + k_a_alpha);
-        double b = A * -2 * (k_A + k_a * cos_b);
-        double kk = A * (k_a + k_A_cos_b - k_a_alpha);
-        double kA_a = k_a - k_A_cos_b + k_a_alpha;
-        double k2 = 2 * (k_A - k_a * cos_b);
-        double kaa = k_a - k_A_cos_b - k_a_alpha;
-        Coeffs.b0 = a / kA_a;
-        Coeffs.b1 = b / kA_a;
-        Coeffs.b2 = kk / kA_a;
+        double b0 = A * (k_a + k_A_cos_b + k_a_alpha);
+        double b1 = A * -2 * (k_A + k_a * cos_b);
+        double b2 = A * (k_a + k_A_cos_b - k_a_alpha);
+        double a0 = k_a - k_A_cos_b + k_a_alpha;
+        double a1 = 2 * (k_A - k_a * cos_b);
+        double a2 = k_a - k_A_cos_b - k_a_alpha;
+        Coeffs.b0 = b0 / a0;
+        Coeffs.b1 = b1 / a0;
+        Coeffs.b2 = b2 / a0;
         Coeffs.a0 = 1;
-        Coeffs.a1 = k2 / kA_a;
-        Coeffs.a2 = kaa / kA_a;
+        Coeffs.a1 = a1 / a0;
+        Coeffs.a2 = a2 / a0;
     }
 
     private void MakePeak(float frequency, float q, float gain)
@@ -278,18 +278,18 @@ public class Biquad
         double coswo = -2 * Math.Cos(w0);
         double alpha_A = alpha * A;
         double alpha_over_A = alpha / A;
-        double bz = 1 + alpha_A;
-        double ba = coswo;
-        double bb = 1 - alpha_A;
-        double bc = 1 + alpha_over_A;
-        double bd = coswo;
-        double be = 1 - alpha_over_A;
-        Coeffs.b0 = bz / bc;
-        Coeffs.b1 = ba / bc;
-        Coeffs.b2 = bb / bc;
+        double b0 = 1 + alpha_A;
+        double b1 = coswo;
+        double b2 = 1 - alpha_A;
+        double a0 = 1 + alpha_over_A;
+        double a1 = coswo;
+        double a2 = 1 - alpha_over_A;
+        Coeffs.b0 = b0 / a0;
+        Coeffs.b1 = b1 / a0;
+        Coeffs.b2 = b2 / a0;
         Coeffs.a0 = 1;
-        Coeffs.a1 = bd / bc;
-        Coeffs.a2 = be / bc;
+        Coeffs.a1 = a1 / a0;
+        Coeffs.a2 = a2 / a0;
     }
 
     public double GetMagnitudeForFrequency(float frequency)
