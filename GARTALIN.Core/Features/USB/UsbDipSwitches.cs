@@ -45,30 +45,30 @@ namespace GARTALIN.Core.Features.USB
             if (!_usb.IsConnected())
                 return;
 
-            var request = new short[] { 0 };
-            if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETREARPANELSETTINGS, request) != MessageStatus.Success)
+            var reply = new short[] { 0 };
+            if (_usb.SendMessageWithReply(DeviceProtocol.USB_GETREARPANELSETTINGS, reply) != MessageStatus.Success)
             {
                 ErrorManager.Report("Failed to get dip-switch settings.", ErrorSeverity.Info);
                 return;
             }
             // An unchanged switch word returns early, so the change event fires only on a real
             // change.
-            if (request[0] == _lastRead)
+            if (reply[0] == _lastRead)
                 return;
-            Log.Information("Received dip-switch settings: {0}", request[0]);
-            _lastRead = request[0];
+            Log.Information("Received dip-switch settings: {0}", reply[0]);
+            _lastRead = reply[0];
             for (var i = 0; i < ZoneCount; i++)
             {
                 // Each zone takes two bits: the odd bit is amp config and the even bit is limiter.
                 // For example, zone 1 uses bits 3 and 2.
-                AmpConfig[i] = (request[0] & (1 << ((2 * i) + 1))) != 0;
-                LimiterConfig[i] = (request[0] & (1 << (2 * i))) != 0;
+                AmpConfig[i] = (reply[0] & (1 << ((2 * i) + 1))) != 0;
+                LimiterConfig[i] = (reply[0] & (1 << (2 * i))) != 0;
             }
             // Bits 4 to 6 are global switches. With more than two zones, the zone bits would
             // overlap these.
-            PowerSavingMode = (request[0] & 0b0001_0000) != 0;
-            FrontPanelLocal = (request[0] & 0b0010_0000) != 0;
-            InputRoute = (request[0] & 0b0100_0000) != 0;
+            PowerSavingMode = (reply[0] & 0b0001_0000) != 0;
+            FrontPanelLocal = (reply[0] & 0b0010_0000) != 0;
+            InputRoute = (reply[0] & 0b0100_0000) != 0;
             OnFeatureChanged?.Invoke(this, new FeatureEventArgs(this, this));
             Log.Information(ToString());
 

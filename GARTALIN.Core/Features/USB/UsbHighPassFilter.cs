@@ -131,8 +131,8 @@ public class UsbHighPassFilter : IHighPassFilter, IEQBandHolder
         Bands[0].Frequency = (float)Frequency;
         Bands[1].Frequency = (float)Frequency;
 
-        short[] data1 = UsbBand.GetUsbDataFromEQBand(Bands[0]);
-        short[] data2 = UsbBand.GetUsbDataFromEQBand(Bands[1]);
+        short[] band0Data = UsbBand.GetUsbDataFromEQBand(Bands[0]);
+        short[] band1Data = UsbBand.GetUsbDataFromEQBand(Bands[1]);
 
         short[] value = new short[1 + 1];
         value[0] = (short)_position;
@@ -140,7 +140,7 @@ public class UsbHighPassFilter : IHighPassFilter, IEQBandHolder
 
         // Packet: position, enable flag, then band 0 words, then band 1 words, in the same order
         // the reply is parsed.
-        value = value.Concat(data1).Concat(data2).ToArray();
+        value = value.Concat(band0Data).Concat(band1Data).ToArray();
 
         if (_usb.SendMessage(DeviceProtocol.USB_SETEQ_INPUTHPF, value) != MessageStatus.Success)
         {
