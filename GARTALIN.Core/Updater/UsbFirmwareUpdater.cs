@@ -29,7 +29,7 @@ namespace GARTALIN.Core.Updater
             {
                 // Completion is raised after StartFirmwareUpdate returns, so the call is treated
                 // as blocking until the update finishes.
-                _com.StartFirmwareUpdate(filePath, FirwmareUpdateCallback);
+                _com.StartFirmwareUpdate(filePath, FirmwareUpdateCallback);
                 UpdateCompleted(new FirmwareUpdateEventArgs(this));
             }
             catch (Exception exception)
@@ -40,7 +40,7 @@ namespace GARTALIN.Core.Updater
             }
         }
 
-        void FirwmareUpdateCallback(IProgramUpdateInfo programUpdate)
+        void FirmwareUpdateCallback(IProgramUpdateInfo programUpdate)
         {
             FirmwareProgressEventArgs progressArgs = new FirmwareProgressEventArgs(this);
             progressArgs.ProgressAmount = programUpdate.ProgressAmount;
