@@ -18,9 +18,9 @@ namespace GARTALIN.Core.Services
 
         public ConnectionService()
         {
-            ushort[] vendorList =  { (ushort)Common.USB_MZ_ID };
+            ushort[] productIds =  { (ushort)Common.USB_MZ_ID };
             _usbManager = USBDeviceManager.Instance;
-            _usbMonitor = new UsbMonitor((ushort)Common.USB_VENDOR_ID, vendorList);
+            _usbMonitor = new UsbMonitor((ushort)Common.USB_VENDOR_ID, productIds);
         }
 
         /// <summary>
