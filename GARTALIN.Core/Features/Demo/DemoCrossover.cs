@@ -69,19 +69,19 @@ public class DemoCrossover(int position) : ICrossover
         Bands.Clear();
 
         // The Type getters return None for disabled sides, which yields Flat bands for them.
-        var highTemp = BiquadCrossover.GenerateHighPass(HighPassType, HighPassFrequency);
-        var lowTemp = BiquadCrossover.GenerateLowPass(LowPassType, LowPassFrequency);
+        var highPassBands = BiquadCrossover.GenerateHighPass(HighPassType, HighPassFrequency);
+        var lowPassBands = BiquadCrossover.GenerateLowPass(LowPassType, LowPassFrequency);
 
         if (SingleSlope)
         {
-            Bands.AddRange(SingleSlopeIsHighPass ? highTemp : lowTemp);
+            Bands.AddRange(SingleSlopeIsHighPass ? highPassBands : lowPassBands);
         }
         else
         {
-            Bands.Add(highTemp[0]);
-            Bands.Add(highTemp[1]);
-            Bands.Add(lowTemp[0]);
-            Bands.Add(lowTemp[1]);
+            Bands.Add(highPassBands[0]);
+            Bands.Add(highPassBands[1]);
+            Bands.Add(lowPassBands[0]);
+            Bands.Add(lowPassBands[1]);
         }
 
         OnFeatureChanged?.Invoke(this, new FeatureEventArgs(this, sender));
