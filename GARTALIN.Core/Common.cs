@@ -12,14 +12,12 @@ namespace GARTALIN.Core
         public static int ConvertFloatToFixedPointDword(float value)
         {
             // Scale 2097152 is 2^21, matching FP_FRATIONAL_BITS. For example, 0.5 becomes 1048576.
-            var r = (int)Math.Round(value * 2097152.0f);
-            return r;
+            return (int)Math.Round(value * 2097152.0f);
         }
 
         public static float ConvertFixedPointToFloat(int value)
         {
-            var f = (float)value / 2097152.0f;
-            return f;
+            return value / 2097152.0f;
         }
 
         /// <summary>

@@ -70,8 +70,7 @@ namespace GARTALIN.Core.Services
                 }
                 // The unit replies [major, minor]; packed as major<<16 | minor<<8 (build 0), as
                 // BaseDevice.GetVersion unpacks it. For example, 0 and 13 give 0.13.0.
-                var version = (reply[0] << 16) | (reply[1] << 8);
-                return version;
+                return (reply[0] << 16) | (reply[1] << 8);
             }
         }
 
