@@ -61,8 +61,8 @@ namespace GARTALIN.Core
 
         public override bool Equals(object? obj)
         {
-            if (obj is DWORD num)
-                return Equals(num);
+            if (obj is DWORD other)
+                return Equals(other);
             return false;
         }
 

@@ -298,9 +298,9 @@ public class Biquad
         // assumes a0 is 1.
         double sin = Math.Pow(Math.Sin(Math.PI * frequency * 2 / 96000), 2);
 
-        double a = Math.Pow(Coeffs.b0 + Coeffs.b1 + Coeffs.b2, 2) - 4 * (Coeffs.b0 * Coeffs.b1 + 4 * Coeffs.b0 * Coeffs.b2 + Coeffs.b1 * Coeffs.b2) * sin + 16 * Coeffs.b0 * Coeffs.b2 * sin * sin;
-        double ab = Math.Pow(1 + Coeffs.a1 + Coeffs.a2, 2) - 4 * (Coeffs.a1 + 4 * Coeffs.a2 + Coeffs.a1 * Coeffs.a2) * sin + 16 * Coeffs.a2 * sin * sin;
-        double result = a / ab;
+        double numerator = Math.Pow(Coeffs.b0 + Coeffs.b1 + Coeffs.b2, 2) - 4 * (Coeffs.b0 * Coeffs.b1 + 4 * Coeffs.b0 * Coeffs.b2 + Coeffs.b1 * Coeffs.b2) * sin + 16 * Coeffs.b0 * Coeffs.b2 * sin * sin;
+        double denominator = Math.Pow(1 + Coeffs.a1 + Coeffs.a2, 2) - 4 * (Coeffs.a1 + 4 * Coeffs.a2 + Coeffs.a1 * Coeffs.a2) * sin + 16 * Coeffs.a2 * sin * sin;
+        double result = numerator / denominator;
 
         // Rounding can make the ratio slightly negative near a zero of the response. Clamping to 0
         // keeps Sqrt from returning NaN.
