@@ -119,7 +119,7 @@ namespace GARTALIN.Core.Features.USB
             // A high-pass order above 2 is taken as one steep slope that uses all four bands.
             SingleSlope = false;
             SingleSlopeIsHighPass = false;
-            if (BiquadCrossover.OrderBandMap[_highPassType].Item2 > 2)
+            if (BiquadCrossover.OrderBandMap[_highPassType].numBands > 2)
             {
                 SingleSlope = true;
                 if (Bands[0].Type == EQType.HighPass)
