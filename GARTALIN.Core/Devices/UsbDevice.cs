@@ -46,7 +46,7 @@ namespace GARTALIN.Core.Devices
         private void InitialiseFeatures(int numberInputs, int numberOutputs)
         {
             AddFeature(new UsbTemperatureMonitor(_com));
-            AddFeature(new UsbDipSwitches(_com, 2));
+            AddFeature(new UsbDipSwitches(_com, numberOutputs));
             AddFeature(new UsbFrontPanelTest(_com));
             AddFeature(new UsbLevelMonitor(numberInputs, numberOutputs, _com));
             AddFeature(new UsbInputSource(_com, numberInputs));
