@@ -9,7 +9,7 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.XamlIl.Runtime;
 using Avalonia.Styling;
 
-// The helpers ThemeIndex.xaml.g.cs was written against. Avalonia's XAML compiler generates its own
+// The helpers ThemeIndex.EnableToggleAndToggleButton.cs was written against. Avalonia's XAML compiler generates its own
 // copies only for the XAML it compiles itself, so the theme carries these under its own namespace.
 namespace GARTALIN.Theme.CompiledAvaloniaXaml
 {
