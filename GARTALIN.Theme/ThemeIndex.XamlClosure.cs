@@ -17,7 +17,7 @@ namespace GARTALIN.Theme
                 new(serviceProvider, null);
 
             // The ToggleSwitch templates: the default one (ThemeIndex.axaml), "dipswitch"
-            // (ThemeIndex.2.axaml) and "mode" (ThemeIndex.xaml).
+            // (CheckBoxAndDipSwitch.axaml) and "mode" (ModeToggleTemplate.axaml).
             public static object Build_11(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "BodyToggleTemplate");
 
             public static object Build_12(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "DipSwitchTemplate");
