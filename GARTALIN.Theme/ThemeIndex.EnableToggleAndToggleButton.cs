@@ -27,9 +27,9 @@ namespace GARTALIN.Theme
 
     public partial class ThemeIndex: global::Avalonia.Styling.Styles
     {
-        private partial class XamlClosure_24
+        private partial class XamlBuilders
         {
-            public static object Build_14(global::System.IServiceProvider param)
+            public static object BuildEnableToggleTemplate(global::System.IServiceProvider param)
             {
                 CompiledAvaloniaXaml.XamlIlContext.Context<ThemeIndex> ctx = CreateContext(param);
                 ctx.IntermediateRoot = new global::Avalonia.Controls.Grid();
@@ -193,7 +193,7 @@ null);
                 return obj;
             }
 
-            public static unsafe object Build_15(global::System.IServiceProvider param)
+            public static unsafe object BuildToggleButtonTheme(global::System.IServiceProvider param)
             {
                 CompiledAvaloniaXaml.XamlIlContext.Context<ThemeIndex> ctx = CreateContext(param);
                 var obj = new global::Avalonia.Styling.ControlTheme();
@@ -274,7 +274,7 @@ null);
                 var obj33 = (global::Avalonia.Markup.Xaml.Templates.ControlTemplate)(obj32);
                 ctx.PushParent(obj33);
                 obj33.Content = (object)global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<global::Avalonia.Controls.Control>(
-                (IntPtr)(delegate* managed<global::System.IServiceProvider, object>)&global::GARTALIN.Theme.ThemeIndex.XamlClosure_24.Build_16,
+                (IntPtr)(delegate* managed<global::System.IServiceProvider, object>)&global::GARTALIN.Theme.ThemeIndex.XamlBuilders.BuildToggleButtonPresenter,
                 ctx);
                 ctx.PopParent();
                 obj31.Value = (object)(global::Avalonia.Markup.Xaml.Templates.ControlTemplate)(obj32);

@@ -24,8 +24,8 @@ public partial class ThemeIndex : Styles
     private static ControlTheme BuildBorderTheme(IServiceProvider? _) => BuildBorderTheme();
     private static ControlTheme BuildButtonTheme(IServiceProvider? _) => BuildButtonTheme();
     private static ControlTheme BuildRadioButtonTheme(IServiceProvider? _) => BuildRadioButtonTheme();
-    private object BuildToggleSwitchTheme(IServiceProvider? sp) => XamlClosure_24.Build_10(CreateRootContext(sp));
-    private object BuildToggleButtonTheme(IServiceProvider? sp) => XamlClosure_24.Build_15(CreateRootContext(sp));
+    private object BuildToggleSwitchTheme(IServiceProvider? sp) => XamlBuilders.BuildToggleSwitchTheme(CreateRootContext(sp));
+    private object BuildToggleButtonTheme(IServiceProvider? sp) => XamlBuilders.BuildToggleButtonTheme(CreateRootContext(sp));
     private object? BuildToolTipTheme(IServiceProvider? _) => FindIncludedResource(typeof(ToolTip));
     private object? BuildSplitViewTheme(IServiceProvider? _) => FindIncludedResource(typeof(SplitView));
     private static ControlTheme BuildDialogTheme(IServiceProvider? _) => BuildDialogTheme();
@@ -34,7 +34,7 @@ public partial class ThemeIndex : Styles
     private static FontFamily BuildMontserratFont(IServiceProvider? _) => BuildHeadingFont(null!);
     private object BuildScrollViewerRepeatButtonTheme(IServiceProvider? sp) => ThemeFactories.BuildRepeatButtonTheme(CreateRootContext(sp));
     private object BuildScrollViewerTheme(IServiceProvider? sp) => ThemeFactories.BuildScrollViewerTheme(CreateRootContext(sp));
-    private object BuildScrollBarTheme(IServiceProvider? sp) => XamlClosure_24.Build_41(CreateRootContext(sp));
+    private object BuildScrollBarTheme(IServiceProvider? sp) => XamlBuilders.BuildScrollBarTheme(CreateRootContext(sp));
     private ControlTheme BuildListBoxTheme(IServiceProvider? _) => BuildListBoxTheme();
     private static ControlTheme BuildListBoxItemTheme(IServiceProvider? _) => CreateItemTheme(typeof(ListBoxItem));
     private static ControlTheme BuildComboBoxItemTheme(IServiceProvider? _) => CreateItemTheme(typeof(ComboBoxItem));

@@ -15,9 +15,9 @@ namespace GARTALIN.Theme
 {
     public partial class ThemeIndex : Styles
     {
-        private partial class XamlClosure_24
+        private partial class XamlBuilders
         {
-            public static object Build_40(IServiceProvider serviceProvider)
+            public static object BuildTabViewerTemplate(IServiceProvider serviceProvider)
             {
                 var nameScope = serviceProvider.GetService(typeof(INameScope)) as INameScope;
 
@@ -62,7 +62,7 @@ namespace GARTALIN.Theme
                 return grid;
             }
 
-            public static unsafe object Build_41(IServiceProvider serviceProvider)
+            public static unsafe object BuildScrollBarTheme(IServiceProvider serviceProvider)
             {
                 // Theme for every ScrollBar: fixed 20-unit thickness per orientation, rounded
                 // thumb, borderless dark buttons and track.
@@ -74,7 +74,7 @@ namespace GARTALIN.Theme
                 // is applied, so every scroll bar gets its own tree.
                 horizontalStyle.Setters.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&Build_42, serviceProvider)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&BuildHorizontalScrollBarTemplate, serviceProvider)
                 }));
                 theme.Children.Add(horizontalStyle);
 
@@ -82,7 +82,7 @@ namespace GARTALIN.Theme
                 verticalStyle.Setters.Add(new Setter(Layoutable.WidthProperty, 20d));
                 verticalStyle.Setters.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&Build_43, serviceProvider)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&BuildVerticalScrollBarTemplate, serviceProvider)
                 }));
                 theme.Children.Add(verticalStyle);
 
@@ -93,7 +93,7 @@ namespace GARTALIN.Theme
                 thumbStyle.Setters.Add(new Setter(TemplatedControl.CornerRadiusProperty, new CornerRadius(10d, 10d, 10d, 10d)));
                 thumbStyle.Setters.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&Build_44, serviceProvider)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&BuildThumbTemplate, serviceProvider)
                 }));
                 theme.Children.Add(thumbStyle);
 
@@ -120,7 +120,7 @@ namespace GARTALIN.Theme
                 tabControlStyle.Setters.Add(new Setter(Layoutable.MarginProperty, new Thickness(0d, 0d, 0d, 0d)));
                 tabControlStyle.Setters.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate
                 {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&Build_45, serviceProvider)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&BuildTabScrollBarTemplate, serviceProvider)
                 }));
                 theme.Children.Add(tabControlStyle);
 

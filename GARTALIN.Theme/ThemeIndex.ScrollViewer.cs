@@ -55,7 +55,7 @@ namespace GARTALIN.Theme {
                 // While the class is present, this template replaces the default one.
                 var tabViewer = new Style(x => x.Nesting().Class("tabViewer"));
                 tabViewer.Add(new Setter(TemplatedControl.TemplateProperty, new ControlTemplate {
-                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&XamlClosure_24.Build_40, serviceProvider)
+                    Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>((IntPtr)(delegate*<IServiceProvider, object>)&XamlBuilders.BuildTabViewerTemplate, serviceProvider)
                 }));
                 theme.Add(tabViewer);
 

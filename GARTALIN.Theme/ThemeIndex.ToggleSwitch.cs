@@ -14,7 +14,7 @@ namespace GARTALIN.Theme;
 
 public partial class ThemeIndex : Avalonia.Styling.Styles
 {
-    private partial class XamlClosure_24
+    private partial class XamlBuilders
     {
         /// <summary>
         /// Builds the ToggleSwitch control theme: a default slider plus the "dipswitch", "mode" and
@@ -22,7 +22,7 @@ public partial class ThemeIndex : Avalonia.Styling.Styles
         /// parts by the names that template must supply ("SwitchKnob", "SwitchBackground",
         /// "PART_OnContentPresenter", "PART_OffContentPresenter").
         /// </summary>
-        public static unsafe object Build_10(IServiceProvider serviceProvider)
+        public static unsafe object BuildToggleSwitchTheme(IServiceProvider serviceProvider)
         {
             // Uses a dynamic resource so the colour follows the active theme's resources and
             // updates when they change, unlike a fixed value.
@@ -53,7 +53,7 @@ public partial class ThemeIndex : Avalonia.Styling.Styles
             var theme = new ControlTheme { TargetType = typeof(ToggleSwitch) };
             theme.Setters.Add(Resource(TemplatedControl.ForegroundProperty, "TextHighlight"));
             theme.Setters.Add(Value(TemplatedControl.TemplateProperty,
-                CreateTemplate((nint)(delegate*<IServiceProvider, object>)&Build_11, serviceProvider)));
+                CreateTemplate((nint)(delegate*<IServiceProvider, object>)&BuildBodyToggleTemplate, serviceProvider)));
 
             // Default switch
             var checkedStyle = new Style(x => x.Nesting().Class(":checked"));
@@ -79,7 +79,7 @@ public partial class ThemeIndex : Avalonia.Styling.Styles
             // A Template setter in a nested class style replaces the theme's base template only
             // while the control has that class.
             dipStyle.Setters.Add(Value(TemplatedControl.TemplateProperty,
-                CreateTemplate((nint)(delegate*<IServiceProvider, object>)&Build_12, serviceProvider)));
+                CreateTemplate((nint)(delegate*<IServiceProvider, object>)&BuildDipSwitchTemplate, serviceProvider)));
 
             var dipChecked = new Style(x => x.Nesting().Class(":checked"));
             // The dip switch dims its content to 0.5 when off and shows it fully at 1 when on.
@@ -109,7 +109,7 @@ public partial class ThemeIndex : Avalonia.Styling.Styles
             // Mode switch
             var modeStyle = new Style(x => x.Nesting().Class("mode"));
             modeStyle.Setters.Add(Value(TemplatedControl.TemplateProperty,
-                CreateTemplate((nint)(delegate*<IServiceProvider, object>)&Build_13, serviceProvider)));
+                CreateTemplate((nint)(delegate*<IServiceProvider, object>)&BuildModeToggleTemplate, serviceProvider)));
 
             var modeChecked = new Style(x => x.Nesting().Class(":checked"));
             // The mode background stays "DarkBackground" in both states, so only the knob and the
@@ -153,7 +153,7 @@ public partial class ThemeIndex : Avalonia.Styling.Styles
             // Enable switch
             var enableStyle = new Style(x => x.Nesting().Class("enable"));
             enableStyle.Setters.Add(Value(TemplatedControl.TemplateProperty,
-                CreateTemplate((nint)(delegate*<IServiceProvider, object>)&Build_14, serviceProvider)));
+                CreateTemplate((nint)(delegate*<IServiceProvider, object>)&BuildEnableToggleTemplate, serviceProvider)));
 
             var enableChecked = new Style(x => x.Nesting().Class(":checked"));
             var enableCheckedIcon = TypeStyle(typeof(MaterialIcon));

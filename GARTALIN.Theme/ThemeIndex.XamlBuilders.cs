@@ -11,30 +11,30 @@ namespace GARTALIN.Theme
 {
     public partial class ThemeIndex : Styles
     {
-        private partial class XamlClosure_24
+        private partial class XamlBuilders
         {
             private static CompiledAvaloniaXaml.XamlIlContext.Context<ThemeIndex> CreateContext(IServiceProvider? serviceProvider) =>
                 new(serviceProvider, null);
 
             // The ToggleSwitch templates: the default one (ThemeIndex.axaml), "dipswitch"
             // (CheckBoxAndDipSwitch.axaml) and "mode" (ModeToggleTemplate.axaml).
-            public static object Build_11(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "BodyToggleTemplate");
+            public static object BuildBodyToggleTemplate(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "BodyToggleTemplate");
 
-            public static object Build_12(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "DipSwitchTemplate");
+            public static object BuildDipSwitchTemplate(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "DipSwitchTemplate");
 
-            public static object Build_13(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "ModeToggleTemplate");
+            public static object BuildModeToggleTemplate(IServiceProvider serviceProvider) => BuildFromTemplate(serviceProvider, "ModeToggleTemplate");
 
             // The ToggleButton template.
-            public static object Build_16(IServiceProvider serviceProvider) => BuildContentPresenter(Scope(serviceProvider));
+            public static object BuildToggleButtonPresenter(IServiceProvider serviceProvider) => BuildContentPresenter(Scope(serviceProvider));
 
             // The ScrollBar templates: horizontal, vertical, the thumb and the thin "tabControl" bar.
-            public static object Build_42(IServiceProvider serviceProvider) => BuildHorizontalScrollBarTemplate(Scope(serviceProvider));
+            public static object BuildHorizontalScrollBarTemplate(IServiceProvider serviceProvider) => ThemeIndex.BuildHorizontalScrollBarTemplate(Scope(serviceProvider));
 
-            public static object Build_43(IServiceProvider serviceProvider) => TemplateBuilders.BuildScrollBarTemplate(Scope(serviceProvider));
+            public static object BuildVerticalScrollBarTemplate(IServiceProvider serviceProvider) => TemplateBuilders.BuildScrollBarTemplate(Scope(serviceProvider));
 
-            public static object Build_44(IServiceProvider serviceProvider) => TemplateBuilders.BuildThumbTemplate(Scope(serviceProvider));
+            public static object BuildThumbTemplate(IServiceProvider serviceProvider) => TemplateBuilders.BuildThumbTemplate(Scope(serviceProvider));
 
-            public static object Build_45(IServiceProvider serviceProvider) => Root(serviceProvider).BuildScrollBarTemplate(Scope(serviceProvider));
+            public static object BuildTabScrollBarTemplate(IServiceProvider serviceProvider) => Root(serviceProvider).BuildScrollBarTemplate(Scope(serviceProvider));
 
             private static INameScope Scope(IServiceProvider serviceProvider) =>
                 (INameScope)serviceProvider.GetService(typeof(INameScope))!;
