@@ -20,7 +20,7 @@ namespace GARTALIN.Theme
 			return TryGetResource(key, null, out var value) ? value as ControlTheme : null;
 		}
 
-		private Control BuildScrollBarTemplate(INameScope scope)
+		private Control BuildTabScrollBarTemplate(INameScope scope)
 		{
 			var border = new Border
 			{

@@ -14,7 +14,7 @@ namespace GARTALIN.Theme
     {
         private partial class TemplateBuilders
         {
-            public static Control BuildScrollBarTemplate(INameScope nameScope)
+            public static Control BuildVerticalScrollBarTemplate(INameScope nameScope)
             {
                 Border border1 = new Border();
                 // A resource observable makes the background follow changes to the DarkBackground

@@ -30,11 +30,11 @@ namespace GARTALIN.Theme
             // The ScrollBar templates: horizontal, vertical, the thumb and the thin "tabControl" bar.
             public static object BuildHorizontalScrollBarTemplate(IServiceProvider serviceProvider) => ThemeIndex.BuildHorizontalScrollBarTemplate(Scope(serviceProvider));
 
-            public static object BuildVerticalScrollBarTemplate(IServiceProvider serviceProvider) => TemplateBuilders.BuildScrollBarTemplate(Scope(serviceProvider));
+            public static object BuildVerticalScrollBarTemplate(IServiceProvider serviceProvider) => TemplateBuilders.BuildVerticalScrollBarTemplate(Scope(serviceProvider));
 
             public static object BuildThumbTemplate(IServiceProvider serviceProvider) => TemplateBuilders.BuildThumbTemplate(Scope(serviceProvider));
 
-            public static object BuildTabScrollBarTemplate(IServiceProvider serviceProvider) => Root(serviceProvider).BuildScrollBarTemplate(Scope(serviceProvider));
+            public static object BuildTabScrollBarTemplate(IServiceProvider serviceProvider) => Root(serviceProvider).BuildTabScrollBarTemplate(Scope(serviceProvider));
 
             private static INameScope Scope(IServiceProvider serviceProvider) =>
                 (INameScope)serviceProvider.GetService(typeof(INameScope))!;
