@@ -97,14 +97,14 @@ namespace GARTALIN.Theme.CompiledAvaloniaXaml
         private static IPropertyInfo? s_setterValue;
 
         /// <summary>The Value property of a Setter, as the target of a markup extension.</summary>
-        public static IPropertyInfo ak() => s_setterValue ??= new ClrPropertyInfo(
+        public static IPropertyInfo SetterValueProperty() => s_setterValue ??= new ClrPropertyInfo(
             nameof(Setter.Value), o => ((Setter)o).Value, (o, v) => ((Setter)o).Value = v, typeof(object));
     }
 
     internal static class XamlDynamicSetters
     {
         /// <summary>Sets ContentPresenter.Content: a binding is bound, anything else is set at the given priority.</summary>
-        public static void ar(ContentPresenter target, BindingPriority priority, IBinding? value)
+        public static void SetContent(ContentPresenter target, BindingPriority priority, IBinding? value)
         {
             if (value != null)
             {
