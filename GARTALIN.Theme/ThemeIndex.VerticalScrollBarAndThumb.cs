@@ -16,11 +16,11 @@ namespace GARTALIN.Theme
         {
             public static Control BuildVerticalScrollBarTemplate(INameScope nameScope)
             {
-                Border border1 = new Border();
+                Border border = new Border();
                 // A resource observable makes the background follow changes to the DarkBackground
                 // resource.
-                border1.Bind(Border.BackgroundProperty, border1.GetResourceObservable("DarkBackground", ToBrush), BindingPriority.Template);
-                border1.SetValue(Border.CornerRadiusProperty, new CornerRadius(10.0, 10.0, 10.0, 10.0), BindingPriority.Template);
+                border.Bind(Border.BackgroundProperty, border.GetResourceObservable("DarkBackground", ToBrush), BindingPriority.Template);
+                border.SetValue(Border.CornerRadiusProperty, new CornerRadius(10.0, 10.0, 10.0, 10.0), BindingPriority.Template);
                 Grid grid = new Grid();
                 // The arrow rows keep their natural height, and the track takes all space left
                 // between them.
@@ -30,27 +30,27 @@ namespace GARTALIN.Theme
                     new RowDefinition(new GridLength(1.0, GridUnitType.Star)),
                     new RowDefinition(GridLength.Auto)
                 };
-                border1.Child = grid;
+                border.Child = grid;
 
-                RepeatButton repeatButton1 = new RepeatButton();
-                repeatButton1.Name = "PART_LineUpButton";
+                RepeatButton lineUpButton = new RepeatButton();
+                lineUpButton.Name = "PART_LineUpButton";
                 // ScrollBar finds its line and page buttons by these PART_ names to wire up
                 // clicks, so renaming any of them leaves that button inert.
-                nameScope.Register("PART_LineUpButton", repeatButton1);
-                repeatButton1.Classes.Add("repeat");
+                nameScope.Register("PART_LineUpButton", lineUpButton);
+                lineUpButton.Classes.Add("repeat");
                 // Not focusable, so clicking an arrow leaves keyboard focus on the scrolled
                 // content.
-                repeatButton1.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
+                lineUpButton.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
                 // The top corners match the border's 10 radius, so the button follows the rounded
                 // end.
-                repeatButton1.SetValue(TemplatedControl.CornerRadiusProperty, new CornerRadius(10.0, 10.0, 0.0, 0.0), BindingPriority.Template);
-                repeatButton1.SetValue(Grid.RowProperty, 0, BindingPriority.Template);
-                MaterialIcon materialIcon1 = new MaterialIcon();
-                materialIcon1.SetValue(MaterialIcon.KindProperty, MaterialIconKind.KeyboardArrowUp, BindingPriority.Template);
+                lineUpButton.SetValue(TemplatedControl.CornerRadiusProperty, new CornerRadius(10.0, 10.0, 0.0, 0.0), BindingPriority.Template);
+                lineUpButton.SetValue(Grid.RowProperty, 0, BindingPriority.Template);
+                MaterialIcon upIcon = new MaterialIcon();
+                upIcon.SetValue(MaterialIcon.KindProperty, MaterialIconKind.KeyboardArrowUp, BindingPriority.Template);
                 // The negative margin lets the icon grow past the button's padding.
-                materialIcon1.SetValue(Layoutable.MarginProperty, new Thickness(-5.0, -5.0, -5.0, -5.0), BindingPriority.Template);
-                materialIcon1.Bind(TemplatedControl.ForegroundProperty, materialIcon1.GetResourceObservable("PrimaryColor", ToBrush), BindingPriority.Template);
-                repeatButton1.Content = materialIcon1;
+                upIcon.SetValue(Layoutable.MarginProperty, new Thickness(-5.0, -5.0, -5.0, -5.0), BindingPriority.Template);
+                upIcon.Bind(TemplatedControl.ForegroundProperty, upIcon.GetResourceObservable("PrimaryColor", ToBrush), BindingPriority.Template);
+                lineUpButton.Content = upIcon;
 
                 Track track = new Track();
                 track.SetValue(Grid.RowProperty, 1, BindingPriority.Template);
@@ -70,39 +70,39 @@ namespace GARTALIN.Theme
                 {
                     Mode = BindingMode.TwoWay
                 }.ProvideValue());
-                RepeatButton repeatButton3 = new RepeatButton();
+                RepeatButton pageUpButton = new RepeatButton();
                 // The decrease button fills the track above the thumb, so clicking there pages up.
-                track.SetValue<Button>(Track.DecreaseButtonProperty, (Button)repeatButton3, BindingPriority.Template);
-                repeatButton3.Name = "PART_PageUpButton";
-                nameScope.Register("PART_PageUpButton", repeatButton3);
-                repeatButton3.Classes.Add("repeattrack");
-                repeatButton3.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
-                RepeatButton repeatButton4 = new RepeatButton();
-                track.SetValue<Button>(Track.IncreaseButtonProperty, (Button)repeatButton4, BindingPriority.Template);
-                repeatButton4.Name = "PART_PageDownButton";
-                nameScope.Register("PART_PageDownButton", repeatButton4);
-                repeatButton4.Classes.Add("repeattrack");
-                repeatButton4.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
+                track.SetValue(Track.DecreaseButtonProperty, pageUpButton, BindingPriority.Template);
+                pageUpButton.Name = "PART_PageUpButton";
+                nameScope.Register("PART_PageUpButton", pageUpButton);
+                pageUpButton.Classes.Add("repeattrack");
+                pageUpButton.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
+                RepeatButton pageDownButton = new RepeatButton();
+                track.SetValue(Track.IncreaseButtonProperty, pageDownButton, BindingPriority.Template);
+                pageDownButton.Name = "PART_PageDownButton";
+                nameScope.Register("PART_PageDownButton", pageDownButton);
+                pageDownButton.Classes.Add("repeattrack");
+                pageDownButton.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
                 Thumb thumb = new Thumb();
                 track.Thumb = thumb;
                 thumb.Name = "thumb";
                 nameScope.Register("thumb", thumb);
 
-                RepeatButton repeatButton5 = new RepeatButton();
-                repeatButton5.Name = "PART_LineDownButton";
-                nameScope.Register("PART_LineDownButton", repeatButton5);
-                repeatButton5.Classes.Add("repeat");
-                repeatButton5.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
-                repeatButton5.SetValue(TemplatedControl.CornerRadiusProperty, new CornerRadius(0.0, 0.0, 10.0, 10.0), BindingPriority.Template);
-                repeatButton5.SetValue(Grid.RowProperty, 2, BindingPriority.Template);
-                MaterialIcon materialIcon3 = new MaterialIcon();
-                materialIcon3.SetValue(MaterialIcon.KindProperty, MaterialIconKind.KeyboardArrowDown, BindingPriority.Template);
-                materialIcon3.SetValue(Layoutable.MarginProperty, new Thickness(-5.0, -5.0, -5.0, -5.0), BindingPriority.Template);
-                materialIcon3.Bind(TemplatedControl.ForegroundProperty, materialIcon3.GetResourceObservable("PrimaryColor", ToBrush), BindingPriority.Template);
-                repeatButton5.Content = materialIcon3;
+                RepeatButton lineDownButton = new RepeatButton();
+                lineDownButton.Name = "PART_LineDownButton";
+                nameScope.Register("PART_LineDownButton", lineDownButton);
+                lineDownButton.Classes.Add("repeat");
+                lineDownButton.SetValue(InputElement.FocusableProperty, false, BindingPriority.Template);
+                lineDownButton.SetValue(TemplatedControl.CornerRadiusProperty, new CornerRadius(0.0, 0.0, 10.0, 10.0), BindingPriority.Template);
+                lineDownButton.SetValue(Grid.RowProperty, 2, BindingPriority.Template);
+                MaterialIcon downIcon = new MaterialIcon();
+                downIcon.SetValue(MaterialIcon.KindProperty, MaterialIconKind.KeyboardArrowDown, BindingPriority.Template);
+                downIcon.SetValue(Layoutable.MarginProperty, new Thickness(-5.0, -5.0, -5.0, -5.0), BindingPriority.Template);
+                downIcon.Bind(TemplatedControl.ForegroundProperty, downIcon.GetResourceObservable("PrimaryColor", ToBrush), BindingPriority.Template);
+                lineDownButton.Content = downIcon;
 
-                grid.Children.AddRange(new Control[] { repeatButton1, track, repeatButton5 });
-                return border1;
+                grid.Children.AddRange(new Control[] { lineUpButton, track, lineDownButton });
+                return border;
             }
 
             public static Control BuildThumbTemplate(INameScope nameScope)
