@@ -4,7 +4,7 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Avalonia.Media.Immutable;
+using Avalonia.Media;
 using Avalonia.Styling;
 
 namespace GARTALIN.Theme;
@@ -91,7 +91,7 @@ public partial class ThemeIndex : Styles
             {
                 new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(2)),
                 DynamicSetter(TemplatedControl.ForegroundProperty, "Text"),
-                new Setter(TemplatedControl.BackgroundProperty, new ImmutableSolidColorBrush(0x00FFFFFF))
+                new Setter(TemplatedControl.BackgroundProperty, Brushes.Transparent)
             },
             Children =
             {
@@ -116,7 +116,7 @@ public partial class ThemeIndex : Styles
             {
                 new Setter(TemplatedControl.BorderThicknessProperty, new Thickness(0)),
                 DynamicSetter(TemplatedControl.ForegroundProperty, "PrimaryColor"),
-                new Setter(TemplatedControl.BackgroundProperty, new ImmutableSolidColorBrush(0x00FFFFFF))
+                new Setter(TemplatedControl.BackgroundProperty, Brushes.Transparent)
             },
             Children =
             {

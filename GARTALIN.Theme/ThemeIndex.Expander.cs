@@ -6,7 +6,7 @@ using Avalonia.Controls.Templates;
 using Avalonia.Data;
 using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
-using Avalonia.Media.Immutable;
+using Avalonia.Media;
 using Avalonia.Styling;
 using Material.Icons;
 using Material.Icons.Avalonia;
@@ -88,7 +88,7 @@ namespace GARTALIN.Theme
             presenter.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
             presenter[!ContentPresenter.HorizontalContentAlignmentProperty] = new TemplateBinding(ContentControl.HorizontalContentAlignmentProperty);
             presenter[!ContentPresenter.VerticalContentAlignmentProperty] = new TemplateBinding(ContentControl.VerticalContentAlignmentProperty);
-            presenter.SetValue(ContentPresenter.BackgroundProperty, new ImmutableSolidColorBrush(0x00FFFFFFu), BindingPriority.Template);
+            presenter.SetValue(ContentPresenter.BackgroundProperty, Brushes.Transparent, BindingPriority.Template);
             presenter[!ContentPresenter.ContentProperty] = new TemplateBinding(ContentControl.ContentProperty);
             // The header template comes from the nearest Expander ancestor, not from the toggle's
             // own ContentTemplate. Outside an Expander this binding resolves to nothing.

@@ -11,7 +11,7 @@ using Avalonia.Layout;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Markup.Xaml.Templates;
 using Avalonia.Markup.Xaml.XamlIl.Runtime;
-using Avalonia.Media.Immutable;
+using Avalonia.Media;
 using Avalonia.Styling;
 
 namespace GARTALIN.Theme {
@@ -48,7 +48,7 @@ namespace GARTALIN.Theme {
             // Control theme applied to controls of type ScrollViewer.
             public static unsafe object BuildScrollViewerTheme(IServiceProvider serviceProvider) {
                 var theme = new ControlTheme(typeof(ScrollViewer));
-                theme.Add(new Setter(TemplatedControl.BackgroundProperty, new ImmutableSolidColorBrush(16777215u)));
+                theme.Add(new Setter(TemplatedControl.BackgroundProperty, Brushes.Transparent));
                 theme.Add(new Setter(TemplatedControl.TemplateProperty,
                     new FuncControlTemplate<ScrollViewer>((parent, scope) => BuildScrollViewerTemplate(scope))));
 

@@ -5,7 +5,6 @@ using Avalonia.Controls.Templates;
 using Avalonia.Markup.Xaml;
 using Avalonia.Markup.Xaml.MarkupExtensions;
 using Avalonia.Media;
-using Avalonia.Media.Immutable;
 using Avalonia.Styling;
 using Avalonia.Threading;
 
@@ -23,7 +22,7 @@ public partial class ThemeIndex : Styles
         theme.Setters.Add(Resource(TextBlock.FontFamilyProperty, "Montserrat"));
         // A fully transparent brush rather than null, so the block still takes part in hit testing
         // over its whole area.
-        theme.Setters.Add(new Setter(TextBlock.BackgroundProperty, new ImmutableSolidColorBrush(0x00FFFFFFu)));
+        theme.Setters.Add(new Setter(TextBlock.BackgroundProperty, Brushes.Transparent));
         theme.Setters.Add(Resource(TextBlock.ForegroundProperty, "Text"));
         theme.Setters.Add(new Setter(TextBlock.FontSizeProperty, 14d));
 

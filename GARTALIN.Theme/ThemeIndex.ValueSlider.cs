@@ -69,10 +69,8 @@ public partial class ThemeIndex : Styles
       {
          new Setter
          {
-            // 0xFFFFFF has no alpha byte, so read as a packed ARGB value it gives a fully
-            // transparent white rather than opaque white.
             Property = TemplatedControl.BackgroundProperty,
-            Value = new Avalonia.Media.Immutable.ImmutableSolidColorBrush(0xFFFFFF)
+            Value = Avalonia.Media.Brushes.Transparent
          },
          new Setter
          {
