@@ -16,7 +16,7 @@ namespace GARTALIN.Theme.CompiledAvaloniaXaml
     internal static class XamlIlContext
     {
         /// <summary>
-        /// The service provider a Build_N method builds with: it gives the root object, the stack of
+        /// The service provider a XamlBuilders method builds with: it gives the root object, the stack of
         /// objects being built (newest first, then the outer provider's, or else the root and the
         /// application) and the target of a markup extension. The name scope and any other service
         /// come from the outer provider, which is null when a theme is built from Resources.
