@@ -17,7 +17,7 @@ using Avalonia.Styling;
 namespace GARTALIN.Theme {
     public partial class ThemeIndex : Styles {
         private static partial class ThemeFactories {
-            // Control theme applied to controls of type RepeatButton.
+            // Control theme for RepeatButtons that ask for it by the "ScrollViewerRepeatButton" key.
             public static object BuildRepeatButtonTheme(IServiceProvider serviceProvider) {
                 var theme = new ControlTheme(typeof(RepeatButton)) {
                     BasedOn = (ControlTheme)new StaticResourceExtension(typeof(RepeatButton)).ProvideValue(serviceProvider)
