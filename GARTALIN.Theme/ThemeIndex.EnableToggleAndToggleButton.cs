@@ -7,190 +7,121 @@ namespace GARTALIN.Theme
 {
     using System;
     using System.ComponentModel;
-    using global::Avalonia;
-    using global::Avalonia.Controls;
-    using global::Avalonia.Controls.Metadata;
-    using global::Avalonia.Controls.Primitives;
-    using global::Avalonia.Data;
-    using global::Avalonia.Input;
-    using global::Avalonia.Layout;
-    using global::Avalonia.Media;
-    using global::Avalonia.Media.Imaging;
-    using global::Avalonia.Media.Transformation;
-    using global::Avalonia.Platform;
-    using global::Avalonia.Styling;
-    using global::Avalonia.Data.Converters;
+    using Avalonia;
+    using Avalonia.Controls;
+    using Avalonia.Controls.Documents;
+    using Avalonia.Controls.Presenters;
+    using Avalonia.Controls.Primitives;
+    using Avalonia.Data;
+    using Avalonia.Layout;
+    using Avalonia.Media;
+    using Avalonia.Styling;
     using Avalonia.Markup.Xaml.MarkupExtensions;
-    using Avalonia.Markup.Xaml.MarkupExtensions.CompiledBindings;
-    using Avalonia.Markup.Xaml.Styling;
     using Avalonia.Markup.Xaml.Templates;
+    using Avalonia.Markup.Xaml.XamlIl.Runtime;
+    using Material.Icons;
+    using Material.Icons.Avalonia;
 
-    public partial class ThemeIndex: global::Avalonia.Styling.Styles
+    public partial class ThemeIndex : Styles
     {
         private partial class XamlBuilders
         {
-            public static object BuildEnableToggleTemplate(global::System.IServiceProvider param)
+            public static object BuildEnableToggleTemplate(IServiceProvider serviceProvider)
             {
-                CompiledAvaloniaXaml.XamlIlContext.Context<ThemeIndex> ctx = CreateContext(param);
-                ctx.IntermediateRoot = new global::Avalonia.Controls.Grid();
-                var obj = ctx.IntermediateRoot;
-                ((global::System.ComponentModel.ISupportInitialize)(obj)).BeginInit();
-                var obj2 = (global::Avalonia.Controls.Grid)(obj);
-                ctx.PushParent(obj2);
-                var children = obj2.Children;
-                var obj3 = (global::Avalonia.Controls.Grid)(obj);
-                var obj4 = (global::Avalonia.Controls.Grid)(obj);
-                var children2 = obj4.ColumnDefinitions;
-                var obj5 = new global::Avalonia.Controls.ColumnDefinition();
-                ((global::Avalonia.AvaloniaObject)(obj5)).SetValue<global::Avalonia.Controls.GridLength>(global::Avalonia.Controls.ColumnDefinition.WidthProperty, 
- new global::Avalonia.Controls.GridLength(((double)(0)), global::Avalonia.Controls.GridUnitType.Auto), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.Collections.AvaloniaList<global::Avalonia.Controls.ColumnDefinition>)children2).Add((global::Avalonia.Controls.ColumnDefinition)obj5);
-                var children3 = obj3.ColumnDefinitions;
-                var obj6 = new global::Avalonia.Controls.ColumnDefinition();
-                ((global::Avalonia.AvaloniaObject)(obj6)).SetValue<global::Avalonia.Controls.GridLength>(global::Avalonia.Controls.ColumnDefinition.WidthProperty, 
- new global::Avalonia.Controls.GridLength(((double)(0)), global::Avalonia.Controls.GridUnitType.Auto), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.Collections.AvaloniaList<global::Avalonia.Controls.ColumnDefinition>)children3).Add((global::Avalonia.Controls.ColumnDefinition)obj6);
-                var children4 = ((global::Avalonia.Controls.Panel)(obj2)).Children;
-                var obj7 = new global::Avalonia.Controls.Presenters.ContentPresenter();
-                var obj8 = (global::Avalonia.Controls.Presenters.ContentPresenter)(obj7);
-                ((global::System.ComponentModel.ISupportInitialize)(obj7)).BeginInit();
-                ((global::Avalonia.Collections.AvaloniaList<global::Avalonia.Controls.Control>)children4).Add((global::Avalonia.Controls.Control)obj7);
-                var obj9 = (global::Avalonia.Controls.Presenters.ContentPresenter)obj8;
-                var obj10 = (global::Avalonia.Controls.Presenters.ContentPresenter)(obj9);
-                ctx.PushParent(obj10);
-                var obj11 = (global::Avalonia.Controls.Presenters.ContentPresenter)(obj10);
-                ((global::Avalonia.StyledElement)(obj10)).Name = "PART_ContentPresenter";
-                var obj12 = (obj10);
-                ctx.AvaloniaNameScope.Register("PART_ContentPresenter", obj12);
-                ((global::Avalonia.AvaloniaObject)(obj11)).SetValue<int>(global::Avalonia.Controls.Grid.ColumnProperty, 1, global::Avalonia.Data.BindingPriority.Template);
-                CompiledAvaloniaXaml.XamlDynamicSetters.SetContent(obj11, global::Avalonia.Data.BindingPriority.Template, ((global::Avalonia.Data.TemplateBinding)(new global::Avalonia.Data.TemplateBinding(
-((global::Avalonia.AvaloniaProperty)(global::Avalonia.Controls.ContentControl.ContentProperty))))).ProvideValue());
-                global::Avalonia.AvaloniaObjectExtensions.Bind(((global::Avalonia.AvaloniaObject)(obj11)), global::Avalonia.Controls.Presenters.ContentPresenter.ContentTemplateProperty, 
-new global::Avalonia.Data.TemplateBinding(
-((global::Avalonia.AvaloniaProperty)(global::Avalonia.Controls.ContentControl.ContentTemplateProperty))).ProvideValue(),
-null);
-                ((global::Avalonia.AvaloniaObject)(obj11)).SetValue<bool>(global::Avalonia.Controls.Presenters.ContentPresenter.RecognizesAccessKeyProperty, 
- true, global::Avalonia.Data.BindingPriority.Template);
-                global::Avalonia.AvaloniaObjectExtensions.Bind(((global::Avalonia.AvaloniaObject)(obj11)), global::Avalonia.Controls.Documents.TextElement.ForegroundProperty, 
-new global::Avalonia.Data.TemplateBinding(
-((global::Avalonia.AvaloniaProperty)(global::Avalonia.Controls.Primitives.TemplatedControl.ForegroundProperty))).ProvideValue(),
-null);
-                ctx.ProvideTargetProperty = global::Avalonia.Controls.Documents.TextElement.FontFamilyProperty;
-                var fontFamilyBinding = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("Montserrat")))).ProvideValue(ctx));
+                var ctx = CreateContext(serviceProvider);
+                var grid = new Grid();
+                ctx.IntermediateRoot = grid;
+                ((ISupportInitialize)grid).BeginInit();
+                ctx.PushParent(grid);
+                var knobColumn = new ColumnDefinition();
+                knobColumn.SetValue(ColumnDefinition.WidthProperty, new GridLength(0, GridUnitType.Auto), BindingPriority.Template);
+                grid.ColumnDefinitions.Add(knobColumn);
+                var contentColumn = new ColumnDefinition();
+                contentColumn.SetValue(ColumnDefinition.WidthProperty, new GridLength(0, GridUnitType.Auto), BindingPriority.Template);
+                grid.ColumnDefinitions.Add(contentColumn);
+
+                var contentPresenter = new ContentPresenter();
+                ((ISupportInitialize)contentPresenter).BeginInit();
+                grid.Children.Add(contentPresenter);
+                ctx.PushParent(contentPresenter);
+                contentPresenter.Name = "PART_ContentPresenter";
+                ctx.AvaloniaNameScope.Register("PART_ContentPresenter", contentPresenter);
+                contentPresenter.SetValue(Grid.ColumnProperty, 1, BindingPriority.Template);
+                CompiledAvaloniaXaml.XamlDynamicSetters.SetContent(contentPresenter, BindingPriority.Template, new TemplateBinding(ContentControl.ContentProperty).ProvideValue());
+                AvaloniaObjectExtensions.Bind(contentPresenter, ContentPresenter.ContentTemplateProperty, new TemplateBinding(ContentControl.ContentTemplateProperty).ProvideValue(), null);
+                contentPresenter.SetValue(ContentPresenter.RecognizesAccessKeyProperty, true, BindingPriority.Template);
+                AvaloniaObjectExtensions.Bind(contentPresenter, TextElement.ForegroundProperty, new TemplateBinding(TemplatedControl.ForegroundProperty).ProvideValue(), null);
+                ctx.ProvideTargetProperty = TextElement.FontFamilyProperty;
+                var fontFamilyBinding = new DynamicResourceExtension("Montserrat").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
-                global::Avalonia.AvaloniaObjectExtensions.Bind(((global::Avalonia.AvaloniaObject)(obj11)), global::Avalonia.Controls.Documents.TextElement.FontFamilyProperty, 
-fontFamilyBinding,
-null);
-                ((global::Avalonia.AvaloniaObject)(obj11)).SetValue<double>(global::Avalonia.Controls.Documents.TextElement.FontSizeProperty, 
- ((double)(22)), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj11)).SetValue<global::Avalonia.Media.FontWeight>(global::Avalonia.Controls.Documents.TextElement.FontWeightProperty, 
- global::Avalonia.Media.FontWeight.SemiBold, global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj11)).SetValue<global::Avalonia.Media.TextAlignment>(global::Avalonia.Controls.Presenters.ContentPresenter.TextAlignmentProperty, 
- global::Avalonia.Media.TextAlignment.Left, global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj11)).SetValue<global::Avalonia.Layout.VerticalAlignment>(global::Avalonia.Controls.Presenters.ContentPresenter.VerticalContentAlignmentProperty, 
- global::Avalonia.Layout.VerticalAlignment.Center, global::Avalonia.Data.BindingPriority.Template);
+                AvaloniaObjectExtensions.Bind(contentPresenter, TextElement.FontFamilyProperty, fontFamilyBinding, null);
+                contentPresenter.SetValue(TextElement.FontSizeProperty, 22d, BindingPriority.Template);
+                contentPresenter.SetValue(TextElement.FontWeightProperty, FontWeight.SemiBold, BindingPriority.Template);
+                contentPresenter.SetValue(ContentPresenter.TextAlignmentProperty, TextAlignment.Left, BindingPriority.Template);
+                contentPresenter.SetValue(ContentPresenter.VerticalContentAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
                 ctx.PopParent();
-                ((global::System.ComponentModel.ISupportInitialize)(obj8)).EndInit();
-                var children5 = ((global::Avalonia.Controls.Panel)(obj2)).Children;
-                var obj13 = new global::Avalonia.Controls.Canvas();
-                var obj14 = (global::Avalonia.Controls.Canvas)(obj13);
-                ((global::System.ComponentModel.ISupportInitialize)(obj13)).BeginInit();
-                ((global::Avalonia.Collections.AvaloniaList<global::Avalonia.Controls.Control>)children5).Add((global::Avalonia.Controls.Control)obj13);
-                var obj15 = (global::Avalonia.Controls.Canvas)obj14;
-                var obj16 = (global::Avalonia.Controls.Canvas)(obj15);
-                ctx.PushParent(obj16);
-                var obj17 = (global::Avalonia.Controls.Canvas)(obj16);
-                ((global::Avalonia.StyledElement)(obj16)).Name = "PART_SwitchKnob";
-                var obj18 = (obj16);
-                ctx.AvaloniaNameScope.Register("PART_SwitchKnob", obj18);
-                ((global::Avalonia.AvaloniaObject)(obj17)).SetValue<int>(global::Avalonia.Controls.Grid.ColumnProperty, 0, global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj17)).SetValue<global::Avalonia.Thickness>(global::Avalonia.Layout.Layoutable.MarginProperty, 
- new global::Avalonia.Thickness(((double)(5)), ((double)(5)), ((double)(5)), ((double)(5))), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj17)).SetValue<double>(global::Avalonia.Layout.Layoutable.WidthProperty, 
- ((double)(25)), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj17)).SetValue<double>(global::Avalonia.Layout.Layoutable.HeightProperty, 
- ((double)(25)), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj17)).SetValue<global::Avalonia.Layout.HorizontalAlignment>(global::Avalonia.Layout.Layoutable.HorizontalAlignmentProperty, 
- global::Avalonia.Layout.HorizontalAlignment.Left, global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj17)).SetValue<global::Avalonia.Layout.VerticalAlignment>(global::Avalonia.Layout.Layoutable.VerticalAlignmentProperty, 
- global::Avalonia.Layout.VerticalAlignment.Center, global::Avalonia.Data.BindingPriority.Template);
-                var children6 = ((global::Avalonia.Controls.Panel)(obj16)).Children;
-                var obj19 = new global::Avalonia.Controls.Border();
-                var obj20 = (global::Avalonia.Controls.Border)(obj19);
-                ((global::System.ComponentModel.ISupportInitialize)(obj19)).BeginInit();
-                ((global::Avalonia.Collections.AvaloniaList<global::Avalonia.Controls.Control>)children6).Add((global::Avalonia.Controls.Control)obj19);
-                var obj21 = (global::Avalonia.Controls.Border)obj20;
-                var obj22 = (global::Avalonia.Controls.Border)(obj21);
-                ctx.PushParent(obj22);
-                var obj23 = (global::Avalonia.Controls.Border)(obj22);
-                ((global::Avalonia.StyledElement)(obj22)).Name = "SwitchBackground";
-                var obj24 = (obj22);
-                ctx.AvaloniaNameScope.Register("SwitchBackground", obj24);
-                ((global::Avalonia.AvaloniaObject)(obj23)).SetValue<global::Avalonia.Layout.HorizontalAlignment>(global::Avalonia.Layout.Layoutable.HorizontalAlignmentProperty, 
- global::Avalonia.Layout.HorizontalAlignment.Left, global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj23)).SetValue<global::Avalonia.Thickness>(global::Avalonia.Controls.Border.BorderThicknessProperty, 
- new global::Avalonia.Thickness(((double)(0)), ((double)(0)), ((double)(0)), ((double)(0))), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj23)).SetValue<double>(global::Avalonia.Layout.Layoutable.WidthProperty, 
- ((double)(25)), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj23)).SetValue<double>(global::Avalonia.Layout.Layoutable.HeightProperty, 
- ((double)(25)), global::Avalonia.Data.BindingPriority.Template);
-                ctx.ProvideTargetProperty = global::Avalonia.Controls.Border.BorderBrushProperty;
-                var borderBrushBinding = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("LightBackground")))).ProvideValue(ctx));
+                ((ISupportInitialize)contentPresenter).EndInit();
+
+                var switchKnob = new Canvas();
+                ((ISupportInitialize)switchKnob).BeginInit();
+                grid.Children.Add(switchKnob);
+                ctx.PushParent(switchKnob);
+                switchKnob.Name = "PART_SwitchKnob";
+                ctx.AvaloniaNameScope.Register("PART_SwitchKnob", switchKnob);
+                switchKnob.SetValue(Grid.ColumnProperty, 0, BindingPriority.Template);
+                switchKnob.SetValue(Layoutable.MarginProperty, new Thickness(5, 5, 5, 5), BindingPriority.Template);
+                switchKnob.SetValue(Layoutable.WidthProperty, 25d, BindingPriority.Template);
+                switchKnob.SetValue(Layoutable.HeightProperty, 25d, BindingPriority.Template);
+                switchKnob.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Left, BindingPriority.Template);
+                switchKnob.SetValue(Layoutable.VerticalAlignmentProperty, VerticalAlignment.Center, BindingPriority.Template);
+
+                var switchBackground = new Border();
+                ((ISupportInitialize)switchBackground).BeginInit();
+                switchKnob.Children.Add(switchBackground);
+                ctx.PushParent(switchBackground);
+                switchBackground.Name = "SwitchBackground";
+                ctx.AvaloniaNameScope.Register("SwitchBackground", switchBackground);
+                switchBackground.SetValue(Layoutable.HorizontalAlignmentProperty, HorizontalAlignment.Left, BindingPriority.Template);
+                switchBackground.SetValue(Border.BorderThicknessProperty, new Thickness(0, 0, 0, 0), BindingPriority.Template);
+                switchBackground.SetValue(Layoutable.WidthProperty, 25d, BindingPriority.Template);
+                switchBackground.SetValue(Layoutable.HeightProperty, 25d, BindingPriority.Template);
+                ctx.ProvideTargetProperty = Border.BorderBrushProperty;
+                var borderBrushBinding = new DynamicResourceExtension("LightBackground").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
-                global::Avalonia.AvaloniaObjectExtensions.Bind(((global::Avalonia.AvaloniaObject)(obj23)), global::Avalonia.Controls.Border.BorderBrushProperty, 
-borderBrushBinding,
-null);
-                ((global::Avalonia.AvaloniaObject)(obj23)).SetValue<global::Avalonia.Media.IBrush>(global::Avalonia.Controls.Border.BackgroundProperty, 
- new global::Avalonia.Media.Immutable.ImmutableSolidColorBrush(((uint)(16777215))), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj23)).SetValue<global::Avalonia.CornerRadius>(global::Avalonia.Controls.Border.CornerRadiusProperty, 
- new global::Avalonia.CornerRadius(((double)(0)), ((double)(0)), ((double)(0)), ((double)(0))), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj23)).SetValue<bool>(global::Avalonia.Visual.ClipToBoundsProperty, 
- true, global::Avalonia.Data.BindingPriority.Template);
+                AvaloniaObjectExtensions.Bind(switchBackground, Border.BorderBrushProperty, borderBrushBinding, null);
+                switchBackground.SetValue(Border.BackgroundProperty, Brushes.Transparent, BindingPriority.Template);
+                switchBackground.SetValue(Border.CornerRadiusProperty, new CornerRadius(0, 0, 0, 0), BindingPriority.Template);
+                switchBackground.SetValue(Visual.ClipToBoundsProperty, true, BindingPriority.Template);
                 ctx.PopParent();
-                ((global::System.ComponentModel.ISupportInitialize)(obj21)).EndInit();
-                var children7 = ((global::Avalonia.Controls.Panel)(obj16)).Children;
-                var obj25 = new global::Material.Icons.Avalonia.MaterialIcon();
-                var obj26 = (global::Material.Icons.Avalonia.MaterialIcon)(obj25);
-                ((global::System.ComponentModel.ISupportInitialize)(obj25)).BeginInit();
-                ((global::Avalonia.Collections.AvaloniaList<global::Avalonia.Controls.Control>)children7).Add((global::Avalonia.Controls.Control)obj25);
-                var obj27 = (global::Material.Icons.Avalonia.MaterialIcon)obj26;
-                var obj28 = (global::Material.Icons.Avalonia.MaterialIcon)(obj27);
-                ((global::Avalonia.AvaloniaObject)(obj28)).SetValue<global::Material.Icons.MaterialIconKind>(global::Material.Icons.Avalonia.MaterialIcon.KindProperty, 
- global::Material.Icons.MaterialIconKind.Circle, global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj28)).SetValue<double>(global::Avalonia.Layout.Layoutable.WidthProperty, 
- ((double)(25)), global::Avalonia.Data.BindingPriority.Template);
-                ((global::Avalonia.AvaloniaObject)(obj28)).SetValue<double>(global::Avalonia.Layout.Layoutable.HeightProperty, 
- ((double)(25)), global::Avalonia.Data.BindingPriority.Template);
-                ((global::System.ComponentModel.ISupportInitialize)(obj26)).EndInit();
-                var children8 = ((global::Avalonia.Controls.Panel)(obj16)).Children;
-                var obj29 = new global::Avalonia.Controls.Border();
-                var obj30 = (global::Avalonia.Controls.Border)(obj29);
-                ((global::System.ComponentModel.ISupportInitialize)(obj29)).BeginInit();
-                ((global::Avalonia.Collections.AvaloniaList<global::Avalonia.Controls.Control>)children8).Add((global::Avalonia.Controls.Control)obj29);
-                var obj31 = (global::Avalonia.Controls.Border)obj30;
-                var obj32 = (global::Avalonia.Controls.Border)(obj31);
-                ((global::Avalonia.StyledElement)(obj32)).Name = "SwitchKnob";
-                var obj33 = (obj32);
-                ctx.AvaloniaNameScope.Register("SwitchKnob", obj33);
-                ((global::Avalonia.AvaloniaObject)(obj32)).SetValue<bool>(global::Avalonia.Visual.IsVisibleProperty, 
- false, global::Avalonia.Data.BindingPriority.Template);
-                ((global::System.ComponentModel.ISupportInitialize)(obj31)).EndInit();
-                var children9 = ((global::Avalonia.Controls.Panel)(obj16)).Children;
-                var obj34 = new global::Avalonia.Controls.Grid();
-                var obj35 = (global::Avalonia.Controls.Grid)(obj34);
-                ((global::System.ComponentModel.ISupportInitialize)(obj34)).BeginInit();
-                ((global::Avalonia.Collections.AvaloniaList<global::Avalonia.Controls.Control>)children9).Add((global::Avalonia.Controls.Control)obj34);
-                var obj36 = (global::Avalonia.Controls.Grid)obj35;
-                var obj37 = (global::Avalonia.Controls.Grid)(obj36);
-                ((global::Avalonia.StyledElement)(obj37)).Name = "PART_MovingKnobs";
-                var obj38 = (obj37);
-                ctx.AvaloniaNameScope.Register("PART_MovingKnobs", obj38);
-                ((global::System.ComponentModel.ISupportInitialize)(obj35)).EndInit();
+                ((ISupportInitialize)switchBackground).EndInit();
+
+                var knobIcon = new MaterialIcon();
+                ((ISupportInitialize)knobIcon).BeginInit();
+                switchKnob.Children.Add(knobIcon);
+                knobIcon.SetValue(MaterialIcon.KindProperty, MaterialIconKind.Circle, BindingPriority.Template);
+                knobIcon.SetValue(Layoutable.WidthProperty, 25d, BindingPriority.Template);
+                knobIcon.SetValue(Layoutable.HeightProperty, 25d, BindingPriority.Template);
+                ((ISupportInitialize)knobIcon).EndInit();
+
+                var switchKnobBorder = new Border();
+                ((ISupportInitialize)switchKnobBorder).BeginInit();
+                switchKnob.Children.Add(switchKnobBorder);
+                switchKnobBorder.Name = "SwitchKnob";
+                ctx.AvaloniaNameScope.Register("SwitchKnob", switchKnobBorder);
+                switchKnobBorder.SetValue(Visual.IsVisibleProperty, false, BindingPriority.Template);
+                ((ISupportInitialize)switchKnobBorder).EndInit();
+
+                var movingKnobs = new Grid();
+                ((ISupportInitialize)movingKnobs).BeginInit();
+                switchKnob.Children.Add(movingKnobs);
+                movingKnobs.Name = "PART_MovingKnobs";
+                ctx.AvaloniaNameScope.Register("PART_MovingKnobs", movingKnobs);
+                ((ISupportInitialize)movingKnobs).EndInit();
                 ctx.PopParent();
-                ((global::System.ComponentModel.ISupportInitialize)(obj14)).EndInit();
+                ((ISupportInitialize)switchKnob).EndInit();
                 ctx.PopParent();
-                ((global::System.ComponentModel.ISupportInitialize)(obj)).EndInit();
-                return obj;
+                ((ISupportInitialize)grid).EndInit();
+                return grid;
             }
 
             public static unsafe object BuildToggleButtonTheme(global::System.IServiceProvider param)
