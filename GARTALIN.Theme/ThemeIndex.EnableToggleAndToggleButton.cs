@@ -124,177 +124,137 @@ namespace GARTALIN.Theme
                 return grid;
             }
 
-            public static unsafe object BuildToggleButtonTheme(global::System.IServiceProvider param)
+            public static unsafe object BuildToggleButtonTheme(IServiceProvider serviceProvider)
             {
-                CompiledAvaloniaXaml.XamlIlContext.Context<ThemeIndex> ctx = CreateContext(param);
-                var obj = new global::Avalonia.Styling.ControlTheme();
-                var obj2 = (global::Avalonia.Styling.ControlTheme)(obj);
-                ctx.PushParent(obj2);
-                obj2.TargetType = typeof(global::Avalonia.Controls.Primitives.ToggleButton);
-                var obj3 = (global::Avalonia.Styling.ControlTheme)obj;
-                var obj4 = (global::Avalonia.Styling.ControlTheme)(obj3);
-                var obj5 = new global::Avalonia.Styling.Setter();
-                var obj6 = (global::Avalonia.Styling.Setter)(obj5);
-                ctx.PushParent(obj6);
-                obj6.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Media.IBrush>)Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty));
-                var obj7 = (global::Avalonia.Styling.Setter)obj6;
+                var ctx = CreateContext(serviceProvider);
+                var theme = new ControlTheme();
+                ctx.PushParent(theme);
+                theme.TargetType = typeof(ToggleButton);
+
+                var backgroundSetter = new Setter();
+                ctx.PushParent(backgroundSetter);
+                backgroundSetter.Property = TemplatedControl.BackgroundProperty;
                 ctx.ProvideTargetProperty = CompiledAvaloniaXaml.XamlIlHelpers.SetterValueProperty();
-                obj7.Value = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("ButtonDefault")))).ProvideValue(ctx));
+                backgroundSetter.Value = new DynamicResourceExtension("ButtonDefault").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj4)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj5));
-                var obj8 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj9 = new global::Avalonia.Styling.Setter();
-                var obj10 = (global::Avalonia.Styling.Setter)(obj9);
-                ctx.PushParent(obj10);
-                obj10.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Media.IBrush>)Avalonia.Controls.Primitives.TemplatedControl.BorderBrushProperty));
-                var obj11 = (global::Avalonia.Styling.Setter)obj10;
+                theme.Add(backgroundSetter);
+
+                var borderBrushSetter = new Setter();
+                ctx.PushParent(borderBrushSetter);
+                borderBrushSetter.Property = TemplatedControl.BorderBrushProperty;
                 ctx.ProvideTargetProperty = CompiledAvaloniaXaml.XamlIlHelpers.SetterValueProperty();
-                obj11.Value = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("LightBackground")))).ProvideValue(ctx));
+                borderBrushSetter.Value = new DynamicResourceExtension("LightBackground").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj8)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj9));
-                var obj12 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj13 = new global::Avalonia.Styling.Setter();
-                var obj14 = (global::Avalonia.Styling.Setter)(obj13);
-                obj14.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Thickness>)Avalonia.Controls.Primitives.TemplatedControl.BorderThicknessProperty));
-                obj14.Value = (new global::Avalonia.Thickness(((double)(2)), ((double)(2)), ((double)(2)), ((double)(2))));
-                ((global::Avalonia.Styling.StyleBase)(obj12)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj13));
-                var obj66 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj67 = new global::Avalonia.Styling.Setter();
-                var obj68 = (global::Avalonia.Styling.Setter)(obj67);
-                obj68.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.CornerRadius>)Avalonia.Controls.Primitives.TemplatedControl.CornerRadiusProperty));
-                obj68.Value = (new global::Avalonia.CornerRadius(((double)(5)), ((double)(5)), ((double)(5)), ((double)(5))));
-                ((global::Avalonia.Styling.StyleBase)(obj66)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj67));
-                var obj15 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj16 = new global::Avalonia.Styling.Setter();
-                var obj17 = (global::Avalonia.Styling.Setter)(obj16);
-                ctx.PushParent(obj17);
-                obj17.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Media.IBrush>)Avalonia.Controls.Primitives.TemplatedControl.ForegroundProperty));
-                var obj18 = (global::Avalonia.Styling.Setter)obj17;
+                theme.Add(borderBrushSetter);
+
+                var borderThicknessSetter = new Setter();
+                borderThicknessSetter.Property = TemplatedControl.BorderThicknessProperty;
+                borderThicknessSetter.Value = new Thickness(2, 2, 2, 2);
+                theme.Add(borderThicknessSetter);
+
+                var cornerRadiusSetter = new Setter();
+                cornerRadiusSetter.Property = TemplatedControl.CornerRadiusProperty;
+                cornerRadiusSetter.Value = new CornerRadius(5, 5, 5, 5);
+                theme.Add(cornerRadiusSetter);
+
+                var foregroundSetter = new Setter();
+                ctx.PushParent(foregroundSetter);
+                foregroundSetter.Property = TemplatedControl.ForegroundProperty;
                 ctx.ProvideTargetProperty = CompiledAvaloniaXaml.XamlIlHelpers.SetterValueProperty();
-                obj18.Value = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("Text")))).ProvideValue(ctx));
+                foregroundSetter.Value = new DynamicResourceExtension("Text").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj15)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj16));
-                var obj19 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj20 = new global::Avalonia.Styling.Setter();
-                var obj21 = (global::Avalonia.Styling.Setter)(obj20);
-                obj21.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Layout.HorizontalAlignment>)Avalonia.Controls.ContentControl.HorizontalContentAlignmentProperty));
-                obj21.Value = (global::Avalonia.Layout.HorizontalAlignment.Center);
-                ((global::Avalonia.Styling.StyleBase)(obj19)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj20));
-                var obj22 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj23 = new global::Avalonia.Styling.Setter();
-                var obj24 = (global::Avalonia.Styling.Setter)(obj23);
-                obj24.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Layout.VerticalAlignment>)Avalonia.Controls.ContentControl.VerticalContentAlignmentProperty));
-                obj24.Value = (global::Avalonia.Layout.VerticalAlignment.Center);
-                ((global::Avalonia.Styling.StyleBase)(obj22)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj23));
-                var obj25 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj26 = new global::Avalonia.Styling.Setter();
-                var obj27 = (global::Avalonia.Styling.Setter)(obj26);
-                obj27.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Thickness>)Avalonia.Controls.Primitives.TemplatedControl.PaddingProperty));
-                obj27.Value = (new global::Avalonia.Thickness(((double)(20)), ((double)(8)), ((double)(20)), ((double)(8))));
-                ((global::Avalonia.Styling.StyleBase)(obj25)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj26));
-                var obj28 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj29 = new global::Avalonia.Styling.Setter();
-                var obj30 = (global::Avalonia.Styling.Setter)(obj29);
-                ctx.PushParent(obj30);
-                obj30.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Controls.Templates.IControlTemplate>)Avalonia.Controls.Primitives.TemplatedControl.TemplateProperty));
-                var obj31 = (global::Avalonia.Styling.Setter)obj30;
-                var obj32 = new global::Avalonia.Markup.Xaml.Templates.ControlTemplate();
-                var obj33 = (global::Avalonia.Markup.Xaml.Templates.ControlTemplate)(obj32);
-                ctx.PushParent(obj33);
-                obj33.Content = (object)global::Avalonia.Markup.Xaml.XamlIl.Runtime.XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<global::Avalonia.Controls.Control>(
-                (IntPtr)(delegate* managed<global::System.IServiceProvider, object>)&global::GARTALIN.Theme.ThemeIndex.XamlBuilders.BuildToggleButtonPresenter,
-                ctx);
+                theme.Add(foregroundSetter);
+
+                var horizontalContentAlignmentSetter = new Setter();
+                horizontalContentAlignmentSetter.Property = ContentControl.HorizontalContentAlignmentProperty;
+                horizontalContentAlignmentSetter.Value = HorizontalAlignment.Center;
+                theme.Add(horizontalContentAlignmentSetter);
+
+                var verticalContentAlignmentSetter = new Setter();
+                verticalContentAlignmentSetter.Property = ContentControl.VerticalContentAlignmentProperty;
+                verticalContentAlignmentSetter.Value = VerticalAlignment.Center;
+                theme.Add(verticalContentAlignmentSetter);
+
+                var paddingSetter = new Setter();
+                paddingSetter.Property = TemplatedControl.PaddingProperty;
+                paddingSetter.Value = new Thickness(20, 8, 20, 8);
+                theme.Add(paddingSetter);
+
+                var templateSetter = new Setter();
+                ctx.PushParent(templateSetter);
+                templateSetter.Property = TemplatedControl.TemplateProperty;
+                var template = new ControlTemplate();
+                ctx.PushParent(template);
+                template.Content = XamlIlRuntimeHelpers.DeferredTransformationFactoryV3<Control>(
+                    (IntPtr)(delegate*<IServiceProvider, object>)&BuildToggleButtonPresenter,
+                    ctx);
                 ctx.PopParent();
-                obj31.Value = (object)(global::Avalonia.Markup.Xaml.Templates.ControlTemplate)(obj32);
+                templateSetter.Value = template;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj28)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj29));
-                var obj34 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj35 = new global::Avalonia.Styling.Style();
-                var obj36 = (global::Avalonia.Styling.Style)(obj35);
-                ctx.PushParent(obj36);
-                obj36.Selector = ((global::Avalonia.Styling.Selector)(global::Avalonia.Styling.Selectors.Class((global::Avalonia.Styling.Selector)(Avalonia.Styling.Selectors.Nesting(null)), 
-":checked")));
-                var obj37 = (global::Avalonia.Styling.Style)obj36;
-                var obj38 = (global::Avalonia.Styling.Style)(obj37);
-                var obj39 = new global::Avalonia.Styling.Setter();
-                var obj40 = (global::Avalonia.Styling.Setter)(obj39);
-                ctx.PushParent(obj40);
-                obj40.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Media.IBrush>)Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty));
-                var obj41 = (global::Avalonia.Styling.Setter)obj40;
+                theme.Add(templateSetter);
+
+                var checkedStyle = new Style();
+                ctx.PushParent(checkedStyle);
+                checkedStyle.Selector = Selectors.Class(Selectors.Nesting(null), ":checked");
+                var checkedBackgroundSetter = new Setter();
+                ctx.PushParent(checkedBackgroundSetter);
+                checkedBackgroundSetter.Property = TemplatedControl.BackgroundProperty;
                 ctx.ProvideTargetProperty = CompiledAvaloniaXaml.XamlIlHelpers.SetterValueProperty();
-                obj41.Value = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("DipSwitchBackground")))).ProvideValue(ctx));
+                checkedBackgroundSetter.Value = new DynamicResourceExtension("DipSwitchBackground").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj38)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj39));
-                var obj42 = (global::Avalonia.Styling.Style)obj37;
-                var obj43 = new global::Avalonia.Styling.Setter();
-                var obj44 = (global::Avalonia.Styling.Setter)(obj43);
-                ctx.PushParent(obj44);
-                obj44.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Media.IBrush>)Avalonia.Controls.Primitives.TemplatedControl.ForegroundProperty));
-                var obj45 = (global::Avalonia.Styling.Setter)obj44;
+                checkedStyle.Add(checkedBackgroundSetter);
+                var checkedForegroundSetter = new Setter();
+                ctx.PushParent(checkedForegroundSetter);
+                checkedForegroundSetter.Property = TemplatedControl.ForegroundProperty;
                 ctx.ProvideTargetProperty = CompiledAvaloniaXaml.XamlIlHelpers.SetterValueProperty();
-                obj45.Value = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("DarkBackground")))).ProvideValue(ctx));
+                checkedForegroundSetter.Value = new DynamicResourceExtension("DarkBackground").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj42)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj43));
-                var obj46 = (global::Avalonia.Styling.Style)obj37;
-                var obj47 = new global::Avalonia.Styling.Setter();
-                var obj48 = (global::Avalonia.Styling.Setter)(obj47);
-                ctx.PushParent(obj48);
-                obj48.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Media.IBrush>)Avalonia.Controls.Primitives.TemplatedControl.BorderBrushProperty));
-                var obj49 = (global::Avalonia.Styling.Setter)obj48;
+                checkedStyle.Add(checkedForegroundSetter);
+                var checkedBorderBrushSetter = new Setter();
+                ctx.PushParent(checkedBorderBrushSetter);
+                checkedBorderBrushSetter.Property = TemplatedControl.BorderBrushProperty;
                 ctx.ProvideTargetProperty = CompiledAvaloniaXaml.XamlIlHelpers.SetterValueProperty();
-                obj49.Value = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("LightBackground")))).ProvideValue(ctx));
+                checkedBorderBrushSetter.Value = new DynamicResourceExtension("LightBackground").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj46)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj47));
+                checkedStyle.Add(checkedBorderBrushSetter);
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj34)).Add((global::Avalonia.Styling.IStyle)(global::Avalonia.Styling.Style)(obj35));
-                var obj50 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj51 = new global::Avalonia.Styling.Style();
-                var obj52 = (global::Avalonia.Styling.Style)(obj51);
-                ctx.PushParent(obj52);
-                obj52.Selector = ((global::Avalonia.Styling.Selector)(global::Avalonia.Styling.Selectors.Class((global::Avalonia.Styling.Selector)(Avalonia.Styling.Selectors.Nesting(null)), 
-":pointerover")));
-                var obj53 = (global::Avalonia.Styling.Style)obj52;
-                var obj54 = (global::Avalonia.Styling.Style)(obj53);
-                var obj55 = new global::Avalonia.Styling.Setter();
-                var obj56 = (global::Avalonia.Styling.Setter)(obj55);
-                ctx.PushParent(obj56);
-                obj56.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Media.IBrush>)Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty));
-                var obj57 = (global::Avalonia.Styling.Setter)obj56;
+                theme.Add(checkedStyle);
+
+                var pointerOverStyle = new Style();
+                ctx.PushParent(pointerOverStyle);
+                pointerOverStyle.Selector = Selectors.Class(Selectors.Nesting(null), ":pointerover");
+                var pointerOverBackgroundSetter = new Setter();
+                ctx.PushParent(pointerOverBackgroundSetter);
+                pointerOverBackgroundSetter.Property = TemplatedControl.BackgroundProperty;
                 ctx.ProvideTargetProperty = CompiledAvaloniaXaml.XamlIlHelpers.SetterValueProperty();
-                obj57.Value = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("ButtonDefaultHover")))).ProvideValue(ctx));
+                pointerOverBackgroundSetter.Value = new DynamicResourceExtension("ButtonDefaultHover").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj54)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj55));
+                pointerOverStyle.Add(pointerOverBackgroundSetter);
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj50)).Add((global::Avalonia.Styling.IStyle)(global::Avalonia.Styling.Style)(obj51));
-                var obj58 = (global::Avalonia.Styling.ControlTheme)obj4;
-                var obj59 = new global::Avalonia.Styling.Style();
-                var obj60 = (global::Avalonia.Styling.Style)(obj59);
-                ctx.PushParent(obj60);
-                obj60.Selector = ((global::Avalonia.Styling.Selector)(global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Class((global::Avalonia.Styling.Selector)(global::Avalonia.Styling.Selectors.Nesting(null)), 
- ":checked"), ":pointerover")));
-                var obj61 = (global::Avalonia.Styling.Style)obj60;
-                var obj62 = (global::Avalonia.Styling.Style)(obj61);
-                var obj63 = new global::Avalonia.Styling.Setter();
-                var obj64 = (global::Avalonia.Styling.Setter)(obj63);
-                ctx.PushParent(obj64);
-                obj64.Property = ((global::Avalonia.AvaloniaProperty)((global::Avalonia.StyledProperty<global::Avalonia.Media.IBrush>)Avalonia.Controls.Primitives.TemplatedControl.BackgroundProperty));
-                var obj65 = (global::Avalonia.Styling.Setter)obj64;
+                theme.Add(pointerOverStyle);
+
+                var checkedPointerOverStyle = new Style();
+                ctx.PushParent(checkedPointerOverStyle);
+                checkedPointerOverStyle.Selector = Selectors.Class(Selectors.Class(Selectors.Nesting(null), ":checked"), ":pointerover");
+                var checkedPointerOverBackgroundSetter = new Setter();
+                ctx.PushParent(checkedPointerOverBackgroundSetter);
+                checkedPointerOverBackgroundSetter.Property = TemplatedControl.BackgroundProperty;
                 ctx.ProvideTargetProperty = CompiledAvaloniaXaml.XamlIlHelpers.SetterValueProperty();
-                obj65.Value = ((global::Avalonia.Data.IBinding)(new global::Avalonia.Markup.Xaml.MarkupExtensions.DynamicResourceExtension(((object)("PrimaryColorGradient")))).ProvideValue(ctx));
+                checkedPointerOverBackgroundSetter.Value = new DynamicResourceExtension("PrimaryColorGradient").ProvideValue(ctx);
                 ctx.ProvideTargetProperty = null;
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj62)).Add((global::Avalonia.Styling.SetterBase)(global::Avalonia.Styling.Setter)(obj63));
+                checkedPointerOverStyle.Add(checkedPointerOverBackgroundSetter);
                 ctx.PopParent();
-                ((global::Avalonia.Styling.StyleBase)(obj58)).Add((global::Avalonia.Styling.IStyle)(global::Avalonia.Styling.Style)(obj59));
+                theme.Add(checkedPointerOverStyle);
                 ctx.PopParent();
-                return (global::Avalonia.Styling.ControlTheme)(obj);
+                return theme;
             }
         }
     }
