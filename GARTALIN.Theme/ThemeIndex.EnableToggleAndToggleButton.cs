@@ -1,8 +1,3 @@
-#pragma warning disable 1587
-#pragma warning disable 1591
-#pragma warning disable 1573
-#pragma warning disable 219
-#pragma warning disable 105
 namespace GARTALIN.Theme
 {
     using System;
